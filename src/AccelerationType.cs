@@ -1,0 +1,8 @@
+/// <summary>
+/// Manual is 0 and Auto is 1; reordering changes their numbers.
+/// </summary>
+public enum AccelerationType
+{
+    Manual,
+    Auto,
+}

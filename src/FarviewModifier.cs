@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Camera))]
+public class FarviewModifier : MonoBehaviour
+{
+	private void Awake()
+	{
+	}
+}

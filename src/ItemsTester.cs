@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty test component with nothing run at start.
+/// </summary>
+public class ItemsTester : MonoBehaviour
+{
+	void Start ()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OpenMainPanel : MonoBehaviour
+{ 
+    public MenuControlBase panel;
+
+    private void OnEnable()
+    {
+        panel.Show(false);
+    }
+}

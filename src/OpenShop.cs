@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OpenShop : MonoBehaviour
+{
+    public OpenShopMenu.MenuType type;
+
+    void OnClick()
+    {
+        ShopMenu.Show(type.ToString());
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Empty component; attaching it adds no behaviour.
+/// </summary>
+public class PaymentRecoveryTester : MonoBehaviour 
+{
+
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Only created once in Start. It has no members.
+/// </summary>
+public class DiamondSender
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// RealTimeNetworkCodes is an empty class.
+/// </summary>
+public class RealTimeNetworkCodes
+{
+}

@@ -1,0 +1,4 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Class|AttributeTargets.Struct)]
+public class RecoveryAttribute : Attribute {}

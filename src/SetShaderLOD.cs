@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SetShaderLOD : MonoBehaviour {
+	void Start()
+	{
+		GameSettings.Instance.UpdateshaderLOD ();
+	}
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+using System.Collections;
+using Scripts.Vas3G;
+using Scripts.Vas3G.Entity;
+
+/// <summary>
+/// Bridges a sign-out reply. On success the authentication flag from Java is passed on to the game.
+/// </summary>
+public class SignOut
+{
+	private static bool waitForResponse = true;
+	private static Vas3gApi.Vas3gServiceCallback callback;
+	private static Vas3gApi.Vas3gServiceErrorCallback errorCallback;
+
+	private static AndroidJavaObject response;
+	private static bool onSuccess;
+	private static bool isAuthenticated;
+
+	public class JavaCallback : AndroidJavaProxy
+	{
+		public JavaCallback() : base(ApiManager.callbackPackageName + ".Vas3gServiceCallback") {}
+		public void success(bool isAuthenticated, AndroidJavaObject response)
+		{
+			SignOut.Response(true, isAuthenticated, response);
+		}
+		public void error(AndroidJavaObject response)
+		{
+			// Errors carry no flag from Java, so isAuthenticated is set to false; only the success
+			// path passes it on.
+			SignOut.Response(false, false, response);
+		}
+	}
+
+	public void Call(MonoBehaviour context, Vas3gApi.Vas3gServiceCallback _callback, Vas3gApi.Vas3gServiceErrorCallback _errorCallback)
+	{
+		// Cleared first so that a reply stored by a previous call does not end this wait.
+		waitForResponse = true;
+		callback = _callback;
+		errorCallback = _errorCallback;
+		context.StartCoroutine(WaitForResponse());
+	}
+
+	/// <summary>
+	/// The flag is cleared last so the coroutine reads a complete reply.
+	/// </summary>
+	public static void Response(bool _success, bool _isAuthenticated, AndroidJavaObject _response)
+	{
+		onSuccess = _success;
+		isAuthenticated = _isAuthenticated;
+		response = _response;
+		waitForResponse = false;
+	}
+
+	private static IEnumerator WaitForResponse()
+	{
+		while(waitForResponse)
+		{
+			yield return null;
+		}
+		if(onSuccess)
+		{
+			callback(isAuthenticated, ResponseAdapter.ConvertVas3gService(response));
+		}
+		else
+		{
+			errorCallback(ResponseAdapter.ConvertVas3gService(response));
+		}
+	}
+}

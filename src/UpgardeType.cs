@@ -1,0 +1,4 @@
+/// <summary>
+/// Members keep their case in ToString output, e.g. "topSpeed".
+/// </summary>
+public enum UpgardeType { topSpeed, Acceleration, brake, handling, nitro }

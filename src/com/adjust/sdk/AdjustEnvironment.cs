@@ -1,0 +1,11 @@
+namespace com.adjust.sdk
+{
+    /// <summary>
+    /// Sandbox is 0, so an unset field reads as Sandbox.
+    /// </summary>
+    public enum AdjustEnvironment
+    {
+        Sandbox = 0,
+        Production = 1
+    }
+}

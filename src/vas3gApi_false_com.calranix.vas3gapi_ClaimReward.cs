@@ -1,0 +1,82 @@
+using System.Collections;
+
+using UnityEngine;
+
+using Scripts.Vas3G.Request;
+using Scripts.Vas3G.Entity;
+
+using Scripts.Vas3G.Vas3gApi;
+
+using ClaimRewardRequest = Scripts.Vas3G.Request.ClaimRewardRequest;
+
+/// <summary>
+/// Wraps reward claiming through the shared native ResultCallback interface.
+/// </summary>
+public class ClaimReward
+{
+
+    static bool waitForResponse = true;
+
+    public class JavaCallback : AndroidJavaProxy
+    {
+        public JavaCallback() : base (ApiManager.callbackPackageName + ".ResultCallback") {}
+
+        public void success(AndroidJavaObject response)
+        {
+            ClaimReward.Response(true, response);
+        }
+
+        public void error(AndroidJavaObject response)
+        {
+            ClaimReward.Response(false, response);
+        }
+    }
+
+    static ResultCallback callback;
+    static ResultCallback errorCallback;
+
+    static AndroidJavaObject response;
+    static bool onSuccess;
+
+
+    public void Call(MonoBehaviour context, ResultCallback _callback, ResultCallback _errorCallback)
+    {
+
+        // Reset before the coroutine starts so a stale reply is ignored.
+        waitForResponse = true;
+
+        callback = _callback;
+        errorCallback = _errorCallback;
+
+        context.StartCoroutine(WaitForResponse());
+    }
+
+    private static IEnumerator WaitForResponse()
+    {
+        // Yields once per frame, so the callback always runs on the Unity main thread.
+        while(waitForResponse == true)
+        {
+            yield return null;
+        }
+
+        if(onSuccess == true){
+            callback.Invoke(ResponseAdapter.ConvertResult(response));
+        }else{
+            // Error replies also go through ConvertResult, so the same result type carries the
+            // failure.
+            errorCallback.Invoke(ResponseAdapter.ConvertResult(response));
+        }
+
+    }
+
+    /// <summary>
+    /// The wait flag is cleared last, after the result and response are stored.
+    /// </summary>
+    public static void Response(bool _success, AndroidJavaObject _response)
+    {
+        onSuccess = _success;
+        response = _response;
+        waitForResponse = false;
+    }
+
+}

@@ -1,0 +1,81 @@
+using System.Collections;
+
+using UnityEngine;
+
+using Scripts.Vas3G.Request;
+using Scripts.Vas3G.Entity;
+
+using Scripts.Vas3G.Vas3gApi;
+
+using GetInvitationLinkRequest = Scripts.Vas3G.Request.GetInvitationLinkRequest;
+
+/// <summary>
+/// Invitation link fetch through the shared native ResultCallback interface.
+/// </summary>
+public class GetInvitationLink
+{
+
+    static bool waitForResponse = true;
+
+    public class JavaCallback : AndroidJavaProxy
+    {
+        public JavaCallback() : base (ApiManager.callbackPackageName + ".ResultCallback") {}
+
+        public void success(AndroidJavaObject response)
+        {
+            GetInvitationLink.Response(true, response);
+        }
+
+        public void error(AndroidJavaObject response)
+        {
+            GetInvitationLink.Response(false, response);
+        }
+    }
+
+    static ResultCallback callback;
+    static ResultCallback errorCallback;
+
+    static AndroidJavaObject response;
+    static bool onSuccess;
+
+
+    public void Call(MonoBehaviour context, ResultCallback _callback, ResultCallback _errorCallback)
+    {
+
+        // Reset before the coroutine starts so a stale reply is ignored.
+        waitForResponse = true;
+
+        callback = _callback;
+        errorCallback = _errorCallback;
+
+        context.StartCoroutine(WaitForResponse());
+    }
+
+    private static IEnumerator WaitForResponse()
+    {
+        // Yields once per frame until Response arrives.
+        while(waitForResponse == true)
+        {
+            yield return null;
+        }
+
+        if(onSuccess == true){
+            callback.Invoke(ResponseAdapter.ConvertResult(response));
+        }else{
+            // An error reply is also converted with ConvertResult.
+            errorCallback.Invoke(ResponseAdapter.ConvertResult(response));
+        }
+
+    }
+
+    /// <summary>
+    /// The wait flag is cleared last, after the result and response are stored.
+    /// </summary>
+    public static void Response(bool _success, AndroidJavaObject _response)
+    {
+        onSuccess = _success;
+        response = _response;
+        waitForResponse = false;
+    }
+
+}
