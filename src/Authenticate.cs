@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Scripts.Vas3G.Vas3gApi;
+using static Scripts.Vas3G.Vas3gApi;
 
 public class Authenticate
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using ExtensionMethods;
+using static ExtensionMethods;
 
 public class CareerResultMenu : MonoBehaviour, ILocalizeKeys
 {

@@ -1,5 +1,5 @@
 using Xmpp;
-using Xmpp.MUCMaster;
+using static Xmpp.MUCMaster;
 using Xmpp.Unity;
 
 public partial class ChatMenu

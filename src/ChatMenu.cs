@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Net;
 using UnityEngine;
 using Xmpp;
-using Xmpp.MUCMaster;
+using static Xmpp.MUCMaster;
 using Xmpp.Unity;
 
 public partial class ChatMenu : MonoBehaviour

@@ -180,7 +180,7 @@ public class InGameUIController : MonoBehaviour
             SteerButtonObject.SetActive(true);
             CurrentBrakeObject = RightBrakObject;
         }
-        else if (GameSettings.Instance.data.steeringType == SteeringType.Tilt)
+        else if (GameSettings.Instance.data.steeringType == SteeringType.Acclerometer)
         {
             RightBrakObject.SetActive(false);
             SteerSilderObject.SetActive(false);

@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using System;
 using UnityEngine.Events;
 using System.Collections.Generic;
-public delegate void OnLevelChangingDelegate();
 /// <summary>
 /// Static scene loader. A new load is refused while an async load is running, unless LoadParallel
 /// is set.

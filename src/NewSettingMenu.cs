@@ -276,7 +276,7 @@ public class NewSettingMenu : MenuControlBase
 
         int index = (int)GameSettings.Instance.data.steeringType;
         if (index >= steeringToggle.Values.Length)
-            index = (int)SteeringType.TiltOnPhone;
+            index = (int)SteeringType.Acclerometer;
         steeringToggle.Index = index;
 
         VibratorToggle.Index = (GameSettings.Instance.data.VibrationEnabled ? 0 : 1);
@@ -320,7 +320,7 @@ public class NewSettingMenu : MenuControlBase
             bool changeValue = false;
             if (steeringToggle.Index >= steeringTypeKeys.Count)
             {
-                steeringToggle.Index = (int)SteeringType.TiltOnPhone;
+                steeringToggle.Index = (int)SteeringType.Acclerometer;
                 changeValue = true;
             }
 

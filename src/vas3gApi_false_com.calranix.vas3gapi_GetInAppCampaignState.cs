@@ -6,7 +6,7 @@ using GetInAppCampaignStateRequest = Scripts.Vas3G.Request.GetInAppCampaignState
 using Scripts.Vas3G.Request;
 using Scripts.Vas3G.Entity;
 
-using Scripts.Vas3G.Vas3gApi;
+using static Scripts.Vas3G.Vas3gApi;
 
 
 /// <summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using Scripts.Vas3G.Request;
 using Scripts.Vas3G.Entity;
 
-using Scripts.Vas3G.Vas3gApi;
+using static Scripts.Vas3G.Vas3gApi;
 
 using GetInvitationLinkRequest = Scripts.Vas3G.Request.GetInvitationLinkRequest;
 

@@ -6,7 +6,7 @@ using GetLeaderBoardRequest = Scripts.Vas3G.Request.GetLeaderBoardRequest;
 using Scripts.Vas3G.Request;
 using Scripts.Vas3G.Entity;
 
-using Scripts.Vas3G.Vas3gApi;
+using static Scripts.Vas3G.Vas3gApi;
 
 /// <summary>
 /// Leaderboard fetch through the native LeaderBoardCallback interface; both outcomes go through

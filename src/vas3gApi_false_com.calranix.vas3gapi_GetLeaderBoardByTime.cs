@@ -6,7 +6,7 @@ using GetLeaderBoardByTimeRequest = Scripts.Vas3G.Request.GetLeaderBoardByTimeRe
 using Scripts.Vas3G.Request;
 using Scripts.Vas3G.Entity;
 
-using Scripts.Vas3G.Vas3gApi;
+using static Scripts.Vas3G.Vas3gApi;
 
 /// <summary>
 /// Time-bounded leaderboard; it uses the same native interface and adapter as GetLeaderBoard but

@@ -11,7 +11,6 @@ using Xmpp.States;
 
 namespace Xmpp
 {
-	public delegate void XmppCallBack(ErrorCodes code, object extra);
 
 	public class XRaw : XText
 	{
