@@ -308,7 +308,7 @@ public class Achievements : MonoBehaviourSingleton, IPaymentListener, IEzSaver, 
 
         // Distance tiers count only in Classic Normal mode and need strictly more than 30, 50, 85
         // or 100. The tiers above count in every mode and use >=.
-        if (GameManager.Instance.gameMode == GameMode.Classic && GameManager.Instance.classicGameMode == ClassicGameMode.Normal)
+        if (GameManager.Instance.gameMode == GameMode.Classic && GameManager.Instance.classicGameMode == ClassicGameMode.Endless)
         {
 
             if (data[NotificationType.Gone30Km] == false && Distance > 30)
@@ -485,7 +485,7 @@ public class Achievements : MonoBehaviourSingleton, IPaymentListener, IEzSaver, 
         if (data[NotificationType.WantedPerfect] == true && GameManager.Instance.careerGameMode == CareerGameMode.wanted)
             return;
 
-        if (data[NotificationType.CopPerfect] == true && GameManager.Instance.careerGameMode == CareerGameMode.cop)
+        if (data[NotificationType.CopPerfect] == true && GameManager.Instance.careerGameMode == CareerGameMode.police)
             return;
 
         bool isPerfect = true;
@@ -617,7 +617,7 @@ public class Achievements : MonoBehaviourSingleton, IPaymentListener, IEzSaver, 
     /// </summary>
     public void HandleNetworkMatchResult(GameManager.MatchResult result)
     {
-        if (result.type == GameManager.MatchResultType.Win)
+        if (result.type == GameManager.MatchResultType.Won)
         {
             data.serialWinnings += 1;
             // handle serial winnings

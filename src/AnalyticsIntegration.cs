@@ -185,7 +185,7 @@ public class AnalyticsIntegration : MonoBehaviour
                 break;
             case ModeSession.ClassicGarage:
                 EndSession();
-                if (GameManager.Instance.gameMode == ModeType.ClassicMode)
+                if (GameManager.Instance.gameMode == GameMode.Classic)
                 {
                     currentSession = new ModeSession("Classic");
                 }

@@ -21,7 +21,7 @@ public class AnimationController : MonoBehaviour
             animator.SetBool("IsShooting", false);
             animator.SetBool("IsReloading", false);
         }
-        else if (Refrence.state == ShootingState.Reloading)
+        else if (Refrence.state == ShootingState.Reload)
         {
             animator.SetBool("IsShooting", false);
             animator.SetBool("IsReloading", true);

@@ -22,7 +22,7 @@ public  class BuyNewCarPopup : MenuControlBase, IPaymentListener
 
         // The brand logo is shown only for the US region; every other region clears the texture so
         // no logo from an earlier car is left behind.
-        if (CarsDataCollection.Region == Region.US)
+        if (CarsDataCollection.Region == ZenvoTor.Region.International)
         {
             carLogo.mainTexture = currentCar.CarLogo;
         }

@@ -477,7 +477,7 @@ public class CareerGarageUIManager : MonoBehaviour, IEzSaver, ILocalizeKeys
 	{
 		// Each mode has its own file, and data must be the matching concrete type or the cast
 		// throws.
-		if (GameManager.Instance.careerGameMode == CareerGameMode.cop)
+		if (GameManager.Instance.careerGameMode == CareerGameMode.police)
 		{
 			string fileAddrPhone = "CopCareerData.data";
 			this.WriteToFile((CopItemsData)data, fileAddrPhone);
@@ -494,7 +494,7 @@ public class CareerGarageUIManager : MonoBehaviour, IEzSaver, ILocalizeKeys
 	public static void SaveData(BaseCareerItemsData data, CareerGameMode? gameMode = null)
 	{
 		CareerGameMode careerGameMode = ((!gameMode.HasValue) ? GameManager.Instance.careerGameMode : gameMode.Value);
-		if (careerGameMode == CareerGameMode.cop)
+		if (careerGameMode == CareerGameMode.police)
 		{
 			string fileAddrPhone = "CopCareerData.data";
 			EzSaverExtension.WriteToFile(null, (CopItemsData)data, fileAddrPhone, false);
@@ -539,7 +539,7 @@ public class CareerGarageUIManager : MonoBehaviour, IEzSaver, ILocalizeKeys
 	private void LoadData()
 	{
 		string fileAddrPhone = "WantedCareerData.data";
-		if (GameManager.Instance.careerGameMode == CareerGameMode.cop)
+		if (GameManager.Instance.careerGameMode == CareerGameMode.police)
 		{
 			fileAddrPhone = "CopCareerData.data";
 		}
@@ -557,7 +557,7 @@ public class CareerGarageUIManager : MonoBehaviour, IEzSaver, ILocalizeKeys
 	{
 		CareerGameMode careerGameMode = ((!gameMode.HasValue) ? GameManager.Instance.careerGameMode : gameMode.Value);
 		string fileAddrPhone = "WantedCareerData.data";
-		if (careerGameMode == CareerGameMode.cop)
+		if (careerGameMode == CareerGameMode.police)
 		{
 			fileAddrPhone = "CopCareerData.data";
 		}

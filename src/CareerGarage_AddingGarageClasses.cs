@@ -432,7 +432,7 @@ public class GarageBacButton : MonoBehaviour
     void OnClick()
     {
         ReturnMoenyForCharacters();
-        if (GameManager.Instance.careerGameMode == CareerGameMode.copBusting)
+        if (GameManager.Instance.careerGameMode == CareerGameMode.police)
             LevelChange.LoadLevelAsync("CareerCopLevelSelector");
         else
             LevelChange.LoadLevelAsync("CareerWantedLevelSelector");

@@ -58,7 +58,7 @@ public class CareerResultMenu : MonoBehaviour, ILocalizeKeys
     void Start()
     {
         // A race is lost whenever the completion stat is false.
-        Lost = !CareerModeStats.Instance.GetStat(CareerModeStats.Stat.Completion);
+        Lost = !CareerModeStats.Instance.GetStat(0);
 
         if (Lost)
         {
@@ -98,7 +98,7 @@ public class CareerResultMenu : MonoBehaviour, ILocalizeKeys
         }
         // The reason label is hidden when no reason is given, or when none of the ReasonTexts
         // entries maps it.
-        if (CareerModeStats.Instance.Reason == CareerModeStats.LoseReason.none)
+        if (CareerModeStats.Instance.Reason == CareerModeStats.LoseReason.None)
         {
             ReasonForLostLabel.enabled = false;
         }
@@ -130,7 +130,7 @@ public class CareerResultMenu : MonoBehaviour, ILocalizeKeys
         // instead of good time. Stars are filled in earned order, not by stat.
         for (int i = 0; i < 3; i++)
         {
-            if (CareerModeStats.Instance.GetStat((CareerModeStats.Stat)i))
+            if (CareerModeStats.Instance.GetStat(i))
             {
                 switch (i)
                 {

@@ -131,7 +131,7 @@ public partial class ChatMenu : MonoBehaviour
 
 	private void GetUsers()
 	{
-		HttpWebRequestSender.Instance.SendPostRequest("Userclans/getUserclans", "clanId=" + UserManager.Instance.userProfile.clanId, OnPlayersResponse, justOne: true, trustedParty: false, 7000);
+		HttpWebRequestSender.Instance.SendPostRequest("Userclans/getUserclans", "clanId=" + UserManager.Instance.userProfile.clanId, OnPlayersResponse, silent: true, shallEncrypt: false, 7000);
 	}
 
 	private void OnPlayersResponse(HttpPostResponseData data)
@@ -199,7 +199,7 @@ public partial class ChatMenu : MonoBehaviour
 
 	private void OnConnectResult(ErrorCodes code, object extra)
 	{
-		if (code == ErrorCodes.NoError)
+		if (code == ErrorCodes.OK)
 		{
 			Debug.unityLogger.Log("XMPP", "Connected");
 			// The prefix marks the region: i for international and n for all others. It is used
@@ -211,12 +211,12 @@ public partial class ChatMenu : MonoBehaviour
 			}
 			client.Login(prefix + UserManager.Instance.userProfile.UserID, UserManager.Instance.userProfile.clanPassword, delegate (ErrorCodes loginCode, object loginExtra)
 			{
-				if (loginCode == ErrorCodes.NoError)
+				if (loginCode == ErrorCodes.OK)
 				{
 					Debug.unityLogger.Log("Login success");
 					client.Bind(delegate (ErrorCodes bindcode, object bindextra)
 					{
-						if (bindcode == ErrorCodes.NoError)
+						if (bindcode == ErrorCodes.OK)
 						{
 							Debug.unityLogger.Log("Bind success");
 							// The nickname in the room is the bare UserID. OnGotMessage and
@@ -303,7 +303,7 @@ public partial class ChatMenu : MonoBehaviour
 
 	private void OnUserLeft(ErrorCodes code, object leavingInfo)
 	{
-		if (code == ErrorCodes.NoError)
+		if (code == ErrorCodes.OK)
 		{
 			LeavingInfo leavingInfo2 = leavingInfo as LeavingInfo;
 			if (leavingInfo2 != null && leavingInfo2.nick == UserManager.Instance.userProfile.UserID.ToString() && leavingInfo2.type == LeavingInfo.Type.Kicked)
@@ -320,7 +320,7 @@ public partial class ChatMenu : MonoBehaviour
 
 	private void OnUserJoined(ErrorCodes code, object joinInfo)
 	{
-		if (code == ErrorCodes.NoError)
+		if (code == ErrorCodes.OK)
 		{
 			UsersJoined++;
 		}

@@ -139,7 +139,7 @@ public class ChooseLoginMethod : MonoBehaviour
                 var Message = EzMessageBox.Show(Localization.Get("FORCE_UPDATE_DESC"), Localization.Get("NEWVERSION"), EzMessageBox.ButtonsModes.OkOnly, string.Empty, null, null, "");
                 Message.OnResult = (buttn) =>
                 {
-                    if (buttn == EzMessageBox.buttons.Ok)
+                    if (buttn == EzMessageBox.buttons.okButton)
                     {
                         Application.OpenURL(applicationForceUpdate.Url);
                         // Opens the update link and then quits, so the player cannot go on with

@@ -11,7 +11,7 @@ public class ClassicGarageMenu : MenuControlBase, IEzSaver
     int TempCarPartIndex = -1;
 
     public ClassicGameModeMenu GameModeMenu;
-    public MenuControlBase CarUpgradePanel;
+    public ClassicCarUpgradePanel CarUpgradePanel;
     public CarLockMenu CarLockUIs;
     public BuyCarPartsPopup BuyCarPartsPanel;
     public BuyNewCarPopup BuyNewCarPopup;
@@ -773,7 +773,7 @@ public class ClassicGarageMenu : MenuControlBase, IEzSaver
                     
                     TournamentRacePanel.Show(false);
                 }
-                else if (GameManager.Instance.realTimeMode == RealTimeMode.Speed)
+                else if (GameManager.Instance.realTimeMode == RealTimeMode.Arena)
                 {
                     LoadDragLevel();
                 }
@@ -869,7 +869,7 @@ public class ClassicGarageMenu : MenuControlBase, IEzSaver
             case GameMode.RealtimeNetwork:
                 switch (GameManager.Instance.realTimeMode)
                 {
-                    case RealTimeMode.Speed:
+                    case RealTimeMode.Arena:
                         break;
                     case RealTimeMode.Tournament:
                         break;

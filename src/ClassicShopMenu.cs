@@ -134,7 +134,7 @@ public class ClassicShopMenu: MonoBehaviour , IPaymentListener {
         Destroy(gameObject);
         // Closing during a classic race resumes play: if lives are left, the save-me screen opens
         // only when the car has crashed; with none left the game ends.
-        if (LevelChange.loadedLevelName == "TestLevel"&&GameManager.Instance.gameMode == GameManager.Mode.classicMode) {
+        if (LevelChange.loadedLevelName == "TestLevel"&&GameManager.Instance.gameMode == GameMode.Classic) {
             if (ClassicItemManager.Instance.Items.ExtraLifes > 0) {
                 CarMove MyCar=FindObjectOfType<CarMove>();
                 if(MyCar&&MyCar.Crashed)

@@ -184,7 +184,7 @@ public class ClockController : MonoBehaviour
 
     void BasedOnModeAndSetting()
     {
-        if (GameManager.Instance.gameMode == GameMode.FreePlay)
+        if (GameManager.Instance.gameMode == GameMode.Classic)
         {
             switch (GameSettings.Instance.data.dayType)
             {

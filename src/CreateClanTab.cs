@@ -77,14 +77,14 @@ public class CreateClanTab : MonoBehaviour
             HttpWebRequestSender.Instance.SendPostRequest("Clans/createClan",
                    "name=" + EditName.value.Trim() + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
                    OnCreateResp,
-                   false, true, WebRequestTimeOut: 7000);
+                   false, true, timeOut: 7000);
         }
         else
         {
             HttpWebRequestSender.Instance.SendPostRequest("Clans/createClan",
                     "name=" + EditName.value.Trim() + "&description=" + EditDesc.value.Trim() + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
                     OnCreateResp,
-                    false, true, WebRequestTimeOut: 7000);
+                    false, true, timeOut: 7000);
         }
     }
 

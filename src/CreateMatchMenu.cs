@@ -81,7 +81,7 @@ public class CreateMatchMenu : MenuControlBase, ILocalizeKeys
 
                 if (AnalyticsIntegration.Instance != null)
                 {
-                    AnalyticsIntegration.Instance.LogCustomEvent("CreatedFriendlyMatch");
+                    AnalyticsIntegration.Instance.LogCustomEvent("CreatedFriendlyMatch", null);
                 }
             }
             else

@@ -51,7 +51,7 @@ public class DownloaderService : MonoBehaviour
         try
         {
             FailedData received = JsonConvert.DeserializeObject<FailedData>(json);
-            listeners[received.id].Failed(received.reason);
+            listeners[received.id].Failed((FailReason)received.reason);
             listeners.Remove(received.id);
         }
         catch (JsonReaderException)

@@ -7,6 +7,7 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 public enum FetchFrom { RAM, HardDisk, RAMThenHardDisk };
 #region Words
 
@@ -96,7 +97,7 @@ public class FileHelper
             string result64 = System.Convert.ToBase64String(plainTextBytes);
             // The payload is JSON, UTF-8 encoded, then Base64. The reply comes back in afterSync,
             // which clears isSynking.
-            HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/updateDataBase64", "file=" + result64, afterSync, retryAtError : true, eventualyResolve : true, timeOut : 7000);
+            HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/updateDataBase64", "file=" + result64, afterSync, silent : true, shallEncrypt : true, timeOut : 7000);
             dataToServer = String.Empty;
         }
     }

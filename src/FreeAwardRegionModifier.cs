@@ -15,7 +15,7 @@ public class FreeAwardRegionModifier : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        if (CarsDataCollection.Region == CarsDataCollection.RegionType.Iran)
+        if (CarsDataCollection.Region == ZenvoTor.Region.Iran)
         {
             GetComponent<UITexture>().mainTexture = IranTexture;
             GetComponent<FreeCoinItemUnitScr>().type = IranType;

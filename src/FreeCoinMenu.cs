@@ -82,7 +82,7 @@ public class FreeCoinMenu : MonoBehaviour, IEzSaver
     {
         // Telegram opens in the Iran region and Twitter elsewhere, but both share the Telegram
         // reward flag.
-        if(CarsDataCollection.Region == CarsDataCollection.RegionType.Iran)
+        if(CarsDataCollection.Region == ZenvoTor.Region.Iran)
             proftisAgent.FollowTelegram();
         else
             proftisAgent.FollowTwitter();

@@ -93,7 +93,7 @@ public class FriendMenu : MonoBehaviour
     {
         var StringFormat = UserIdInput.value.ToString();
         HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/searchUsers", "searchData=" + StringFormat,
-            OnSearchFriendResponse, useThreading: false,timeout: 7000);
+            OnSearchFriendResponse, silent: false,timeOut: 7000);
         // The normal view stays hidden until the search reply opens the search view or the back
         // button restores it.
         NormalStateRoot.SetActive(false);
@@ -101,7 +101,7 @@ public class FriendMenu : MonoBehaviour
     public void SearchFriendsInitially(long userID)
     {
         HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/searchUsers", "searchData=" + userID,
-            OnSearchFriendResponse, useThreading: false, timeout: 7000);
+            OnSearchFriendResponse, silent: false, timeOut: 7000);
         NormalStateRoot.SetActive(false);
     }
 

@@ -357,7 +357,7 @@ public class GameManager
 
         public bool usingAI = false;
     }
-    public enum MatchResultType { Won,Draw, Lost }
+    public enum MatchResultType { Won,Draw, Lost, NoResult }
     public struct CareerState
     {
         public int TrafficDensity;

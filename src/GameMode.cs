@@ -3,5 +3,5 @@
 /// </summary>
 public enum GameMode
 {
-    Classic, Career, KnockOut, FriendPlay, RealtimeNetwork
+    Classic, Career, KnockOut, FriendPlay, RealtimeNetwork, MiniGame
 }

@@ -9,7 +9,7 @@ public class GarageButton :MonoBehaviour
     {
         RestartButton.SetObjectsActivation(true);
 
-        if (GameManager.Instance.careerGameMode == CareerGameMode.cop)
+        if (GameManager.Instance.careerGameMode == CareerGameMode.police)
         {
             LevelChange.LoadLevelAsync("CareerGarage", true, false);
         }else

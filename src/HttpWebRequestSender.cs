@@ -28,7 +28,7 @@ public class HttpWebRequestSender : MonoBehaviour
         }
     }
 
-    private string BaseUrl = "http://www.studio.example/shadowracer/";
+    private string BaseUrl = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://www.studio.example/shadowracer/";
 
   
     public static bool IsInternetAvailable = true;
@@ -99,10 +99,10 @@ public class HttpWebRequestSender : MonoBehaviour
                 while (UserRegister.IsGettingKey)
                     yield return null;
                 data.EncryptedData = EncryptPostData(data.PostData);
-                w = new WWW(data.URL, data.EncryptedData, new Dictionary<string, string>() { { "GAMEVERSION", (CarsDataCollection.Region == _region.HAMROHSHADOWRACING ? "shadow" : "shadow-international") } });
+                w = new WWW(data.URL, data.EncryptedData, new Dictionary<string, string>() { { "GAMEVERSION", (CarsDataCollection.Region == ZenvoTor.Region.Iran ? "shadow" : "shadow-international") } });
             }
             else
-                w = new WWW(data.URL, data.PostData, new Dictionary<string, string>() { { "GAMEVERSION", (CarsDataCollection.Region == _region.HAMROHSHADOWRACING ? "shadow" : "shadow-international") } });
+                w = new WWW(data.URL, data.PostData, new Dictionary<string, string>() { { "GAMEVERSION", (CarsDataCollection.Region == ZenvoTor.Region.Iran ? "shadow" : "shadow-international") } });
 
             StartTime = Time.unscaledTime;
             while (true)
@@ -314,7 +314,7 @@ public class HttpPostRequestData
 
 public class HttpPostResponseData
 {
-    public HttpStatusCode StatusCode;
+    public ResponseStatusCode StatusCode;
     public string Response;
     public OnHttpWebRequestComplete OnComplete;
     public HttpPostResponseData(HttpStatusCode statusCode, string response, OnHttpWebRequestComplete OnCompleteMethod, bool encrypted = false)

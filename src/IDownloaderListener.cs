@@ -4,8 +4,8 @@ public interface IDownloaderListener
 {
     void Done();
     /// <summary>
-    /// The reason is a plain int; this interface gives no fixed meanings.
+    /// The reason is the download service's error code (see FailReason).
     /// </summary>
-    void Failed(int reason);
+    void Failed(FailReason reason);
     void Progress(float value);
 }

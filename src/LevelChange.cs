@@ -9,6 +9,8 @@ using System.Collections.Generic;
 /// is set.
 /// </summary>
 public class LevelChange{
+    public static class LevelNames { public const string ClassicGarage = "ClassicGarage"; }
+    public static class NetworkedLevelName { public const string NetworkResult = "NetworkResult", TestLevel = "TestLevel"; }
 
 	/// <summary>
 	/// Data for the next scene. Every load clears it, and only the bag overload of LoadLevelAsync
@@ -73,12 +75,12 @@ public class LevelChange{
 	}
 	
 	private static AsyncOperation loadingOperation = null;
-	public static AsyncOperation LoadLevelAsync(string levelName, bool showLoadingWindow = false, bool LoadParallel = false)
+	public static AsyncOperation LoadLevelAsync(string levelName, bool showLoadingScreen = false, bool LoadParallel = false, bool updateProgress = false)
 	{
 		if (!LoadParallel && isLoadingLevel)
 			return null;
 		Bag = null;
-		if (showLoadingWindow)
+		if (showLoadingScreen)
 			ShowLoadingWindow();
 		
 		loadingLevelName = levelName;

@@ -15,7 +15,7 @@ public static class MathHelper
 		return new Color ((float)tempR / 255, (float)tempG / 255, (float)tempB / 255);
 	}
 
-	public static int ColorToInt(Color color)
+	public static int ColorToInt(this Color color)
 	{
 		int r = Mathf.RoundToInt (color.r * 255.0f); //Round before cast are require, otherwise some color can be lost if associate value was  0.99999 
 		int g = Mathf.RoundToInt(color.g * 255.0f);

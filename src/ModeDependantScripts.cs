@@ -45,7 +45,7 @@ public abstract class ModeDependantBase : MonoBehaviour
     void OnEnable()
     {
         // Any mode other than cop takes the wanted branch.
-        if (GameManager.Instance.careerGameMode == CareerGameMode.cop)
+        if (GameManager.Instance.careerGameMode == CareerGameMode.police)
         {
             InCopMode();
         }

@@ -86,7 +86,7 @@ public class NetworkLostTips : MonoBehaviour, IEzSaver
         {
             switch (x)
             {
-                case EzMessageBox.buttons.OK:
+                case EzMessageBox.buttons.okButton:
                     // OK opens the garage on the items tab; Cancel does nothing.
                     string sceneName = "ClassicGarage";
                     Dictionary<string, object> sceneData = new Dictionary<string, object>();

@@ -47,7 +47,7 @@ public class NetworkingIpManager : MonoBehaviour
                 // Asian or Iranian clients keep their stored server if it is still in the iran
                 // list; otherwise they take the first entry. An empty iran list throws, and that
                 // is caught below.
-                if (CarsDataCollection.Region == ServerLocation.Asia || MyIP.IsFromIran)
+                if (CarsDataCollection.Region == ZenvoTor.Region.Iran || MyIP.IsFromIran)
                 {
                     var stored = GetStoredIP();
                     if (Array.IndexOf(ServerList.iran, stored.IPAddress) > -1)

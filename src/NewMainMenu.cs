@@ -196,9 +196,7 @@ public class NewMainMenu : MenuControlBase
                 // below uses that shifted clock.
                 DateTime serverTime = responce.time + ( new TimeSpan(3, 30, 0));
 
-                if(CarsDataCollection.Region == Region.RussianUnknown|| CarsDataCollection.Region == Region.RussianRareCarTapsell
-                 ||CarsDataCollection.Region == Region.RussianUnknownPrivate|| CarsDataCollection.Region == Region.RussianMootabeCafeBazaar
-                 || CarsDataCollection.Region == Region.RussianGooglePlay|| CarsDataCollection.Region == Region.RussianRareCarBazaar)
+                if(CarsDataCollection.Region == Region.Iran)
                 {
                     // Day gap to the coming Friday, 1 to 7 days. Adding 7 before the modulo keeps
                     // the result non-negative; a gap of 0 becomes 7, so on a Friday the reminder
@@ -224,7 +222,7 @@ public class NewMainMenu : MenuControlBase
                     SetNotification(Localization.Get("SPECIAL_TOURNAMENTS"), Localization.Get("WEEKEND_TOURNAMENT_NOTIFICATION"), "WEEKEND_TOURNAMENT_NOTIFICATION" + DayOfWeek.Friday, NotifNextFridayID, (long)((nextFriday - serverTime).TotalMilliseconds));
                     SetNotification(Localization.Get("SPECIAL_TOURNAMENTS"), Localization.Get("WEEKEND_TOURNAMENT_NOTIFICATION"), "WEEKEND_TOURNAMENT_NOTIFICATION" + DayOfWeek.Saturday, NotifNextSaturdayID, (long)((nextSaturday - serverTime).TotalMilliseconds));
 
-                    if (TournamentLogic.rewardTournamentData != null && TournamentLogic.rewardTournamentData.aciveState != OnOffState.Off && serverTime.Hour <18)
+                    if (TournamentLogic.rewardTournamentData != null && TournamentLogic.rewardTournamentData.aciveState != RewardTournamentData.State.disable && serverTime.Hour <18)
                     {
                         // This value is computed only when the real-reward tournament is not Off
                         // and it is before 18:00; nothing in this block reads it.

@@ -288,7 +288,7 @@ public class NewSettingMenu : MenuControlBase
         {
             if (soundSources[i])
             {
-                if (soundSources[i].type == AudioVolumeControllerBase.Type.Sound)
+                if (soundSources[i].type == AudioSourceType.Sound)
                     soundSources[i].SetVolume(GameSettings.Instance.data.SoundLevel);
                 else
                     soundSources[i].SetVolume(GameSettings.Instance.data.MusicLevel);

@@ -5,7 +5,7 @@ public class NextRound : MonoBehaviour {
 		// Re-enables the player and tagged objects that RestartButton hid before this scene is
 		// left.
 		RestartButton.SetObjectsActivation(true);
-		if(GameManager.Instance.careerGameMode ==CareerGameMode.Cop){
+		if(GameManager.Instance.careerGameMode ==CareerGameMode.police){
 			// Wave index is zero-based, so the selector gets the following wave.
 			LevelChange.LoadLevelAsync("CareerCopLevelSelector",new System.Collections.Generic.Dictionary<string, object>(){{"loadingWave",GameManager.Instance.CareerModeWaveIndex+1}},true,true);
 		}

@@ -22,7 +22,7 @@ public class ObjectHiderInState : MonoBehaviour
 
     void OnStateChange(ShootingState state)
     {
-        if(state == ShootingState.Shooting || state == ShootingState.Reloading)
+        if(state == ShootingState.Shooting || state == ShootingState.Reload)
         {
             for(int i = 0; i < ObjectsToHideInShotAndReload.Length; i++)
             {

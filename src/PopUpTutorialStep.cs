@@ -28,7 +28,7 @@ public class PopUpTutorialStep : TutorialStep
 			messaegbox.BackgroundSprite.alpha=0.8f;
 			// Only Ok completes the step; the assignment replaces earlier handlers.
 			messaegbox.OnResult=x=>{
-				if(x==EzMessageBox.buttons.Ok)
+				if(x==EzMessageBox.buttons.okButton)
 					result=true;
 			};
         }

@@ -152,7 +152,7 @@ public class PromotionPack : MonoBehaviour, IEzSaver
         {
             // Only this region shows the struck-through real price and the discount from the price
             // data; every other region hides the real price and always shows 81%.
-            if ((int)CarsDataCollection.Region == (int)GameRegion.Inner_ReleaseGreenPay)
+            if (CarsDataCollection.Region == ZenvoTor.Region.Iran)
             {
                 RealPriceLabel.text = promotionPackPrice.Price;
                 RealPriceLabel.gameObject.SetActive(true);

@@ -21,7 +21,7 @@ public class QualitySuggest : MonoBehaviour {
         get
         {
             Data data = LoadData();
-            return GameSettings.Instance.data.qulityType != GameSettings.QualityType.Low && data.remainingSuggestCount > 0;
+            return GameSettings.Instance.data.qulityType != QualityType.Good && data.remainingSuggestCount > 0;
         }
     }
 

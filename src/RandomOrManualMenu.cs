@@ -153,7 +153,7 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
 
                         string sqlString = null;
                         if (GameManager.Instance.realTimeMode == RealTimeMode.Tournament &&
-                            (GameManager.Instance.tournamentMode == TournamentMode.Reward || GameManager.Instance.tournamentMode == TournamentMode.RewardTournament))
+                            GameManager.Instance.tournamentMode == TournamentMode.RewardTournament)
                         {
                             sqlString = string.Format("C2=\"{0}\" AND C3=\"{1}\" AND C5=\"{2}\"", RealTimeNetworkManager.Version, GameManager.Instance.UserFullCarName, GameManager.Instance.tournamentMode.ToString());
                         }
@@ -163,7 +163,7 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
                             // is the version and {0} is the car class.
                             sqlString = string.Format("C2=\"{1}\" AND C0={0} AND C5=\"global\"", carClass, RealTimeNetworkManager.Version);
                         }
-                        else if (GameManager.Instance.realTimeMode == RealTimeMode.Normal)
+                        else if (GameManager.Instance.realTimeMode == RealTimeMode.Arena)
                         {
                             if (carClass >= minCarClass)
                             {
@@ -295,7 +295,7 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
         // Hidden by default. It is shown only when the client region or IP qualifies and more than
         // one server is listed for that region.
         this.ChangeServerButton.SetActive(false);
-        if (CarsDataCollection.Region == CarsDataCollection.ClientRegion.Default || MyIP.IsFromIran)
+        if (CarsDataCollection.Region == ZenvoTor.Region.Iran || MyIP.IsFromIran)
         {
             if (NetworkingIpManager.ServerList != null && NetworkingIpManager.ServerList.iran.Length > 1)
             {
@@ -343,7 +343,7 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
                 break;
         }
 
-        DayStateLabel.text = arenaRow.day == ArenaDB.DayType.Day ? Localization.Get("DAY") : Localization.Get("DAY_NIGHT");
+        DayStateLabel.text = arenaRow.day == ArenaDB.DayState.Day ? Localization.Get("DAY") : Localization.Get("DAY_NIGHT");
         XpLabel.text = arenaRow.WinnerXp.ToString();
         CoinLabel.text = arenaRow.WinnerCoin.ToString();
         trophyLabel.text = arenaRow.WinnerTrophy.ToString();

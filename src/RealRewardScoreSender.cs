@@ -32,7 +32,7 @@ public class RealRewardScoreSender : MonoBehaviour, IEzSaver
 	/// Appends one record, marks its history index as pending, gives the score locally, then saves.
 	/// Any other type still gets the counter id below.
 	/// </summary>
-	public static void AddRecord(ReawardTournamentHistory.itemType type, ReawardTournamentHistory.TournamentDetail tournamentDetail, ReawardTournamentHistory.DiamondDetail diamond, ReawardTournamentHistory.AdDetail ad)
+	public static void AddRecord(ReawardTournamentHistory.itemType type, ReawardTournamentHistory.TournamentDetail tournamentDetail, ReawardTournamentHistory.DiamondDetail diamond = null, ReawardTournamentHistory.AdDetail ad = null)
 	{
 		ReawardTournamentHistory reawardTournamentHistory = EzSaverExtension.ReadFromFile<ReawardTournamentHistory>(null, "ReawardTournamentHistory");
 		if (type == ReawardTournamentHistory.itemType.tournament)

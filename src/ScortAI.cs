@@ -240,7 +240,7 @@ public class ScortAI : DozdMoveMentAI
                 weights[i] += 1 / delta;
                 MinDistLines[i] = delta;
 
-                if (Target != null && type == Type.Attack && hit.collider.transform == Target)
+                if (Target != null && type == Type.Car && hit.collider.transform == Target)
                 {
                     // In Attack mode, a lane whose first hit is the target within 25 units ahead
                     // is marked clear and scored so that it is preferred.
@@ -250,7 +250,7 @@ public class ScortAI : DozdMoveMentAI
                         MinDistLines[i] = Mathf.Infinity;
                     }
                 }
-                if (ProtectedCar != null && type == Type.Attack && hit.collider.transform == ProtectedCar)
+                if (ProtectedCar != null && type == Type.Car && hit.collider.transform == ProtectedCar)
                 {
                     if (ProtectedCar.position.z - transform.position.z < 25f)
                     {

@@ -485,7 +485,7 @@ public class ShadowRacerMatchMaker
     {
         int carIndex = 0;
 
-        if (GameManager.Instance.realTimeMode == RealTimeMode.Tournament && GameManager.Instance.tournamentMode == TournamentMode.Classic)
+        if (GameManager.Instance.realTimeMode == RealTimeMode.Tournament && GameManager.Instance.tournamentMode == TournamentMode.Special)
         {
             // Matches the tournament name against brand and model joined with no space; stays at
             // index 0 if nothing matches.
@@ -513,7 +513,7 @@ public class ShadowRacerMatchMaker
             // First throws if no car has that brand and model name joined by a space.
             carIndex = CarsDataCollection.Instance.CarsData.IndexOf(CarsDataCollection.Instance.CarsData.First(q => q.CarBrandName + " " + q.CarModelName == GameManager.Instance.UserFullCarName));
         }
-        else if (GameManager.Instance.realTimeMode == RealTimeMode.Classic)
+        else if (GameManager.Instance.realTimeMode == RealTimeMode.Arena)
         {
             int firstIndex = CarsDataCollection.Instance.CarsData.FindIndex(p => p.carClass == GameManager.Instance.RealtimeNetworkState.lastUsedData.carClass);
             int lastIndex = CarsDataCollection.Instance.CarsData.FindLastIndex(p => p.carClass == GameManager.Instance.RealtimeNetworkState.lastUsedData.carClass);
@@ -549,7 +549,7 @@ public class ShadowRacerMatchMaker
         }
 		// Upgrades are randomised from level 3 up to each max inclusive, so a max below 3 makes
 		// Random.Range return 3 anyway.
-		if (GameManager.Instance.realTimeMode == RealTimeMode.Classic || GameManager.Instance.tournamentMode == TournamentMode.Free)
+		if (GameManager.Instance.realTimeMode == RealTimeMode.Arena || GameManager.Instance.tournamentMode == TournamentMode.Free)
         {
             aiCarData.userCarData.CurrentAccelerationLevel = UnityEngine.Random.Range(3, aiCarData.MaxAccelerationLevel + 1);
             aiCarData.userCarData.CurrentTopSpeedLevel =  UnityEngine.Random.Range(3, aiCarData.MaxTopSpeedLevel + 1);

@@ -57,7 +57,7 @@ public class ShopMenuManager : MonoBehaviour, IEzSaver
     /// </summary>
     void SaveData()
     {
-        if (GameManager.Instance.careerGameMode == CareerGameMode.cop)
+        if (GameManager.Instance.careerGameMode == CareerGameMode.police)
         {
             string path = "CopCareerData.data";
             this.WriteToFile((CopItemsData)data, path);

@@ -58,7 +58,7 @@ public class StartingScene : MonoBehaviour, IDownloaderListener
 			return false;
 		}
 
-		if(CarsDataCollection.Region == RegionType.INTERNATIONAL && !helper.HaveReadPhonePermission()) {
+		if(CarsDataCollection.Region == ZenvoTor.Region.International && !helper.HaveReadPhonePermission()) {
 			helper.RequestReadPhonePermission(Localization.Get("PHONE_PERMISSION"), Localization.Get("OK"), Localization.Get("CANCEL"));
 			return false;
 		}

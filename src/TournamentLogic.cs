@@ -402,7 +402,7 @@ public class TournamentLogic : MonoBehaviour, IEzSaver
     public void LoadMainMenu()
     {
         var param = new Dictionary<string, object>();
-        if(GameManager.Instance.gameMode == GameMode.Single)
+        if(GameManager.Instance.gameMode == GameMode.Classic)
             param.Add("MenuToOpen", "Single");
         else
             param.Add("MenuToOpen", "Tournament");

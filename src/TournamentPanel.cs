@@ -95,7 +95,7 @@ public class TournamentPanel : MenuControlBase, IEzSaver
         freeGridList.Clear();
 
         //if we are in Iran region add reward tournament card
-        if (CarsDataCollection.Region == CarRegionType.Iran)
+        if (CarsDataCollection.Region == ZenvoTor.Region.Iran)
         {
             SetUpRewardTournamentCard();
         }
@@ -212,7 +212,7 @@ public class TournamentPanel : MenuControlBase, IEzSaver
         }
 
         //if we are in Iran region add reward tournament header
-        if (CarsDataCollection.Region == CarRegionType.Iran)
+        if (CarsDataCollection.Region == ZenvoTor.Region.Iran)
         {
             // The reward card is always built in this region. Its header only shows while the
             // reward tournament is in the started state.

@@ -115,7 +115,7 @@ public class TrafficManager : MonoBehaviour {
             }
 			// Spawned far off and spread apart, -(300+i*20) on every axis, so idle pool cars don't
 			// touch.
-			trafficList[i-intOffset]=Instantiate(trafficObjects[i%trafficObjects.Length], Vector3.one*-(300+(i*20)),Quaternion.Euler(0,30,0));
+			trafficList[i-intOffset]=(GameObject)Instantiate(trafficObjects[i%trafficObjects.Length], Vector3.one*-(300+(i*20)),Quaternion.Euler(0,30,0));
 			trafficList[i-intOffset].GetComponent<TrafficAI>().IndexInManager=i-intOffset;
 			if(OnlineGaming){
 				trafficList[i-intOffset].GetComponent<TrafficAI>().MakeInresponsive();

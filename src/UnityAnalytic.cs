@@ -17,7 +17,7 @@ public class UnityAnalytic : IAnalytic
     public void LogPurchase(string itemId, decimal price, string currency, string username, string recieptData, string signature)
     {
         // The Google region always takes the receipt-less transaction path.
-        if (CarsDataCollection.Region == CarsDataCollection.RegionType.Google)
+        if (CarsDataCollection.Region == ZenvoTor.Region.International)
         {
             LogPurchase(itemId, price, currency, username);
             return;

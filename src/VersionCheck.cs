@@ -131,7 +131,7 @@ public class VersionCheck : MonoBehaviour, IEzSaver
             {
                 switch (button)
                 {
-                    case EzMessageBox.buttons.Ok:
+                    case EzMessageBox.buttons.okButton:
                         {
                             GoForUpdate();
                             break;

@@ -17,14 +17,14 @@ public class XmppTest : MonoBehaviour
             // Login runs whatever code Connect returned, since that code is only logged.
             client.Login("a", "a", (code1, extra1) =>
             {
-                if (code1 == ErrorCodes.Ok)
+                if (code1 == ErrorCodes.OK)
                 {
                     Debug.Log("Logged In");
                     // Binding is attempted only after a successful login, and the join only after
                     // a successful bind.
                     client.Bind((code2, extra2) =>
                     {
-                        if (code2 == ErrorCodes.Ok)
+                        if (code2 == ErrorCodes.OK)
                         {
                             Debug.Log("Bind successfull " + client.fullJid);
                             MUCMaster mc = client.Muc;

@@ -12,8 +12,13 @@ using CheckInviteRequest = Scripts.Vas3G.Request.CheckInviteRequest;
 /// <summary>
 /// Wraps the invite check; both the success and error replies go through ConvertCheckInvite.
 /// </summary>
-public class CheckInvite
+public class CheckInvite : Result
 {
+    // The reply's members ResponseAdapter fills (it builds a CheckInvite as the reply).
+    public int InviteCount { get; set; }
+    public int RemainedPoint { get; set; }
+    public int Score { get; set; }
+    public string Rank { get; set; }
 
     static bool waitForResponse = true;
 

@@ -380,7 +380,7 @@ namespace Xmpp
 
 
 		static readonly string[] closingTagWhiteList = new string[] {
-			"message", "presence", "iq", "stream", "enable", "enabled", "failed", "auth", "success"};
+			"message", "presence", "iq", "stream", "enable", "enabled", "failed", "failure", "auth", "success"};
 
 		private bool IsEndOfStream(string xmlText)
 		{
@@ -530,7 +530,7 @@ namespace Xmpp
 				tcpClient.Close ();
 			}
 			if (ReadeingThread != null && ReadeingThread.IsAlive) {
-				ReadeingThread.Abort ();
+				tcpClient.Close (); // Thread.Abort is not supported on .NET: a closed socket ends the reading loop
 			}
 		}
 	}

@@ -43,6 +43,7 @@ namespace UnityEngine
         public bool layerCullSpherical { get; set; }
         public DepthTextureMode depthTextureMode { get; set; }
         public void Render() { }
+        public bool RenderToCubemap(RenderTexture cubemap, int faceMask) { return true; }
         public void ResetAspect() { }
 
         Matrix4x4 Projection { get { return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); } }
@@ -115,6 +116,7 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
+        public Vector4[] tangents { get; set; } = new Vector4[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public int[] triangles { get; set; } = new int[0];
@@ -126,6 +128,7 @@ namespace UnityEngine
         public void RecalculateBounds() { }
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = indices; }
         public void SetTriangles(int[] t, int submesh) { triangles = t; }
+        public int[] GetIndices(int submesh) { return triangles; }
         public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
@@ -138,6 +141,12 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
+        public static int globalMaximumLOD { get; set; } = int.MaxValue;
+        static readonly Dictionary<string, float> globals = new Dictionary<string, float>();
+        public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
+        public static float GetGlobalFloat(string name) { return globals.TryGetValue(name, out var v) ? v : 0f; }
+        public static void SetGlobalVector(string name, Vector4 value) { }
+        public static void SetGlobalTexture(string name, Texture value) { }
         public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
     public class Material : Object
@@ -199,6 +208,7 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply() { }
+        public void Compress(bool highQuality) { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public bool LoadImage(byte[] data) { Png.Read(data, this); return true; }
@@ -276,6 +286,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public int depth { get; set; }
+        public bool isCubemap { get; set; }
         public static RenderTexture active { get; set; }
         public bool Create() { return true; }
         public void Release() { }
@@ -321,6 +332,7 @@ namespace UnityEngine
     }
     public class GUIText : Behaviour
     {
+        public Material material { get; set; } = new Material((Shader)null);
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public int fontSize { get; set; }
@@ -398,6 +410,7 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool ignoreListenerPause { get; set; }
+        public bool bypassReverbZones { get; set; }
         public bool ignoreListenerVolume { get; set; }
         public float time { get; set; }
         public float spatialBlend { get; set; }
@@ -486,6 +499,12 @@ namespace UnityEngine
         public WrapMode preWrapMode { get; set; }
         public WrapMode postWrapMode { get; set; }
         public int AddKey(float time, float value) { keys = keys.Append(new Keyframe(time, value)).OrderBy(k => k.time).ToArray(); return Array.FindIndex(keys, k => k.time == time); }
+        public int MoveKey(int index, Keyframe key)
+        {
+            var rest = keys.Where((k, i) => i != index).ToList();
+            keys = rest.Append(key).OrderBy(k => k.time).ToArray();
+            return Array.IndexOf(keys, key);
+        }
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
         {
             float s = (v1 - v0) / (t1 - t0);

@@ -518,27 +518,47 @@ namespace UnityEngine
             return null;
         }
 
-        // Points the clone's references to objects of the copied hierarchy at their copies.
-        internal static void Remap(object target, Dictionary<Object, Object> map)
+        // Points the clone's references to objects of the copied hierarchy at their copies; arrays, lists and
+        // [Serializable] class values are copied, as the engine's serializer does.
+        internal static void Remap(object target, Dictionary<Object, Object> map) { Remap(target, map, 0); }
+
+        static void Remap(object target, Dictionary<Object, Object> map, int depth)
         {
-            for (var t = target.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+            var stop = target is Component ? typeof(Component) : typeof(object);
+            for (var t = target.GetType(); t != null && t != stop; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var v = f.GetValue(target);
-                    if (v is Object o && map.TryGetValue(o, out var copy)) f.SetValue(target, copy);
-                    else if (v is Array arr && arr.Rank == 1)
-                    {
-                        var na = (Array)arr.Clone();
-                        for (int i = 0; i < na.Length; i++) if (na.GetValue(i) is Object x && map.TryGetValue(x, out var c)) na.SetValue(c, i);
-                        f.SetValue(target, na);
-                    }
-                    else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
-                    {
-                        var nl = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (var x in list) nl.Add(x is Object o2 && map.TryGetValue(o2, out var c) ? c : x);
-                        f.SetValue(target, nl);
-                    }
+                    if (v != null && !f.IsInitOnly) f.SetValue(target, Copy(v, map, depth));
                 }
+        }
+
+        static object Copy(object v, Dictionary<Object, Object> map, int depth)
+        {
+            if (v is Object o) return map.TryGetValue(o, out var copy) ? copy : o;
+            if (depth > 6) return v;
+            if (v is Array arr && arr.Rank == 1 && !arr.GetType().GetElementType().IsPrimitive)
+            {
+                var na = (Array)arr.Clone();
+                for (int i = 0; i < na.Length; i++) na.SetValue(Copy(na.GetValue(i), map, depth + 1), i);
+                return na;
+            }
+            var type = v.GetType();
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var nl = (IList)Activator.CreateInstance(type);
+                foreach (var x in (IList)v) nl.Add(x == null ? null : Copy(x, map, depth + 1));
+                return nl;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+                return Activator.CreateInstance(type, v);
+            if (type.IsClass && type.IsSerializable && !(v is string) && !(v is Delegate) && !type.IsArray)
+            {
+                var clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+                Remap(clone, map, depth + 1);
+                return clone;
+            }
+            return v;
         }
     }
 }

@@ -89,6 +89,7 @@ namespace UnityEngine.UI
         string current = "";
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public OnChangeEvent onValueChange { get { return onValueChanged; } }
         public int characterLimit { get; set; }
         public Text textComponent { get; set; }
         public bool isFocused { get; set; }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SimpleJSON;
 
 namespace com.adjust.sdk
 {

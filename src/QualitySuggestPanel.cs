@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Suggests the lowest graphics quality when the game ran slowly (Prefabs/QualitySuggestPanel).
+/// </summary>
+public class QualitySuggestPanel : PopUp
+{
+    static QualitySuggestPanel instance;
+
+    public static new void Show()
+    {
+        if (instance == null)
+        {
+            instance = Instantiate(Resources.Load<QualitySuggestPanel>("Prefabs/QualitySuggestPanel"));
+            instance.CloseOnStart = false;
+        }
+        instance.gameObject.SetActive(true);
+    }
+
+    public void LowerQualityButton()
+    {
+        GameSettings.Instance.data.qulityType = QualityType.Good;
+        GameSettings.Instance.SetSettingsToGame();
+        GameSettings.Instance.WriteToFile();
+        Close();
+    }
+}

@@ -1,0 +1,229 @@
+// Stand-in for the operator's sign-in and charging service (Java com.calranix.vas3gapi.Vas3gAPIServices): knows no subscriber, sends no code, charges nothing.
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+namespace com.calranix.vas3gapi
+{
+    // Inside the namespace, so the Java reply types win over the game's classes of the same names.
+    using com.calranix.vas3gapi.entity;
+    using com.calranix.vas3gapi.util;
+
+    // Each call answers through its callback proxy at once, from its arguments and what this process was told.
+    public class Vas3gAPIServices
+    {
+        public const int OK = 0, INVALID_PHONE = 1, NOT_SUBSCRIBED = 2, NOT_AUTHENTICATED = 3, WRONG_CODE = 4, NOT_FOUND = 5, NOT_CHARGED = 6;
+
+        // Subscribers (phone -> their one-time code): only a test's own AddSubscriber sets one.
+        static readonly Dictionary<string, string> subscribers = new Dictionary<string, string>();
+        // Devices that asked for a code (device -> phone), and devices signed in (device -> phone).
+        static readonly Dictionary<string, string> pending = new Dictionary<string, string>();
+        static readonly Dictionary<string, string> signedIn = new Dictionary<string, string>();
+
+        public static void AddSubscriber(string phoneNumber, string otp) { subscribers[Normalize(phoneNumber)] = otp; }
+
+        public static void Reset()
+        {
+            subscribers.Clear(); pending.Clear(); signedIn.Clear();
+        }
+
+        // A mobile number: 09xxxxxxxxx, or the same with 98 / +98 / 0098 in place of the 0; null when it is none.
+        static string Normalize(string phone)
+        {
+            var m = Regex.Match(phone ?? "", @"^(?:\+98|0098|98|0)?(9\d{9})$");
+            return m.Success ? "0" + m.Groups[1].Value : null;
+        }
+
+        static string PhoneOf(string deviceId)
+        {
+            string phone;
+            return deviceId != null && signedIn.TryGetValue(deviceId, out phone) ? phone : null;
+        }
+
+        static void Answer(AndroidJavaProxy callback, string method, params object[] args) { callback.Invoke(method, args); }
+        static Result Ok(string message) { return new Result(true, OK, message); }
+        static Result Fail(int code, string message) { return new Result(false, code, message); }
+        static Result NotSignedIn() { return Fail(NOT_AUTHENTICATED, "not authenticated"); }
+
+        // The app's configuration changes none of the answers here.
+        public static void setConfig(object context, string configJson, int versionCode, string eventString)
+        {
+        }
+
+        // No newer version is asked for than the one installed.
+        public static void needsForceUpdate(object context, int versionCode, string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "success", false, new ApplicationForceUpdate(true, OK, "", versionCode, false, ""));
+        }
+
+        public static void authenticate(object context, string deviceId, string oneSignalId, string privateKey, AndroidJavaProxy callback)
+        {
+            var phone = PhoneOf(deviceId);
+            Answer(callback, "success", phone != null, new Vas3gService(true, OK, phone != null ? "authenticated" : "not authenticated", phone != null, phone ?? ""));
+        }
+
+        public static void signOut(object context, string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            if (deviceId != null) signedIn.Remove(deviceId);
+            Answer(callback, "success", false, new Vas3gService(true, OK, "signed out", false, ""));
+        }
+
+        public static void unSubscribe(object context, string deviceId, string phone, string privateKey, AndroidJavaProxy callback)
+        {
+            var own = PhoneOf(deviceId);
+            if (own == null || own != Normalize(phone))
+            {
+                Answer(callback, "error", new Vas3gService(false, NOT_SUBSCRIBED, "not subscribed", false, phone ?? ""));
+                return;
+            }
+            subscribers.Remove(own);
+            signedIn.Remove(deviceId);
+            Answer(callback, "success", false, new Vas3gService(true, OK, "unsubscribed", false, own));
+        }
+
+        // Asks for a one-time code: no code is sent; a subscriber a test set has the code the test gave.
+        public static void getOTPCode(object context, string phoneIdentifier, string deviceId, string oneSignalId, string privateKey, AndroidJavaProxy callback)
+        {
+            var phone = Normalize(phoneIdentifier);
+            if (phone == null) { Answer(callback, "error", Fail(INVALID_PHONE, "invalid phone number")); return; }
+            if (!subscribers.ContainsKey(phone)) { Answer(callback, "error", Fail(NOT_SUBSCRIBED, "not subscribed, no code sent")); return; }
+            pending[deviceId ?? ""] = phone;
+            Answer(callback, "success", Ok("code sent"));
+        }
+
+        public static void confirmOTP(object context, string phoneIdentifier, string deviceId, string otp, string eventString, string privateKey, AndroidJavaProxy callback)
+        {
+            if (!Confirm(Normalize(phoneIdentifier), deviceId, otp)) { Answer(callback, "error", Fail(WRONG_CODE, "wrong code")); return; }
+            Answer(callback, "success", Ok("confirmed"));
+        }
+
+        static bool Confirm(string phone, string deviceId, string otp)
+        {
+            string waiting, code;
+            if (phone == null || !pending.TryGetValue(deviceId ?? "", out waiting) || waiting != phone) return false;
+            if (!subscribers.TryGetValue(phone, out code) || string.IsNullOrEmpty(otp) || otp != code) return false;
+            pending.Remove(deviceId ?? "");
+            signedIn[deviceId ?? ""] = phone;
+            return true;
+        }
+
+        public static void activateByPhone(object context, string phoneNumber, string deviceId, string oneSignalId, string privateKey, AndroidJavaProxy callback)
+        {
+            var phone = Normalize(phoneNumber);
+            if (phone == null) { Answer(callback, "error", new ParticipantActivation(false, INVALID_PHONE, "invalid phone number", phoneNumber, deviceId)); return; }
+            if (!subscribers.ContainsKey(phone)) { Answer(callback, "error", new ParticipantActivation(false, NOT_SUBSCRIBED, "not subscribed, no code sent", phone, deviceId)); return; }
+            pending[deviceId ?? ""] = phone;
+            Answer(callback, "success", new ParticipantActivation(true, OK, "code sent", phone, deviceId));
+        }
+
+        public static void activate(object context, string code, string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            string phone;
+            pending.TryGetValue(deviceId ?? "", out phone);
+            if (!Confirm(phone, deviceId, code)) { Answer(callback, "error", new ParticipantActivation(false, WRONG_CODE, "wrong code", "", deviceId)); return; }
+            Answer(callback, "success", new ParticipantActivation(true, OK, "activated", phone, deviceId));
+        }
+
+        // Header sign-in needs the operator's own network, which this machine is not on.
+        public static void activateByHeader(string phoneNumber, string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "onFailure", null, new Failure("no operator network"));
+        }
+
+        public static void getMessage(string deviceId, string messageCode, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", Fail(NOT_FOUND, "no message " + messageCode));
+        }
+
+        public static void getBanner(string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", Fail(NOT_FOUND, "no banner"));
+        }
+
+        public static void getPhone(string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            var phone = PhoneOf(deviceId);
+            Answer(callback, phone != null ? "success" : "error", phone != null ? Ok(phone) : NotSignedIn());
+        }
+
+        public static void setUserName(string deviceId, string phoneNumber, string userName, string privateKey, AndroidJavaProxy callback)
+        {
+            var phone = PhoneOf(deviceId);
+            if (phone == null || phone != Normalize(phoneNumber)) { Answer(callback, "error", NotSignedIn()); return; }
+            if (string.IsNullOrEmpty(userName)) { Answer(callback, "error", Fail(NOT_FOUND, "empty user name")); return; }
+            Answer(callback, "success", Ok(userName));
+        }
+
+        public static void checkInvite(string deviceId, string phoneNumber, string privateKey, AndroidJavaProxy callback)
+        {
+            if (PhoneOf(deviceId) == null) { Answer(callback, "error", new CheckInvite(false, NOT_AUTHENTICATED, "not authenticated")); return; }
+            Answer(callback, "success", new CheckInvite(true, OK, "no invitations"));
+        }
+
+        public static void getReferrerCode(string phoneNumber, string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            var code = PhoneOf(deviceId) == null ? NOT_AUTHENTICATED : NOT_FOUND;
+            Answer(callback, "error", new ReferrerCodeResponse(false, code, code == NOT_FOUND ? "no referrer code" : "not authenticated", null));
+        }
+
+        public static void saveInvite(string deviceId, string referralCode, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", PhoneOf(deviceId) == null ? NotSignedIn() : Fail(NOT_FOUND, "unknown referral code " + referralCode));
+        }
+
+        public static void getInvitationCode(string phoneNumber, string deviceId, string invitationCode, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", PhoneOf(deviceId) == null ? NotSignedIn() : Fail(NOT_FOUND, "no invitation campaign"));
+        }
+
+        public static void getInvitationLink(string deviceId, string phoneNumber, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", PhoneOf(deviceId) == null ? NotSignedIn() : Fail(NOT_FOUND, "no invitation campaign"));
+        }
+
+        // No campaign runs: the campaign state and the reward list say it is finished.
+        public static void getInAppCampaignState(string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "campaignFinished", Ok("campaign finished"));
+        }
+
+        public static void getRewardList(string deviceId, string privateKey, AndroidJavaProxy callback)
+        {
+            if (PhoneOf(deviceId) == null) { Answer(callback, "error", new RewardList(false, NOT_AUTHENTICATED, "not authenticated")); return; }
+            Answer(callback, "campaignFinished", new RewardList(true, OK, "campaign finished"));
+        }
+
+        public static void claimReward(string deviceId, string phoneNumber, string rewardCode, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", PhoneOf(deviceId) == null ? NotSignedIn() : Fail(NOT_FOUND, "no reward " + rewardCode));
+        }
+
+        // The leaderboards hold no scores here.
+        public static void getLeaderBoard(string deviceId, string phoneNumber, string size, string fromDate, string toDate, string privateKey, AndroidJavaProxy callback)
+        {
+            Board(deviceId, callback);
+        }
+
+        public static void getLeaderBoardByTime(string deviceId, string phoneNumber, string size, Vas3gTimeType timeType, string privateKey, AndroidJavaProxy callback)
+        {
+            Board(deviceId, callback);
+        }
+
+        static void Board(string deviceId, AndroidJavaProxy callback)
+        {
+            if (PhoneOf(deviceId) == null) Answer(callback, "error", new LeaderBoard(false, NOT_AUTHENTICATED, "not authenticated"));
+            else Answer(callback, "success", new LeaderBoard(true, OK, "no scores"));
+        }
+
+        // Charging: nothing is ever charged.
+        public static void sendOdCharging(object context, string phoneIdentifier, string deviceId, string price, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", Fail(NOT_CHARGED, "not charged"));
+        }
+
+        public static void confirmOdCharging(object context, string phoneIdentifier, string deviceId, string otp, string price, string privateKey, AndroidJavaProxy callback)
+        {
+            Answer(callback, "error", Fail(NOT_CHARGED, "not charged"));
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// Starts each test as a run of the game: a new player (an empty save folder) or the same player's next run.
+public static class GameRun
+{
+    public static void NewPlayer()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+        NextRun();
+    }
+
+    // What a new start of the game does: the engine scene and the save file's memory are empty, the
+    // preferences are read from disk, and every data singleton reads its data again.
+    public static void NextRun()
+    {
+        EngineLoop.Reset();
+        PlayerPrefs.Reload();
+        const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic;
+        typeof(FileHelper).GetField("initialized", Static).SetValue(null, false);
+        ((IDictionary)typeof(FileHelper).GetField("diskFiles", Static).GetValue(null)).Clear();
+        ((IDictionary)typeof(FileHelper).GetField("ramFiles", Static).GetValue(null)).Clear();
+        DataBasedSingleton.UpdateSingletons();
+    }
+}
