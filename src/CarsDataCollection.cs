@@ -228,9 +228,9 @@ public class CarsDataCollection : MonoBehaviour, IEzSaver
             NitroBasePrice = 1200, NitroUpgradeMultiplierPrice = 0.5f,
             ArenaMinimum = (int)tier,
             SupportedVinlys = new List<CarVinyData> { new CarVinyData { Price = 5 }, new CarVinyData { Price = 10 } },
-            SupportedBodyKit = new List<BodyKitData> { new BodyKitData(), new BodyKitData { Price = 10, Order = 1 } },
-            SupportedSpoilers = new List<CarPartData> { new CarPartData { Price = 5 } },
-            SupportedRims = new List<CarPartData> { new CarPartData(), new CarPartData { Price = 5, Order = 1 } },
+            SupportedBodyKit = new List<BodyKitData> { new BodyKitData { Prefab = Part(prefabName, "Bodykit0") }, new BodyKitData { Price = 10, Order = 1, Prefab = Part(prefabName, "Bodykit1") } },
+            SupportedSpoilers = new List<CarPartData> { new CarPartData { Price = 5, Prefab = Part(prefabName, "Spoiler0") } },
+            SupportedRims = new List<CarPartData> { new CarPartData { Prefab = Part(prefabName, "Rims0") }, new CarPartData { Price = 5, Order = 1, Prefab = Part(prefabName, "Rims1") } },
             FullNitroVolumePrice = 5,
             x2NitroPowerPrice = 10,
             x2NitroVolumePrice = 10,
@@ -244,6 +244,14 @@ public class CarsDataCollection : MonoBehaviour, IEzSaver
             BoughtRims = "0",
         };
         return car;
+    }
+
+    /// <summary>
+    /// A part's prefab sits beside its car's: "Cars/Soren/Rims1".
+    /// </summary>
+    static DynamicGameObject Part(string car, string part)
+    {
+        return new DynamicGameObject { name = part, Address = "Cars/" + car + "/" + part };
     }
 
     /// <summary>

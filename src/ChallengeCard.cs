@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
@@ -36,6 +38,21 @@ public class ChallengeCard : MonoBehaviour
         EntranceFeeLabel.text = ((int)data.entrancefee).ToString("#,0");
         LocationLabel.text = data.location;
         UpdateState();
+
+        // A record the end screen could not send (kept by ChallengeRecordsRecovery, -1 when none) is sent again.
+        float unsent = ChallengeRecordsRecovery.Instance.GetUnsubmittedRecord(data.id);
+        if (unsent >= 0)
+            HttpWebRequestSender.Instance.SendPostRequest("Matchrecords/submitrecord", "match_id=" + data.id + "&record=" + unsent + "&nickName=" + UserManager.Instance.userProfile.NickName,
+                OnUnsubmittedRecordSent, true, true);
+    }
+
+    void OnUnsubmittedRecordSent(HttpPostResponseData response)
+    {
+        if (response.StatusCode != 200)
+            return;
+        var reply = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Response);
+        if (reply.ContainsKey("ok") && reply["ok"] == "1")
+            ChallengeRecordsRecovery.Instance.DeleteRecord(data.id);
     }
 
     void Update()

@@ -109,6 +109,7 @@ public class ClassicShopMenu: MonoBehaviour , IPaymentListener {
 
     }
     public void BuyExtraLife(ClassicShopBuyPopupMenu.PayTypeEnam payType) {
+        ClassicShopBuyPopupMenu.Instance.Show(payType, 20000f, ExtraLife.PackCountUnitLabel.text, string.Empty, PaymentItems.CLASSIC_ITEM_EXTRALIFE_ID);
 
         ClassicShopBuyPopupMenu.Instance.OnSuccessBuy += (() => {
             ClassicItemManager.BuyItemById("classic_item_extralife");

@@ -22,7 +22,7 @@ public class EditClanTab : CreateClanTab
         
 		// Maps the stored trophy requirement back onto the slider through TROPHY_STEP and the
 		// slider's step count, then sliderChanged refreshes the derived values.
-		requiredSlider.value = (int)clanData.requiredThrophies / TROPHY_STEP / requiredSlider.numberOfSteps;
+		requiredSlider.value = (float)(int)clanData.requiredThrophies / TROPHY_STEP / requiredSlider.numberOfSteps;
         sliderChanged();
     }
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Sends the knockout round's score when the round's time is over, then ends the game, which
-/// loads the wait for the next round.
+/// Sends the knockout round's score when the round's time is over; the timer then ends the game,
+/// which loads the wait for the next round.
 /// </summary>
 public class KnockoutScoreSnder : MonoBehaviour
 {
@@ -12,6 +12,5 @@ public class KnockoutScoreSnder : MonoBehaviour
             "username=" + GameManager.Instance.UserName + "&leaguetype=" + GameManager.Instance.KnockoutLeagueType +
             "&score=" + (int)(float)ScoreManager.Instance.currentClassicStat.TotalScore,
             delegate { }, true, true, 7000);
-        GameManager.Instance.EndGame();
     }
 }

@@ -11,11 +11,9 @@ public class LanguageSelectionCustomized : MonoBehaviour
     List<string> allowedLanguages;
     void Awake(){
 
-        // The list of known languages is read into allLanguages but never used, so
-        // allowedLanguages stays empty.
         var allLanguages = new List<string>(Localization.knownLanguages);
 
-        allowedLanguages = new List<string>();
+        allowedLanguages = new List<string>(allLanguages);
         
         
         Localization.language = "Farsi";

@@ -149,7 +149,7 @@ public static class PaymentHelper
     // Fields serialize in declaration order, e.g.
     // {"userId":"42","uniqueId":"name","cloudId":"abc"}.
     string payLoad = JsonConvert.SerializeObject(v);
-
+    MyketWrapper.Instance.Buy(ItemID, payLoad);
     return true;
   }
 

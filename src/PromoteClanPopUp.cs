@@ -114,8 +114,7 @@ public class PromoteClanPopUp : MonoBehaviour
         // no message.
         if (code == HttpStatusCode.OK)
         {
-            // The gems deducted come from pendingGem, not from current.
-            UserResource.Instance.GemCount -= (int)pendingGem;
+            UserResource.Instance.GemCount -= (int)current;
             EzMessageBox ezAgainstPermissionMessageBox = EzMessageBox.Show(Localization.Get("PROMOTE_CLAN_SUCCESS"), string.Empty, EzMessageBox.ButtonsModes.OkOnly, "chekboxFG");
 
             if (AnalyticsIntegration.Instance != null)

@@ -10,6 +10,9 @@ public class PromotionMainMenuController : MonoBehaviour, IPaymentListener {
     private PromotionBase[] promotions;
 
     private void Awake() {
+        promotions = new PromotionBase[] { new PromotionWanted(), new PromotionCop(), new PromotionGas(), new PromotionCarLogic(), new PromotionResources() };
+        SetUp();
+        PaymentHelper.RegisterPaymentListener(this);
     }
 
     private void OnDestroy() {

@@ -21,6 +21,9 @@ public class PromotionPanel : MonoBehaviour, IPaymentListener {
 
 
     public virtual void Show(PromotionBase promotion) {
+        this.promotion = promotion;
+        soomlaID = promotion.GetSoomlaId();
+        gameObject.SetActive(true);
     }
 
     public void Close() {

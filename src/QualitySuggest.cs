@@ -83,9 +83,9 @@ public class QualitySuggest : MonoBehaviour {
 
     public void ShowIfNecessary()
     {
-        // The panel is shown only after at least one full interval, and only at or below the
-        // threshold. Each time it is shown, one remaining suggestion is used up.
-        if (!hasValue || avg_fps > FpsThreshold)
+        // The panel is shown only after at least one full interval, only at or below the
+        // threshold and while ShouldShow holds. Each time it is shown, one suggestion is used up.
+        if (!hasValue || avg_fps > FpsThreshold || !ShouldShow)
             return;
 
         QualitySuggestPanel.Show();

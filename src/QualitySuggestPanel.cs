@@ -16,12 +16,4 @@ public class QualitySuggestPanel : PopUp
         }
         instance.gameObject.SetActive(true);
     }
-
-    public void LowerQualityButton()
-    {
-        GameSettings.Instance.data.qulityType = QualityType.Good;
-        GameSettings.Instance.SetSettingsToGame();
-        GameSettings.Instance.WriteToFile();
-        Close();
-    }
 }

@@ -61,7 +61,8 @@ public class RealTimeNetworkManager
         else
         {
         }
-
+        // No real-time network in this build: no server answers, so every attempt fails.
+        OnConnectionResult(false);
     }
 
 

@@ -47,6 +47,7 @@ public class ShadowRacerMatchMaker
         {
             if (instance == null)
             {
+                instance = new ShadowRacerMatchMaker { manager = new RealTimeNetworkManager() };
             }
 
             return instance;
@@ -171,14 +172,19 @@ public class ShadowRacerMatchMaker
             {
             }
         }
+        // No real-time network in this build: no room is made.
+        OnResult(false, 0);
     }
 
     public void ConnectToServer(System.Action<bool> OnConnectionResult,bool autoConnectToLobby=true)
     {
+        manager.ConnectToServer(OnConnectionResult);
     }
    
     public void JoinRoom(string roomName, System.Action<bool, int> OnResult)
     {
+        // No real-time network in this build: no room to join.
+        OnResult(false, 0);
     }
 
     public void RegisterOnRoomListUpdate(System.Action onUpdate)

@@ -80,9 +80,9 @@ public class TeamInfoPanel : MenuControlBase
     {
         this.clanData = clanData;
 
+        Show(false);
         handleButton();
         FillInInfo();
-        Show(false);
     }
 
 

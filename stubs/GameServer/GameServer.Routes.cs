@@ -135,7 +135,7 @@ public partial class GameServer
             { "highwayracerusers/login", Login },
             { "highwayracerusers/getloginmethod", c => new { method = LoginMethod } },
             { "highwayracerusers/version", Version },
-            { "highwayracerusers/servertime", c => new { time = Timestamp(DateTime.UtcNow) } },
+            { "highwayracerusers/servertime", c => new { time = Timestamp(Now) } },
             { "highwayracerusers/getuserid", c => new { ok = "1", userId = (c.Get("username") != null ? UserNamed(c.Get("username")) : c.Me).Id } },
             { "highwayracerusers/changeusername", ChangeUsername },
             { "highwayracerusers/hasaccount", c => new { ok = "1", fileExist = (c.Me.File != null).ToString() } },
@@ -557,7 +557,7 @@ public partial class GameServer
     object RewardTournamentNow()
     {
         var reply = RewardTournament == null ? new JObject() : (JObject)RewardTournament.DeepClone();
-        DateTime now = DateTime.UtcNow;
+        DateTime now = Now;
         reply["aciveState"] = RewardTournament == null || now >= RewardTournamentEnd ? 0 : now < RewardTournamentStart ? 1 : 2;
         reply["ok"] = "1";
         return reply;
@@ -586,6 +586,9 @@ public partial class GameServer
         entry.Score = c.Int("score");
         return new { ok = "1" };
     }
+
+    // The score a user's last knockout round posted (null: none yet).
+    public int? KnockoutScoreOf(string username) { lock (gate) return knockout.FirstOrDefault(k => UserById(k.UserId).Username == username)?.Score; }
 
     // Ads are set up per kind and market; none set means nothing to show.
     JObject AdFor(string kind, string market)

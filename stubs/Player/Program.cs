@@ -1,5 +1,5 @@
 // Host stand-in: the launch. Puts StartingScene (or the classes named on the command line) on the first GameObject,
-// as the first scene holds it, and runs the engine stand-in's frames, printing the log and each scene load.
+// as the first scene holds it, and runs the engine stand-in's frames, printing the log and each scene load; then quits as the engine does.
 // Usage: dotnet run --project stubs/Player [-- [--frames N] [ClassName ...]]
 using System;
 using System.Collections.Generic;
@@ -20,8 +20,14 @@ public static class Program
         if (names.Count == 0) names.Add("StartingScene");
         var types = names.Select(n => Type.GetType(n + ", Game") ?? throw new ArgumentException("No class " + n + " in the game")).ToArray();
 
+        Resources.PrefabWiring = SceneHost.Wire;
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Console.WriteLine(stack); };
         SceneHost.Open(types[0].Name, types);
         EngineLoop.Run(frames);
+        // The engine's quit: OnApplicationQuit to the scripts, then the preferences go to disk for the next run.
+        foreach (var go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(mb => mb.gameObject).Distinct())
+            go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+        PlayerPrefs.Save();
         Console.WriteLine("Stopped after " + Time.frameCount + " frames" + (EngineLoop.QuitRequested ? " (the game quit)" : "")
             + "; scenes loaded: " + string.Join(", ", UnityEngine.SceneManagement.SceneManager.LoadedScenes)
             + "; exceptions: " + EngineLoop.Errors.Count);

@@ -1,6 +1,7 @@
 // Host stand-in: what a scene file gives its objects before Awake - the objects its fields point at, here blank
-// GameObjects and UI kit widgets.
+// GameObjects and UI kit widgets, and the children some classes find in their scene.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -11,6 +12,12 @@ public static class SceneHost
     static readonly string[] Kit = { "UIWidget", "UIRect", "UIWidgetContainer", "UIButton", "UIProgressBar", "UIToggle", "UIInput", "UIPopupList",
         "UIGrid", "UITable", "UIScrollView", "UIWrapContent", "UICenterOnChild", "UIPanel", "UIRoot", "UITweener", "UIPlayTween", "UIEventListener",
         "UILocalize", "UIDragScrollView" };
+
+    // What a class's scene holds besides the class and its wired fields: children found with GetComponentInChildren, each with these components.
+    static readonly Dictionary<Type, Type[][]> SceneChildren = new Dictionary<Type, Type[][]>
+    {
+        { typeof(SplashController), new[] { new[] { typeof(UITexture), typeof(AnimatedAlpha) } } }, // the fading logo
+    };
 
     static bool IsKit(Type t) { for (; t != null; t = t.BaseType) if (Kit.Contains(t.Name)) return true; return false; }
 
@@ -23,6 +30,13 @@ public static class SceneHost
         go.SetActive(false);
         var parts = types.Select(t => (MonoBehaviour)go.AddComponent(t)).ToArray();
         foreach (var p in parts) Wire(p);
+        foreach (var t in types.Where(SceneChildren.ContainsKey))
+            foreach (var components in SceneChildren[t])
+            {
+                var child = new GameObject(components[components.Length - 1].Name);
+                child.transform.SetParent(go.transform, false);
+                foreach (var c in components) child.AddComponent(c);
+            }
         go.SetActive(true);
         return parts;
     }

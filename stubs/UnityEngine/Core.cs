@@ -311,6 +311,10 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        internal static void Reset() { loaded.Clear(); } // a new run loads its assets afresh
+
+        // Stand-in only: how the host fills a prefab's script fields that point at parts of the missing prefab (set by the Player and tests).
+        public static Action<Component> PrefabWiring;
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         static string DataFile(string path)
@@ -337,17 +341,24 @@ namespace UnityEngine
             else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 if (type == typeof(Object) && file != null && !file.EndsWith(".prefab")) asset = new TextAsset(File.ReadAllBytes(file));
-                else
-                {
-                    var go = new GameObject(Path.GetFileName(path), false);
-                    asset = go;
-                    if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform)) asset = go.AddComponent(type);
-                }
+                else asset = Prefab(path, file, type);
             }
             else asset = (Object)Activator.CreateInstance(type, true);
             if (asset != null) { asset.name = Path.GetFileName(path); loaded[key] = asset; }
             return asset;
         }
+        // A prefab is a blank GameObject; a Resources/<path>.prefab file lists, a line each, the script classes its root holds.
+        static Object Prefab(string path, string file, Type type)
+        {
+            var go = new GameObject(Path.GetFileName(path), false);
+            if (file != null && file.EndsWith(".prefab"))
+                foreach (var line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
+                    go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(line)).First(t => t != null));
+            if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null) go.AddComponent(type);
+            foreach (var c in go.GetComponents<MonoBehaviour>()) PrefabWiring?.Invoke(c);
+            return typeof(Component).IsAssignableFrom(type) ? (Object)go.GetComponent(type) : go;
+        }
+
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }

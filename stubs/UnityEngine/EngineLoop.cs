@@ -40,9 +40,9 @@ namespace UnityEngine
             Time.Advance(FrameTime);
             RunPosted();
             SceneManagement.SceneManager.LoadPending();
-            foreach (var mb in Live()) if (!mb.started) { mb.started = true; Messages.Send(mb, "Start", null, false); }
-            foreach (var mb in Live()) Messages.Send(mb, "FixedUpdate", null, false);
-            foreach (var mb in Live()) Messages.Send(mb, "Update", null, false);
+            foreach (var mb in Live()) if (!mb.started && !Doomed(mb)) { mb.started = true; Messages.Send(mb, "Start", null, false); }
+            foreach (var mb in Live()) if (mb.started) Messages.Send(mb, "FixedUpdate", null, false);
+            foreach (var mb in Live()) if (mb.started) Messages.Send(mb, "Update", null, false);
             foreach (var mb in behaviours.ToArray()) foreach (var co in mb.coroutines.ToArray()) co.Resume(false);
             foreach (var s in scheduled.Where(s => s.time <= Time.time).ToArray()) { scheduled.Remove(s); Run(s.action); }
             foreach (var job in invokes.Where(j => j.time <= Time.time).ToArray())
@@ -50,7 +50,7 @@ namespace UnityEngine
                 if (job.repeat > 0f) job.time += job.repeat; else invokes.Remove(job);
                 if (job.target) Messages.Send(job.target, job.method, null, false);
             }
-            foreach (var mb in Live()) Messages.Send(mb, "LateUpdate", null, false);
+            foreach (var mb in Live()) if (mb.started) Messages.Send(mb, "LateUpdate", null, false);
             foreach (var mb in behaviours.ToArray()) foreach (var co in mb.coroutines.ToArray()) co.Resume(true);
             foreach (var o in destroyQueue.ToArray()) { destroyQueue.Remove(o); o.DestroyNow(); }
         }
@@ -64,6 +64,14 @@ namespace UnityEngine
         static void Run(Action a)
         {
             try { a(); } catch (Exception e) { Debug.LogException(e); }
+        }
+
+        // A behaviour destroyed before its first frame (in its Awake, say) is never started, as in the engine.
+        static bool Doomed(MonoBehaviour mb)
+        {
+            if (destroyQueue.Contains(mb)) return true;
+            for (var t = mb.transform; t != null; t = t.parent) if (destroyQueue.Contains(t.gameObject)) return true;
+            return false;
         }
 
         static IEnumerable<MonoBehaviour> Live() { return behaviours.ToArray().Where(mb => !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy); }
@@ -93,6 +101,7 @@ namespace UnityEngine
             QuitRequested = false;
             Time.Reset();
             SceneManagement.SceneManager.ResetScenes();
+            Resources.Reset();
         }
     }
 

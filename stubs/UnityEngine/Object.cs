@@ -131,7 +131,7 @@ namespace UnityEngine
         }
 
         public bool activeSelf { get { return activeSelfValue; } }
-        public bool activeInHierarchy { get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        public bool activeInHierarchy { get { return !destroyed && activeSelfValue && (transform.parent == null ? !isAsset : transform.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public void SetActive(bool value)
         {
@@ -254,11 +254,11 @@ namespace UnityEngine
             if (destroyed) return;
             foreach (Transform child in transform.Cast<Transform>().ToArray()) child.gameObject.DestroyNow();
             bool wasActive = activeInHierarchy;
-            foreach (var c in components.ToArray())
-            {
-                if (c is MonoBehaviour mb) { if (wasActive) mb.Deactivate(); mb.Destroyed(); }
-                c.destroyed = true;
-            }
+            // OnDisable and OnDestroy still reach the object's other components, as in the engine.
+            var parts = components.ToArray();
+            if (wasActive) foreach (var c in parts) if (c is MonoBehaviour mb) mb.Deactivate();
+            foreach (var c in parts) if (c is MonoBehaviour mb) mb.Destroyed();
+            foreach (var c in parts) c.destroyed = true;
             destroyed = true;
             transform.DetachFromParent();
             all.Remove(this);

@@ -14,16 +14,24 @@ public static class GameRun
         NextRun();
     }
 
-    // What a new start of the game does: the engine scene and the save file's memory are empty, the
-    // preferences are read from disk, and every data singleton reads its data again.
+    // What a new start of the game does: the engine scene, the save file's memory, the data paths, the sign-in and
+    // the splash hold are empty, the preferences are read from disk, and every data singleton reads its data again.
     public static void NextRun()
     {
         EngineLoop.Reset();
+        Resources.PrefabWiring = SceneHost.Wire;
         PlayerPrefs.Reload();
         const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic;
         typeof(FileHelper).GetField("initialized", Static).SetValue(null, false);
         ((IDictionary)typeof(FileHelper).GetField("diskFiles", Static).GetValue(null)).Clear();
         ((IDictionary)typeof(FileHelper).GetField("ramFiles", Static).GetValue(null)).Clear();
+        typeof(GameManager).GetField("m_instance", Static).SetValue(null, null);
+        typeof(LevelChange).GetField("loadingOperation", Static).SetValue(null, null);
+        typeof(FileHelper).GetField("m_DataPath", Static).SetValue(null, null);
+        typeof(FileHelper).GetField("m_DataPathInternal", Static).SetValue(null, null);
+        typeof(FileHelper).GetField("isSynking", Static).SetValue(null, false);
+        typeof(DormevoLogin).GetProperty("IsLogined").SetValue(null, false);
+        SplashController.LockLevel = 0;
         DataBasedSingleton.UpdateSingletons();
     }
 }

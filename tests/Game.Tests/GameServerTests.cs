@@ -12,9 +12,7 @@ public class GameServerTests : IDisposable
 
     public GameServerTests()
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "gameserver-tests-" + Guid.NewGuid().ToString("N")));
-        PlayerPrefs.DeleteAll();
+        GameRun.NewPlayer();
         server.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
     }

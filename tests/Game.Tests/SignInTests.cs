@@ -13,9 +13,7 @@ public class SignInTests
 
     static void Start()
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "signin-tests-" + Guid.NewGuid().ToString("N")));
-        PlayerPrefs.DeleteAll();
+        GameRun.NewPlayer();
         Vas3gAPIServices.Reset();
     }
 

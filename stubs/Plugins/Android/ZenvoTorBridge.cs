@@ -1,4 +1,4 @@
-// Stand-in for the device helper plug-ins (com.zenvotor.androidhelpers.Bridge, com.zenvotor.androidbridge.Bridge): permissions granted, toasts and notifications written to the log.
+// Stand-in for the device helper plug-ins (com.zenvotor.androidhelpers.Bridge, com.zenvotor.androidbridge.Bridge): permissions granted (unless a test refuses one), toasts and notifications written to the log.
 using System.Collections.Generic;
 using System.IO;
 using android.content;
@@ -99,12 +99,15 @@ namespace com.zenvotor.androidhelpers
         }
         public static void CancelDownload(Context context, string id) { downloads.Remove(id); }
 
-        // Every permission is granted on this device.
-        public static bool HavePermission(Context context, string permission) { return true; }
+        // Every permission is granted on this device, but those the user refused (only tests set them).
+        public static readonly HashSet<string> Refused = new HashSet<string>();
 
+        public static bool HavePermission(Context context, string permission) { return !Refused.Contains(permission); }
+
+        // The system dialog: its answer is the one the user gave before (Refused).
         public static void RequestPermission(Context context, string permission, string rationaleMessage, string ok, string cancel)
         {
-            Debug.Log("Permission " + permission + " already granted");
+            Debug.Log("Permission " + permission + " asked (" + rationaleMessage + "): " + (Refused.Contains(permission) ? "refused" : "granted"));
         }
     }
 }

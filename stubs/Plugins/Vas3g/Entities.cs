@@ -81,6 +81,14 @@ namespace com.calranix.vas3gapi.entity
 
         public CheckInvite(bool success, int code, string message) : base(success, code, message) { }
 
+        public CheckInvite(bool success, int code, string message, int inviteCount, int score, int remainedPoint, string rank) : base(success, code, message)
+        {
+            this.inviteCount = inviteCount;
+            this.score = score;
+            this.remainedPoint = remainedPoint;
+            this.rank = rank;
+        }
+
         public int getInviteCount() { return inviteCount; }
         public int getRemainedPoint() { return remainedPoint; }
         public int getScore() { return score; }
@@ -103,6 +111,13 @@ namespace com.calranix.vas3gapi.entity
 
         public LeaderBoard(bool success, int code, string message) : base(success, code, message) { }
 
+        public LeaderBoard(bool success, int code, string message, int myRank, int myScore, ArrayList items) : base(success, code, message)
+        {
+            this.myRank = myRank;
+            this.myScore = myScore;
+            leaderboardItems = items;
+        }
+
         public int getMyRank() { return myRank; }
         public int getMyScore() { return myScore; }
         public ArrayList getLeaderboardItems() { return leaderboardItems; }
@@ -117,13 +132,26 @@ namespace com.calranix.vas3gapi.entity
         public string getReferrerCode() { return referrerCode; }
     }
 
-    // The java.util.ArrayList the service hands back (empty here: the stand-in holds no rewards or scores).
+    public class LeaderboardItem
+    {
+        string phone;
+        int rank, score;
+
+        public LeaderboardItem(string phone, int rank, int score) { this.phone = phone; this.rank = rank; this.score = score; }
+
+        public string getPhone() { return phone; }
+        public int getRank() { return rank; }
+        public int getScore() { return score; }
+    }
+
+    // The java.util.ArrayList the service hands back.
     public class ArrayList
     {
         readonly List<object> items = new List<object>();
 
         public int size() { return items.Count; }
         public object get(int index) { return items[index]; }
+        public void add(object item) { items.Add(item); }
     }
 
     // A failed call (the throwable an onFailure callback gets).

@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xmpp;
+using Xmpp.Unity;
+using Xunit;
+
+// The chat job against the chat server that stubs/Chat/start.sh starts (prosody on 127.0.0.1:5222; users n1001 and n1002,
+// members of one clan, log in with the clan's password).
+public class ChatTests
+{
+    const string Domain = "localhost";
+    const string ClanPassword = "clan77";
+    const string Address = "127.0.0.1";
+
+    // Runs frames while the chat server answers in real time, until done or the time is up.
+    static bool Frames(Func<bool> done, double seconds = 15)
+    {
+        var sw = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (sw.Elapsed.TotalSeconds > seconds) return false;
+            EngineLoop.Step();
+            Thread.Sleep(5);
+        }
+        return true;
+    }
+
+    class Player
+    {
+        public UnityXmppClient client;
+        public ErrorCodes? login;
+        public readonly List<string> joined = new List<string>();
+        public readonly List<string> left = new List<string>();
+        public readonly List<MUCMaster.Message> messages = new List<MUCMaster.Message>();
+    }
+
+    // Another player's device: connect, log in, bind and join the room, as the chat menu chains them.
+    static Player Join(string user, string password, string nick, string room)
+    {
+        var p = new Player { client = new UnityXmppClient(Domain, Address, 5222) };
+        p.client.Connect((code, extra) =>
+        {
+            Assert.Equal(ErrorCodes.OK, code);
+            p.client.Login(user, password, (loginCode, loginExtra) =>
+            {
+                p.login = loginCode;
+                if (loginCode != ErrorCodes.OK) return;
+                p.client.Bind((bindCode, bindExtra) =>
+                {
+                    Assert.Equal(ErrorCodes.OK, bindCode);
+                    p.client.Muc.OnUserJoinedRoom = (c, who) => p.joined.Add((string)who);
+                    p.client.Muc.OnUserLeftRoom = (c, info) => p.left.Add(((MUCMaster.LeavingInfo)info).nick);
+                    p.client.Muc.OnGotMessage += (c, msg) => p.messages.Add((MUCMaster.Message)msg);
+                    p.client.Muc.JoinRoom(nick, room);
+                });
+            });
+        });
+        return p;
+    }
+
+    [Fact]
+    public void WrongPasswordIsRefusedAtLogin()
+    {
+        EngineLoop.Reset();
+        var p = Join("n1001", "not-the-password", "1001", "n0@conference." + Domain);
+        Assert.True(Frames(() => p.login.HasValue));
+        Assert.Equal(ErrorCodes.Failure, p.login);
+        Assert.False(p.client.Authenticated);
+        p.client.Disconnect();
+    }
+
+    // The clan's chat panel as the scene holds it: message table, row prefab, chat button, editor, online label.
+    static ChatMenu NewChatMenu()
+    {
+        var row = new GameObject("MessageUI");
+        var body = new GameObject("Body");
+        body.transform.SetParent(row.transform);
+        var ui = row.AddComponent<MessageUI>();
+        ui.messageText = NewLabel("Message", body);
+        ui.senderLabel = NewLabel("Sender", body);
+        ui.timeLabel = NewLabel("Time", body);
+        ui.roleLabel = NewLabel("Role", body);
+        ui.background = new GameObject("Background").AddComponent<UISprite>();
+        ui.background.transform.SetParent(body.transform);
+
+        var go = new GameObject("ChatMenu");
+        go.SetActive(false);
+        var menu = go.AddComponent<ChatMenu>();
+        menu.messagePrefab = ui;
+        menu.table = new GameObject("Table").AddComponent<UITable>();
+        menu.table.transform.SetParent(go.transform);
+        menu.chatButton = new GameObject("ChatButton").AddComponent<UIButton>();
+        menu.chatButton.transform.SetParent(go.transform);
+        menu.chatButton.onClick.Add(new EventDelegate(menu, "DisplayKeyboard"));
+        menu.TextEditorRoot = new GameObject("TextEditor");
+        menu.TextEditorRoot.transform.SetParent(go.transform);
+        menu.chatEditorInput = new GameObject("Input").AddComponent<UIInput>();
+        menu.chatEditorInput.transform.SetParent(menu.TextEditorRoot.transform);
+        menu.chatEditorInput.onSubmit.Add(new EventDelegate(menu, "OnSubmitChat"));
+        menu.OnlineCountLabel = NewLabel("Online", go);
+        go.SetActive(true);
+        return menu;
+    }
+
+    static UILabel NewLabel(string name, GameObject parent)
+    {
+        var label = new GameObject(name).AddComponent<UILabel>();
+        label.transform.SetParent(parent.transform);
+        return label;
+    }
+
+    static MessageUI[] Rows(ChatMenu menu) { return menu.table.GetComponentsInChildren<MessageUI>(); }
+
+    // The game server stand-in (in-process) holds the clan: 1001 (this device) and 1002, with the clan's chat password; the
+    // device has signed in to it, as at launch.
+    static GameServer StartGameServer(string password)
+    {
+        GameRun.NewPlayer();
+        var server = new GameServer();
+        server.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        long clanId = server.AddClan("Night riders", ClanPassword, ("1001", "Sara", "superadmin"), ("1002", "Reza", "member"));
+        bool? signedIn = null;
+        Action<bool> done = ok => signedIn = ok;
+        DormevoLogin.OnLoginCompleted += done;
+        DormevoLogin.Login();
+        Assert.True(EngineLoop.RunUntil(() => signedIn != null, 2000));
+        DormevoLogin.OnLoginCompleted -= done;
+        Assert.True(signedIn);
+        CarsDataCollection.Region = ZenvoTor.Region.Iran;
+        UserProfile profile = UserManager.Instance.userProfile;
+        profile.UserID = 1001;
+        profile.clanId = clanId;
+        profile.clanPassword = password;
+        return server;
+    }
+
+    // Leaves the room (so the next test finds it empty) and stops the game server.
+    static void CleanUp(GameServer server, Player other)
+    {
+        if (other != null)
+        {
+            other.client.Disconnect();
+            Frames(() => !other.client.Connected, 5);
+        }
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        server.Stop();
+    }
+
+    [Fact]
+    public void ChatMenuJoinsTheClanRoomSendsAndShowsMessages()
+    {
+        GameServer server = StartGameServer(ClanPassword);
+        Player reza = null;
+        try
+        {
+            string room = "n" + UserManager.Instance.userProfile.clanId + "@conference." + Domain;
+            reza = Join("n1002", ClanPassword, "1002", room);
+            Assert.True(Frames(() => reza.joined.Contains("1002")));
+            ChatMenu menu = NewChatMenu();
+            Assert.False(menu.chatButton.isEnabled);
+            Assert.True(Frames(() => menu.chatButton.isEnabled && reza.joined.Contains("1001")), "the menu joined the clan's room");
+
+            menu.chatButton.SendMessage("OnClick");
+            Assert.True(menu.TextEditorRoot.activeSelf);
+            menu.chatEditorInput.value = "  salam <Reza> & co  ";
+            menu.chatEditorInput.Submit();
+            Assert.True(Frames(() => reza.messages.Exists(m => m.User == "1001")), "the other player got the message");
+            Assert.Equal("salam <Reza> & co", reza.messages.Find(m => m.User == "1001").message);
+            Assert.False(menu.TextEditorRoot.activeSelf);
+
+            reza.client.Muc.SendMessage("salam Sara");
+            Assert.True(Frames(() => Rows(menu).Any(r => r.messageText.text == "salam Sara")), "the menu shows the answer");
+            MessageUI answer = Rows(menu).First(r => r.messageText.text == "salam Sara");
+            Assert.Equal("Reza", answer.senderLabel.text);
+            Assert.Equal("member", answer.roleLabel.text);
+            Assert.Contains(Rows(menu), r => r.messageText.text == "salam <Reza> & co" && r.senderLabel.text == "Sara");
+
+            menu.gameObject.SetActive(false);
+            Assert.True(Frames(() => reza.left.Contains("1001")), "leaving the menu leaves the room");
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally { CleanUp(server, reza); }
+    }
+
+    [Fact]
+    public void ChatMenuWithAWrongPasswordStaysClosed()
+    {
+        GameServer server = StartGameServer("not-the-clan-password");
+        Player reza = null;
+        try
+        {
+            string room = "n" + UserManager.Instance.userProfile.clanId + "@conference." + Domain;
+            reza = Join("n1002", ClanPassword, "1002", room);
+            Assert.True(Frames(() => reza.joined.Contains("1002")));
+            ChatMenu menu = NewChatMenu();
+            Assert.True(Frames(() => server.Hits("Highwayracerusers/getXmppServer") == 1), "the menu asked for the chat server");
+            Assert.False(Frames(() => menu.chatButton.isEnabled || reza.joined.Contains("1001"), 3), "refused login: no room, no chat");
+            menu.TextEditorRoot.SetActive(true);
+            menu.chatEditorInput.value = "salam";
+            menu.chatEditorInput.Submit();
+            Assert.False(Frames(() => reza.messages.Exists(m => m.User == "1001"), 1));
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally { CleanUp(server, reza); }
+    }
+}
