@@ -73,6 +73,7 @@ public class ChallengeEndUI : MonoBehaviour
         {
             return;
         }
+        DoneJob = true;
         GameManager.Instance.Pause();
         MenuManager.Instance.Show("ChallengeEndUI");
 

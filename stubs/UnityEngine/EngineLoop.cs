@@ -94,7 +94,9 @@ namespace UnityEngine
         // Puts the scene back as at a new start: every object destroyed, the clock at zero (tests start each job from here).
         public static void Reset()
         {
-            foreach (var go in GameObject.all.ToArray()) go.DestroyNow();
+            // Objects an OnDestroy makes while everything goes (a singleton called up again) go too.
+            for (int pass = 0; pass < 3 && GameObject.all.Count > 0; pass++)
+                foreach (var go in GameObject.all.ToArray()) go.DestroyNow();
             GameObject.all.Clear();
             behaviours.Clear(); destroyQueue.Clear(); scheduled.Clear(); invokes.Clear(); Errors.Clear();
             lock (mainThreadQueue) mainThreadQueue.Clear();

@@ -1,5 +1,9 @@
-// Stand-in for the operator's sign-in and charging service (Java com.calranix.vas3gapi.Vas3gAPIServices): knows no subscriber, sends no code, charges nothing.
+// Stand-in for the operator's sign-in and charging service (Java com.calranix.vas3gapi.Vas3gAPIServices): knows no subscriber, sends no code, charges nothing; keeps referrer codes, invitations and their leaderboard.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -12,19 +16,24 @@ namespace com.calranix.vas3gapi
     // Each call answers through its callback proxy at once, from its arguments and what this process was told.
     public class Vas3gAPIServices
     {
-        public const int OK = 0, INVALID_PHONE = 1, NOT_SUBSCRIBED = 2, NOT_AUTHENTICATED = 3, WRONG_CODE = 4, NOT_FOUND = 5, NOT_CHARGED = 6;
+        public const int OK = 0, INVALID_PHONE = 1, NOT_SUBSCRIBED = 2, NOT_AUTHENTICATED = 3, WRONG_CODE = 4, NOT_FOUND = 5, NOT_CHARGED = 6, ALREADY_INVITED = 7;
+        // The points a subscriber earns for each friend who signs up with his referrer code.
+        public const int POINTS_PER_INVITE = 10;
 
         // Subscribers (phone -> their one-time code): only a test's own AddSubscriber sets one.
         static readonly Dictionary<string, string> subscribers = new Dictionary<string, string>();
         // Devices that asked for a code (device -> phone), and devices signed in (device -> phone).
         static readonly Dictionary<string, string> pending = new Dictionary<string, string>();
         static readonly Dictionary<string, string> signedIn = new Dictionary<string, string>();
+        // Referrer codes (phone -> code, made when first asked for) and the invitations saved with them.
+        static readonly Dictionary<string, string> referrerCodes = new Dictionary<string, string>();
+        static readonly List<(string referrer, string invitee, DateTime time)> invites = new List<(string, string, DateTime)>();
 
         public static void AddSubscriber(string phoneNumber, string otp) { subscribers[Normalize(phoneNumber)] = otp; }
 
         public static void Reset()
         {
-            subscribers.Clear(); pending.Clear(); signedIn.Clear();
+            subscribers.Clear(); pending.Clear(); signedIn.Clear(); referrerCodes.Clear(); invites.Clear();
         }
 
         // A mobile number: 09xxxxxxxxx, or the same with 98 / +98 / 0098 in place of the 0; null when it is none.
@@ -154,21 +163,41 @@ namespace com.calranix.vas3gapi
             Answer(callback, "success", Ok(userName));
         }
 
+        // The signed-in subscriber's invitations: how many, their points, and his rank among those who invited.
         public static void checkInvite(string deviceId, string phoneNumber, string privateKey, AndroidJavaProxy callback)
         {
-            if (PhoneOf(deviceId) == null) { Answer(callback, "error", new CheckInvite(false, NOT_AUTHENTICATED, "not authenticated")); return; }
-            Answer(callback, "success", new CheckInvite(true, OK, "no invitations"));
+            var phone = PhoneOf(deviceId);
+            if (phone == null) { Answer(callback, "error", new CheckInvite(false, NOT_AUTHENTICATED, "not authenticated")); return; }
+            var board = Scores(DateTime.MinValue, DateTime.MaxValue);
+            int score = board.Where(b => b.phone == phone).Sum(b => b.score);
+            string rank = score > 0 ? RankOf(board, score).ToString(CultureInfo.InvariantCulture) : "";
+            Answer(callback, "success", new CheckInvite(true, OK, "invitations", score / POINTS_PER_INVITE, score, score, rank));
         }
 
         public static void getReferrerCode(string phoneNumber, string deviceId, string privateKey, AndroidJavaProxy callback)
         {
-            var code = PhoneOf(deviceId) == null ? NOT_AUTHENTICATED : NOT_FOUND;
-            Answer(callback, "error", new ReferrerCodeResponse(false, code, code == NOT_FOUND ? "no referrer code" : "not authenticated", null));
+            var phone = PhoneOf(deviceId);
+            if (phone == null) { Answer(callback, "error", new ReferrerCodeResponse(false, NOT_AUTHENTICATED, "not authenticated", null)); return; }
+            string code;
+            if (!referrerCodes.TryGetValue(phone, out code))
+            {
+                do code = Convert.ToHexString(RandomNumberGenerator.GetBytes(3)); while (referrerCodes.ContainsValue(code));
+                referrerCodes[phone] = code;
+            }
+            Answer(callback, "success", code, new ReferrerCodeResponse(true, OK, "referrer code", code));
         }
 
+        // A signed-in subscriber names the code of the friend who invited him: once, and not his own.
         public static void saveInvite(string deviceId, string referralCode, string privateKey, AndroidJavaProxy callback)
         {
-            Answer(callback, "error", PhoneOf(deviceId) == null ? NotSignedIn() : Fail(NOT_FOUND, "unknown referral code " + referralCode));
+            var phone = PhoneOf(deviceId);
+            if (phone == null) { Answer(callback, "error", NotSignedIn()); return; }
+            var referrer = referrerCodes.FirstOrDefault(r => string.Equals(r.Value, (referralCode ?? "").Trim(), StringComparison.OrdinalIgnoreCase)).Key;
+            if (referrer == null) { Answer(callback, "error", Fail(NOT_FOUND, "unknown referral code " + referralCode)); return; }
+            if (referrer == phone) { Answer(callback, "error", Fail(WRONG_CODE, "own referral code")); return; }
+            if (invites.Any(i => i.invitee == phone)) { Answer(callback, "error", Fail(ALREADY_INVITED, "already invited")); return; }
+            invites.Add((referrer, phone, DateTime.UtcNow));
+            Answer(callback, "success", Ok("invite saved"));
         }
 
         public static void getInvitationCode(string phoneNumber, string deviceId, string invitationCode, string privateKey, AndroidJavaProxy callback)
@@ -198,21 +227,45 @@ namespace com.calranix.vas3gapi
             Answer(callback, "error", PhoneOf(deviceId) == null ? NotSignedIn() : Fail(NOT_FOUND, "no reward " + rewardCode));
         }
 
-        // The leaderboards hold no scores here.
+        // The leaderboards rank subscribers by the points of the invitations saved in a span: from a day to another
+        // (yyyy-MM-dd, both included), or the last day, week or month.
         public static void getLeaderBoard(string deviceId, string phoneNumber, string size, string fromDate, string toDate, string privateKey, AndroidJavaProxy callback)
         {
-            Board(deviceId, callback);
+            DateTime from, to;
+            const DateTimeStyles utc = DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal;
+            if (!DateTime.TryParseExact(fromDate, "yyyy-MM-dd", CultureInfo.InvariantCulture, utc, out from) || !DateTime.TryParseExact(toDate, "yyyy-MM-dd", CultureInfo.InvariantCulture, utc, out to))
+            {
+                Answer(callback, "error", new LeaderBoard(false, NOT_FOUND, "invalid date"));
+                return;
+            }
+            Board(deviceId, size, from, to.AddDays(1), callback);
         }
 
         public static void getLeaderBoardByTime(string deviceId, string phoneNumber, string size, Vas3gTimeType timeType, string privateKey, AndroidJavaProxy callback)
         {
-            Board(deviceId, callback);
+            var now = DateTime.UtcNow;
+            Board(deviceId, size, now.AddDays(timeType == Vas3gTimeType.Month ? -30 : timeType == Vas3gTimeType.Week ? -7 : -1), now.AddSeconds(1), callback);
         }
 
-        static void Board(string deviceId, AndroidJavaProxy callback)
+        static List<(string phone, int score)> Scores(DateTime from, DateTime to)
         {
-            if (PhoneOf(deviceId) == null) Answer(callback, "error", new LeaderBoard(false, NOT_AUTHENTICATED, "not authenticated"));
-            else Answer(callback, "success", new LeaderBoard(true, OK, "no scores"));
+            return invites.Where(i => i.time >= from && i.time < to).GroupBy(i => i.referrer)
+                .Select(g => (phone: g.Key, score: g.Count() * POINTS_PER_INVITE)).OrderByDescending(b => b.score).ThenBy(b => b.phone).ToList();
+        }
+
+        static int RankOf(List<(string phone, int score)> board, int score) { return 1 + board.Count(b => b.score > score); }
+
+        static void Board(string deviceId, string size, DateTime from, DateTime to, AndroidJavaProxy callback)
+        {
+            var phone = PhoneOf(deviceId);
+            int count;
+            if (phone == null) { Answer(callback, "error", new LeaderBoard(false, NOT_AUTHENTICATED, "not authenticated")); return; }
+            if (!int.TryParse(size, out count) || count < 1) { Answer(callback, "error", new LeaderBoard(false, NOT_FOUND, "invalid size")); return; }
+            var board = Scores(from, to);
+            var items = new ArrayList();
+            foreach (var b in board.Take(count)) items.add(new LeaderboardItem(b.phone, RankOf(board, b.score), b.score));
+            int myScore = board.Where(b => b.phone == phone).Sum(b => b.score);
+            Answer(callback, "success", new LeaderBoard(true, OK, "leaderboard", myScore > 0 ? RankOf(board, myScore) : 0, myScore, items));
         }
 
         // Charging: nothing is ever charged.
