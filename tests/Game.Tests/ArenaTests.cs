@@ -14,7 +14,7 @@ public class ArenaTests : IDisposable
         GameRun.NewPlayer();
         server.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        KnockoutTests.SignIn();
+        ServerRun.SignIn();
     }
 
     public void Dispose()

@@ -16,7 +16,7 @@ public class ChallengeTests : IDisposable
         GameRun.NewPlayer();
         server.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        SignIn();
+        ServerRun.SignIn();
         UserManager.Instance.userProfile.NickName = "Sara";
         UserManager.Instance.SaveToFile(false); // a player with a name: the save goes to disk
         ScoreManager.Instance.ResetClassicParams(); // a new launch has no race stats yet
@@ -26,18 +26,6 @@ public class ChallengeTests : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         server.Stop();
-    }
-
-    static void SignIn()
-    {
-        typeof(UserRegister).GetProperty("IsGettingKey").SetValue(null, false);
-        bool? signedIn = null;
-        Action<bool> done = ok => signedIn = ok;
-        DormevoLogin.OnLoginCompleted += done;
-        DormevoLogin.Login();
-        Assert.True(EngineLoop.RunUntil(() => signedIn != null, 2000));
-        DormevoLogin.OnLoginCompleted -= done;
-        Assert.True(signedIn);
     }
 
     static void SignOut() { typeof(DormevoLogin).GetProperty("IsLogined").SetValue(null, false); }
@@ -310,7 +298,7 @@ public class ChallengeTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "MainMenu", 100));
 
         GameRun.NextRun();
-        SignIn();
+        ServerRun.SignIn();
         Assert.Equal(1000, ChallengeRecordsRecovery.Instance.GetUnsubmittedRecord(match));
         var list = OpenChallengeMenu();
         Assert.True(EngineLoop.RunUntil(() => ChallengeRecordsRecovery.Instance.IsEmpty(), 500));
@@ -340,7 +328,7 @@ public class ChallengeTests : IDisposable
         Assert.False(sent);
         Assert.Equal(500, ChallengeRecordsRecovery.Instance.GetUnsubmittedRecord(match));
 
-        SignIn();
+        ServerRun.SignIn();
         sent = null;
         sender.RetrySending();
         Assert.True(EngineLoop.RunUntil(() => sent != null, 200));

@@ -125,13 +125,7 @@ public class ChatTests
         server.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
         long clanId = server.AddClan("Night riders", ClanPassword, ("1001", "Sara", "superadmin"), ("1002", "Reza", "member"));
-        bool? signedIn = null;
-        Action<bool> done = ok => signedIn = ok;
-        DormevoLogin.OnLoginCompleted += done;
-        DormevoLogin.Login();
-        Assert.True(EngineLoop.RunUntil(() => signedIn != null, 2000));
-        DormevoLogin.OnLoginCompleted -= done;
-        Assert.True(signedIn);
+        ServerRun.SignIn();
         CarsDataCollection.Region = ZenvoTor.Region.Iran;
         UserProfile profile = UserManager.Instance.userProfile;
         profile.UserID = 1001;

@@ -39,17 +39,6 @@ public class GameServerTests : IDisposable
         return reply;
     }
 
-    static void SignIn()
-    {
-        bool? signedIn = null;
-        Action<bool> done = ok => signedIn = ok;
-        DormevoLogin.OnLoginCompleted += done;
-        DormevoLogin.Login();
-        Assert.True(EngineLoop.RunUntil(() => signedIn != null, 2000));
-        DormevoLogin.OnLoginCompleted -= done;
-        Assert.True(signedIn);
-    }
-
     [Fact]
     public void ASignedInDevicePostsSealedDataAndReadsTheReply()
     {
@@ -59,7 +48,7 @@ public class GameServerTests : IDisposable
         Assert.Equal("Not Login", refused.Response);
         Assert.Equal(0, server.Hits("Userclans/myClan"));
 
-        SignIn();
+        ServerRun.SignIn();
         Assert.True(EngineLoop.RunUntil(() => !UserRegister.IsGettingKey, 2000));
         // A key from an earlier server session: the server refuses it, the sender takes a new one and sends again.
         HashData.Instance.SetKey(new string('0', 32));
@@ -86,7 +75,7 @@ public class GameServerTests : IDisposable
     public void AServerErrorEndsTheRequestAndOtherFailuresAreTriedAgain()
     {
         NewLaunch();
-        SignIn();
+        ServerRun.SignIn();
 
         HttpPostResponseData failed = Post("matches/getMatchById", "matchId=404", true);
         Assert.True(failed.StatusCode == HttpStatusCode.BadRequest);

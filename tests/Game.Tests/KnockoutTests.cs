@@ -14,21 +14,7 @@ public class KnockoutTests : IDisposable
         server.KnockoutWaitSeconds = 1;
         server.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        SignIn();
-    }
-
-    // The device signs in to the game server, as at launch.
-    internal static void SignIn()
-    {
-        typeof(DormevoLogin).GetProperty("IsLogined").SetValue(null, false);
-        typeof(UserRegister).GetProperty("IsGettingKey").SetValue(null, false);
-        bool? signedIn = null;
-        Action<bool> done = ok => signedIn = ok;
-        DormevoLogin.OnLoginCompleted += done;
-        DormevoLogin.Login();
-        Assert.True(EngineLoop.RunUntil(() => signedIn != null, 2000));
-        DormevoLogin.OnLoginCompleted -= done;
-        Assert.True(signedIn);
+        ServerRun.SignIn();
     }
 
     public void Dispose()

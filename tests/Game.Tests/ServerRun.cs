@@ -17,6 +17,15 @@ public sealed class ServerRun : IDisposable
         GameRun.NewPlayer();
         Server.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+        SignIn();
+        UserManager.Instance.userProfile.NickName = nickname;
+        UserManager.Instance.SaveToFile(true);
+    }
+
+    // The device signs in to the game server, as at launch.
+    public static void SignIn()
+    {
+        typeof(DormevoLogin).GetProperty("IsLogined").SetValue(null, false);
         typeof(UserRegister).GetProperty("IsGettingKey").SetValue(null, false);
         bool? signedIn = null;
         Action<bool> done = ok => signedIn = ok;
@@ -25,8 +34,6 @@ public sealed class ServerRun : IDisposable
         Assert.True(EngineLoop.RunUntil(() => signedIn != null, 2000));
         DormevoLogin.OnLoginCompleted -= done;
         Assert.True(signedIn);
-        UserManager.Instance.userProfile.NickName = nickname;
-        UserManager.Instance.SaveToFile(true);
     }
 
     public void Dispose()

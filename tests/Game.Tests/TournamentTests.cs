@@ -15,7 +15,7 @@ public class TournamentTests : IDisposable
         GameRun.NewPlayer();
         server.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        SignIn();
+        ServerRun.SignIn();
         CarsDataCollection.Region = ZenvoTor.Region.Iran;
         UserManager.Instance.userProfile.NickName = "Sara";
         UserManager.Instance.SaveToFile(false); // a player with a name: the save goes to disk
@@ -26,18 +26,6 @@ public class TournamentTests : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         server.Stop();
-    }
-
-    static void SignIn()
-    {
-        typeof(UserRegister).GetProperty("IsGettingKey").SetValue(null, false);
-        bool? signedIn = null;
-        Action<bool> done = ok => signedIn = ok;
-        DormevoLogin.OnLoginCompleted += done;
-        DormevoLogin.Login();
-        Assert.True(EngineLoop.RunUntil(() => signedIn != null, 2000));
-        DormevoLogin.OnLoginCompleted -= done;
-        Assert.True(signedIn);
     }
 
     // The server's clock at noon of the next given weekday, and the reward tournament it holds, started an hour ago (or
@@ -381,12 +369,12 @@ public class TournamentTests : IDisposable
         Assert.Equal(4, History().pendingIndexes.Count);
 
         GameRun.NextRun();
-        SignIn();
+        ServerRun.SignIn();
         SceneHost.Open<RealRewardScoreSender>();
         Assert.True(EngineLoop.RunUntil(() => History().pendingIndexes.Count == 0, 300));
         Assert.Equal(4, server.Hits("Tournamentscores/submitTournamentScore"));
         GameRun.NextRun();
-        SignIn();
+        ServerRun.SignIn();
         SceneHost.Open<RealRewardScoreSender>();
         EngineLoop.Run(20);
         Assert.Equal(4, server.Hits("Tournamentscores/submitTournamentScore"));

@@ -182,7 +182,7 @@ public class TutorialTests
         System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
         try
         {
-            KnockoutTests.SignIn();
+            ServerRun.SignIn();
             UserManager.Instance.userProfile.NickName = "Rider";
             UserManager.Instance.SaveToFile(false);
             var menu = ArenaTests.OpenArena();
