@@ -25,8 +25,7 @@ public static class Program
         SceneHost.Open(types[0].Name, types);
         EngineLoop.Run(frames);
         // The engine's quit: OnApplicationQuit to the scripts, then the preferences go to disk for the next run.
-        foreach (var go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(mb => mb.gameObject).Distinct())
-            go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+        EngineLoop.SendToAll("OnApplicationQuit");
         PlayerPrefs.Save();
         Console.WriteLine("Stopped after " + Time.frameCount + " frames" + (EngineLoop.QuitRequested ? " (the game quit)" : "")
             + "; scenes loaded: " + string.Join(", ", UnityEngine.SceneManagement.SceneManager.LoadedScenes)

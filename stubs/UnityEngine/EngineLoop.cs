@@ -74,6 +74,12 @@ namespace UnityEngine
             return false;
         }
 
+        // A message the engine sends to every running script (OnLevelWasLoaded, OnApplicationQuit...).
+        public static void SendToAll(string message, object arg = null)
+        {
+            foreach (var mb in Live()) Messages.Send(mb, message, arg, arg != null);
+        }
+
         static IEnumerable<MonoBehaviour> Live() { return behaviours.ToArray().Where(mb => !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy); }
 
         public static void Run(int frames) { for (int i = 0; i < frames && !QuitRequested; i++) Step(); }
@@ -141,6 +147,7 @@ namespace UnityEngine
     {
         internal bool done;
         internal float progressValue;
+        internal int frame;
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : progressValue; } }
         public bool allowSceneActivation { get; set; } = true;

@@ -37,18 +37,19 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync("Scene" + sceneBuildIndex, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            var op = new AsyncOperation { progressValue = 0.9f };
+            var op = new AsyncOperation { progressValue = 0.9f, frame = Time.frameCount };
             requests.Add((sceneName, mode, op));
             return op;
         }
         public static AsyncOperation UnloadSceneAsync(string sceneName) { var op = new AsyncOperation(); op.Finish(); return op; }
 
-        // A load asked for in one frame happens at the start of the next, as in the engine.
+        // A load asked for in one frame happens at the start of the next, as in the engine; an async one takes a frame more,
+        // so the objects made in the frame that asked for it get their Start first.
         internal static void LoadPending()
         {
             foreach (var r in requests.ToArray())
             {
-                if (r.op != null && !r.op.allowSceneActivation) continue;
+                if (r.op != null && (!r.op.allowSceneActivation || Time.frameCount <= r.op.frame + 1)) continue;
                 requests.Remove(r);
                 var previous = active;
                 if (r.mode == LoadSceneMode.Single)
@@ -63,6 +64,7 @@ namespace UnityEngine.SceneManagement
                 Debug.Log("Scene loaded: " + r.name);
                 r.op?.Finish();
                 sceneLoaded?.Invoke(new Scene { name = r.name, buildIndex = active.buildIndex }, r.mode);
+                EngineLoop.SendToAll("OnLevelWasLoaded", active.buildIndex);
                 if (r.mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(previous, active);
             }
         }
