@@ -86,7 +86,7 @@ public class GarageTests
 
     // The classic garage scene: the turning platform and its camera, the arenas, the garage menu with its pop-ups
     // and the upgrade cards.
-    static ClassicGarageMenu OpenGarage()
+    internal static ClassicGarageMenu OpenGarage()
     {
         GameManager.Instance.gameMode = GameMode.Classic; // as the main menu's classic button leaves it
         SceneManager.LoadScene("ClassicGarage");

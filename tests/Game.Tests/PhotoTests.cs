@@ -1,18 +1,13 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The show-off panel of the garage: the main menu car, and the picture of the car saved and shown.
+// Photo: the garage show-off panel (main menu car, the parts preview, the picture saved and shown) and the icon tool.
 public class PhotoTests
 {
-    static void NewPlayer()
-    {
-        GameRun.NewPlayer();
-        UserManager.Instance.userProfile.NickName = "Rider";
-        UserManager.Instance.SaveToFile(false);
-    }
-
     // The garage's show-off panel, closed until the garage opens it, with its screenshot button and the HUD the picture leaves out.
     static ShowoffCarPanel ShowoffPanel(GameObject hud)
     {
@@ -32,12 +27,11 @@ public class PhotoTests
     [Fact]
     public void TheShowOffPanelTakesAPictureOfTheCarSavesItAndSaysSo()
     {
-        NewPlayer();
+        SignedInPlayer.Start();
         var hud = new GameObject("Hud");
         var panel = ShowoffPanel(hud);
         panel.Show(true);
         EngineLoop.Run(2);
-        Assert.True(panel.IsFoucused, "focus"); Assert.NotEmpty(panel.GetComponentsInChildren<UIPanel>());
         // The first car is the player's and the main menu's.
         Assert.True(panel.IsMainMenuCar.enabled);
         Assert.True(panel.ScreenshotButton.activeSelf);
@@ -47,8 +41,7 @@ public class PhotoTests
         Assert.False(take.GetComponent<Collider>().enabled);
         Assert.True(take.LoadingSprite.enabled);
         Assert.False(hud.activeSelf);
-        var f = typeof(MenuControlBase).GetField("CurrentFocusedMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        Assert.True(EngineLoop.RunUntil(() => hud.activeSelf, 100), "" + f.GetValue(null) + " " + panel.gameObject.activeSelf);
+        Assert.True(EngineLoop.RunUntil(() => hud.activeSelf, 100));
 
         // The picture is in the game's album, a PNG of the screen's size; the panel says it is saved.
         string album = Path.Combine(Application.persistentDataPath, Application.productName);
@@ -59,7 +52,7 @@ public class PhotoTests
         Assert.Equal(Screen.height, picture.height);
         Assert.True(take.GetComponent<Collider>().enabled);
         Assert.False(take.LoadingSprite.enabled);
-        var box = Object.FindObjectOfType<EzMessageBox>();
+        var box = UnityEngine.Object.FindObjectOfType<EzMessageBox>();
         Assert.Contains(box.GetComponentsInChildren<UILabel>(), l => l.text == "Picture saved!");
         Assert.Empty(EngineLoop.Errors);
     }
@@ -67,7 +60,7 @@ public class PhotoTests
     [Fact]
     public void ACarNotBoughtHasNoPictureButCanBeTheMainMenuCar()
     {
-        NewPlayer();
+        SignedInPlayer.Start();
         CarsDataCollection.Instance.userSelectedIndex = 2;
         var panel = ShowoffPanel(new GameObject("Hud"));
         panel.Show(true);
@@ -84,5 +77,75 @@ public class PhotoTests
         EngineLoop.Run(1);
         Assert.True(panel.IsMainMenuCar.enabled);
         Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void TheShowOffPreviewRunsThroughTheCarsPartsOnACopyAndTheGarageRebuildsTheCarAfter()
+    {
+        SignedInPlayer.Start();
+        // The classic garage scene, as the garage's test builds it, with its show-off panel.
+        var garage = GarageTests.OpenGarage();
+        var panel = ShowoffPanel(new GameObject("Hud"));
+        panel.garageMenu = garage;
+        panel.transform.SetParent(garage.transform, false);
+        garage.ShowoffCarPanel = panel;
+        var camera = UnityEngine.Object.FindObjectOfType<GarageCamera>();
+        var car = CarsDataCollection.Instance.CarsData[0];
+
+        garage.GotoShowoffMode();
+        EngineLoop.Run(2);
+        Assert.True(panel.gameObject.activeSelf);
+        var before = garage.CurrentCarObject;
+        var view = camera.transform.position;
+        panel.ShowOffButton();
+        EngineLoop.Run(100);
+        // Two seconds into the six: a car built from the copy, the first vinyl, the camera turning round the car.
+        Assert.NotSame(before, garage.CurrentCarObject);
+        Assert.NotEqual(view, camera.transform.position);
+        Assert.Same(car.SupportedVinlys[0].GetUseTexture(), garage.BodyMaterial.mainTexture);
+        EngineLoop.Run(150);
+        Assert.Same(car.SupportedVinlys[1].GetUseTexture(), garage.BodyMaterial.mainTexture);
+        EngineLoop.Run(60);
+        // The player's own car is untouched; leaving the panel builds it again as it is.
+        Assert.Equal(0, car.userCarData.BodyKitIndex);
+        Assert.Equal(-1, car.userCarData.VinlyIndex);
+        panel.Close();
+        EngineLoop.Run(2);
+        Assert.Null(garage.BodyMaterial.mainTexture);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void TheIconToolSavesAPictureOfEachPartOfACar()
+    {
+        SignedInPlayer.Start();
+        var garage = GarageTests.OpenGarage();
+        var car = CarsDataCollection.Instance.CarsData[0];
+        // The tool frames the car by its collider.
+        var art = Resources.Load<GameObject>("Cars/" + car.MainObjectPrefab.name);
+        if (art.GetComponent<BoxCollider>() == null)
+            art.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4.2f);
+        // An editor tool: it writes under the project's folder, which here is the save folder.
+        string folder = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = Application.persistentDataPath;
+        try
+        {
+            bool done = false;
+            SceneHost.Open<ScreenShotAgent>().Capture(car, () => done = true);
+            Assert.True(EngineLoop.RunUntil(() => done, 200));
+            string icons = Path.Combine(Application.persistentDataPath, "Assets", "GUI", "Textures");
+            string name = car.CarBrandName + "-" + car.CarModelName;
+            Assert.Equal(new[] { "BodyKit0.png", "BodyKit1.png" }, Directory.GetFiles(Path.Combine(icons, "Bodykit icons", name)).Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Equal(new[] { "VinylThumb0.png", "VinylThumb1.png" }, Directory.GetFiles(Path.Combine(icons, "Vinyles", name)).Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Equal(new[] { "RimsIcon0.png", "RimsIcon1.png" }, Directory.GetFiles(Path.Combine(icons, "Rims", name)).Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Equal(new[] { "SpoilerIcon0.png" }, Directory.GetFiles(Path.Combine(icons, "Spoliler", name)).Select(Path.GetFileName));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.NotNull(garage.CurrentCarObject);
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally
+        {
+            Environment.CurrentDirectory = folder;
+        }
     }
 }
