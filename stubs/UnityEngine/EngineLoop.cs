@@ -84,15 +84,16 @@ namespace UnityEngine
 
         public static void Run(int frames) { for (int i = 0; i < frames && !QuitRequested; i++) Step(); }
 
-        // Runs frames until the condition holds, at most maxFrames; says whether it came to hold. Waits a little between frames
-        // while a web request or another thread is at work, so that real time passes as in the engine.
+        // Runs frames until the condition holds, at most maxFrames; says whether it came to hold. While a web request is on
+        // the wire, frames come at their real pace (so a request's time-out is counted as in the engine); else now and
+        // then a short wait lets other threads work.
         public static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
         {
             for (int i = 0; i < maxFrames && !QuitRequested; i++)
             {
                 if (condition()) return true;
                 Step();
-                if (Networking.WebRequests.Busy > 0 || i % 50 == 49) System.Threading.Thread.Sleep(5);
+                if (Networking.WebRequests.Busy > 0) System.Threading.Thread.Sleep((int)(FrameTime * 1000)); else if (i % 50 == 49) System.Threading.Thread.Sleep(5);
             }
             return condition();
         }
