@@ -45,8 +45,9 @@ public class KnockoutTests : IDisposable
         // The countdown scene: the countdown, the sign-up menu with its labels, the online count.
         var countdown = Countdown();
         var menu = (KnockoutXpAndLevel)SceneHost.Open("Menu", typeof(KnockoutLeagueCountdownMenu), typeof(KnockoutXpAndLevel))[1];
-        var online = (GetOnlineKnockoutUsers)SceneHost.Open("Online", typeof(UILabel), typeof(GetOnlineKnockoutUsers))[1];
         Assert.True(EngineLoop.RunUntil(() => ScoreManager.Instance.userTotalClassicCash < 2500, 2000));
+        // Opened once the sign-up is answered, so the count holds this player.
+        var online = (GetOnlineKnockoutUsers)SceneHost.Open("Online", typeof(UILabel), typeof(GetOnlineKnockoutUsers))[1];
         Assert.Equal(500f, ScoreManager.Instance.userTotalClassicCash);
         Assert.Equal("500", menu.CashLabel.text);
         Assert.Equal("2", menu.levelLabel.text);   // 250 XP: level 1 takes 100
