@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static GameRun;
 
 // The career job: the mode menu, the seasons and levels of the selector, the garage, a level with its duties and enemies,
 // and the result with its stars, as the scenes hold these classes.
@@ -30,20 +31,6 @@ public class CareerTests
         ziczac.transform.SetParent(car.transform, false);
         ziczac.AddComponent<ZicZacController>();
         return car;
-    }
-
-    // Builds a scene's object: children for its fields, then what the scene file sets, then Awake.
-    static T Add<T>(Transform parent, Action<T> setup = null, params Type[] more) where T : MonoBehaviour
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        if (parent != null) go.transform.SetParent(parent, false);
-        var c = go.AddComponent<T>();
-        foreach (var t in more) go.AddComponent(t);
-        foreach (var mb in go.GetComponents<MonoBehaviour>()) SceneHost.Wire(mb);
-        setup?.Invoke(c);
-        go.SetActive(true);
-        return c;
     }
 
     static void Enter(string scene)

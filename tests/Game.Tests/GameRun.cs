@@ -34,4 +34,18 @@ public static class GameRun
         SplashController.LockLevel = 0;
         DataBasedSingleton.UpdateSingletons();
     }
+
+    // A scene object: children for its fields, then what the scene file sets, then Awake.
+    public static T Add<T>(Transform parent, Action<T> setup = null, params Type[] more) where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        var c = go.AddComponent<T>();
+        foreach (var t in more) go.AddComponent(t);
+        foreach (var mb in go.GetComponents<MonoBehaviour>()) SceneHost.Wire(mb);
+        setup?.Invoke(c);
+        go.SetActive(true);
+        return c;
+    }
 }

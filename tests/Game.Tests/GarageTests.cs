@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static GameRun;
 
 // The garage: cars bought with coins or gems, parts upgraded, paint and vinyls, and the career garage's items and
 // characters; what is bought is saved, and too little money takes the garage's not-enough path.
@@ -293,20 +294,6 @@ public class GarageTests
         Assert.True(Car("Jounior").userCarData.ColorPalleteBought);
         Assert.Contains("0", Car("Jounior").userCarData.BoughtVinlys.Split(','));
         Assert.Equal(0, (int)Car("Jounior").userCarData.VinlyIndex);
-    }
-
-    // A scene object: children for its fields, then what the scene file sets, then Awake.
-    static T Add<T>(Transform parent, Action<T> setup = null, params Type[] more) where T : MonoBehaviour
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        if (parent != null) go.transform.SetParent(parent, false);
-        var c = go.AddComponent<T>();
-        foreach (var t in more) go.AddComponent(t);
-        foreach (var mb in go.GetComponents<MonoBehaviour>()) SceneHost.Wire(mb);
-        setup?.Invoke(c);
-        go.SetActive(true);
-        return c;
     }
 
     // A cell of an energy bar, with its shine.
