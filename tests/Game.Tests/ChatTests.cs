@@ -199,7 +199,8 @@ public class ChatTests
             menu.TextEditorRoot.SetActive(true);
             menu.chatEditorInput.value = "salam";
             menu.chatEditorInput.Submit();
-            Assert.False(Frames(() => reza.messages.Exists(m => m.User == "1001"), 1));
+            // A live message (room history from an earlier test carries a time stamp).
+            Assert.False(Frames(() => reza.messages.Exists(m => m.User == "1001" && m.dateTime == null), 1));
             Assert.Empty(EngineLoop.Errors);
         }
         finally { CleanUp(server, reza); }
