@@ -220,7 +220,8 @@ public class ClanTests : IDisposable
         EngineLoop.Run(2);
 
         UICamera.Click(teams[0].gameObject);
-        Until(() => Cards(s.Info.grid).Length == 1, 100);
+        // Wolves' members: the grid holds Eagles' card until their answer comes.
+        Until(() => Cards(s.Info.grid).Length == 1 && Cards(s.Info.grid)[0].usernameLabel.text == "Reza", 100);
         PlayerCard reza = Cards(s.Info.grid)[0];
         Assert.Equal("Reza", reza.usernameLabel.text);
         Assert.Equal("superadmin", reza.roleLabel.text);
