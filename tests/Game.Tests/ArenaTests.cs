@@ -90,7 +90,8 @@ public class ArenaTests : IDisposable
         Assert.Equal("Rider", menu.usernameLabel.text);
         Assert.Equal(GameMode.RealtimeNetwork, GameManager.Instance.gameMode);
 
-        // The record the menu posted at its start: the server ranks the player by it.
+        // The record the menu posted at its start: the server ranks the player by it once it has it.
+        Assert.True(EngineLoop.RunUntil(() => server.Hits("highwayracerusers/updateUserdataMultiplayer") > 0 && UnityEngine.Networking.WebRequests.Busy == 0, 2000));
         UsersLeadeboardRequest.PlayerResponse board = null;
         new UsersLeadeboardRequest((c, r) => board = r).SetData(0, 10).Fire();
         Assert.True(EngineLoop.RunUntil(() => board != null, 2000));
