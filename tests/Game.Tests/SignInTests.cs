@@ -87,40 +87,22 @@ public class SignInTests
     }
 
     [Fact]
-    public void ASubscriberSignsInWithTheCodeAndGetsTheMainMenu()
+    public void ASubscriberSignsInWithTheCodeGetsTheMainMenuSetsHisNameSignsOutAndUnsubscribes()
     {
         Start();
         Vas3gAPIServices.AddSubscriber("09121234567", "4821");
         var login = Scene(out var page, out var mainPanel);
         Assert.True(EngineLoop.RunUntil(() => page.gameObject.activeSelf, 600));
-
         page.PhoneNumber.value = "09121234567";
         page.GetOtpcode();
         Assert.True(EngineLoop.RunUntil(() => page.CodePanel.activeSelf, 20));
         Assert.False(page.PhonePanle.activeSelf);
-
         page.CodeInput.value = "4821";
         page.OnLoginButton();
         Assert.True(EngineLoop.RunUntil(() => !page.gameObject.activeSelf, 100));
-
         login.VasAuthenticate();
         Assert.True(EngineLoop.RunUntil(() => mainPanel.gameObject.activeSelf, 100));
         Assert.Equal("09121234567", PlayerPrefs.GetString("phoneNumber"));
-    }
-
-    [Fact]
-    public void ASignedInSubscriberSetsHisNameSignsOutAndUnsubscribes()
-    {
-        Start();
-        Vas3gAPIServices.AddSubscriber("09121234567", "4821");
-        var login = Scene(out var page, out var mainPanel);
-        Assert.True(EngineLoop.RunUntil(() => page.gameObject.activeSelf, 600));
-        page.PhoneNumber.value = "09121234567";
-        page.GetOtpcode();
-        Assert.True(EngineLoop.RunUntil(() => page.CodePanel.activeSelf, 20));
-        page.CodeInput.value = "4821";
-        page.OnLoginButton();
-        Assert.True(EngineLoop.RunUntil(() => !page.gameObject.activeSelf, 100));
         string device = VASLoginPage.GetIMEI(), phone = PlayerPrefs.GetString("phoneNumber");
 
         // The name goes to the service for the signed-in number; an empty one comes back as an error.
