@@ -38,17 +38,20 @@ public class UIGrid : MonoBehaviour
     }
 
     // The children the grid places, in the order it places them.
-    public List<Transform> GetChildList()
+    public List<Transform> GetChildList() { return ChildList(transform, hideInactive, sorting, onCustomSort); }
+
+    // A layout's children (the shown ones, or all), in its sorting order; UITable sorts the same way.
+    internal static List<Transform> ChildList(Transform parent, bool hideInactive, Sorting sorting, System.Comparison<Transform> custom)
     {
         var list = new List<Transform>();
-        foreach (Transform t in transform)
+        foreach (Transform t in parent)
             if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
         switch (sorting)
         {
             case Sorting.Alphabetic: list.Sort((a, b) => string.CompareOrdinal(a.name, b.name)); break;
             case Sorting.Horizontal: list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x)); break;
             case Sorting.Vertical: list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y)); break;
-            case Sorting.Custom: if (onCustomSort != null) list.Sort(onCustomSort); break;
+            case Sorting.Custom: if (custom != null) list.Sort(custom); break;
         }
         return list;
     }
@@ -112,20 +115,7 @@ public class UITable : MonoBehaviour
         enabled = false;
     }
 
-    List<Transform> GetChildList()
-    {
-        var list = new List<Transform>();
-        foreach (Transform t in transform)
-            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        switch (sorting)
-        {
-            case Sorting.Alphabetic: list.Sort((a, b) => string.CompareOrdinal(a.name, b.name)); break;
-            case Sorting.Horizontal: list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x)); break;
-            case Sorting.Vertical: list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y)); break;
-            case Sorting.Custom: if (onCustomSort != null) list.Sort(onCustomSort); break;
-        }
-        return list;
-    }
+    List<Transform> GetChildList() { return UIGrid.ChildList(transform, hideInactive, (UIGrid.Sorting)sorting, onCustomSort); }
 
     // Places the children one after another by their widgets' bounds, `columns` to a row.
     public void Reposition()
