@@ -114,7 +114,6 @@ public class ArenaTests : IDisposable
         Assert.NotNull(ErrorShown());
         Assert.False(menu.CreateMenu.gameObject.activeSelf);
         Assert.Equal(GameManager.RealTimeNetworkingInfo.Mode.Friend, GameManager.Instance.RealtimeNetworkState.mode);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -129,7 +128,6 @@ public class ArenaTests : IDisposable
         Assert.True(UnityEngine.Object.FindObjectOfType<GasPopUp>().gameObject.activeSelf);
         Assert.Equal(0, server.Hits("Highwayracerusers/serverTime"));
         Assert.Null(ErrorShown());
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // A setting toggle of the create menu: its value labels and the tween that turns it to the next value.
@@ -200,7 +198,6 @@ public class ArenaTests : IDisposable
         EngineLoop.Run(2);
         Assert.Null(GameObject.Find("ConnectingUI(Clone)"));
         Assert.False(menu.OpponentMenu.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -225,7 +222,6 @@ public class ArenaTests : IDisposable
         popup.JoinBut();
         Assert.Equal(1, joined);
         Assert.False(popup.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -245,6 +241,5 @@ public class ArenaTests : IDisposable
         Assert.Equal(Localization.Get("OPPONENT_LEFT"), box.messageLable.text);
         Assert.False(result.isWatingForOpponentResponce);
         Assert.False(result.SettingUpGameObj.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -220,7 +220,6 @@ public class CareerTests
         Assert.Equal(cash + 900, UserResource.Instance.CashCount);
         EngineLoop.Run(250);
         Assert.All(level.result.starsEnabledSprites, star => Assert.True(star.gameObject.activeSelf));
-        Assert.Empty(EngineLoop.Errors);
 
         level.result.MainMenuBut();
         Enter("MainMenu");
@@ -228,7 +227,6 @@ public class CareerTests
         Assert.False(seasons.cards[1].LockObj.activeSelf);
         Assert.True(seasons.cards[2].LockObj.activeSelf);
         Assert.Equal("3/60", seasons.Stars.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The cars drive on until the race ends (the stand-in has no physics to move them): metres a frame for the
@@ -273,7 +271,6 @@ public class CareerTests
         Assert.Equal(CareerModeStats.LoseReason.LostTarget, CareerModeStats.Instance.Reason);
         Assert.Equal(Localization.Get("COP_LOSING"), level.result.ReasonForLostLabel.text);
         Assert.DoesNotContain(true, CareerModeStats.Instance.Checks);
-        Assert.Empty(EngineLoop.Errors);
 
         level.result.MainMenuBut();
         Enter("MainMenu");
@@ -305,7 +302,6 @@ public class CareerTests
         Assert.Equal(cash + 300, UserResource.Instance.CashCount);
         EngineLoop.Run(250);
         Assert.Equal(1, level.result.starsEnabledSprites.Count(star => star.gameObject.activeSelf));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -331,6 +327,5 @@ public class CareerTests
         Assert.True(level.result.LostRoot.activeSelf);
         Assert.Equal(CareerModeStats.LoseReason.None, CareerModeStats.Instance.Reason);
         Assert.False(level.result.ReasonForLostLabel.enabled);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

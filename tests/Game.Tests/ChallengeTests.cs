@@ -208,7 +208,6 @@ public class ChallengeTests : IDisposable
         Assert.Equal("1000", players.Single(p => p.UserId != reza).ScoreLabel.text);
         Assert.Equal(Localization.Get("PENDING"), players.Single(p => p.UserId == reza).StatuesLabel.text);
         Assert.False(list.NoChallengeObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // A match another player sets up: the players it invites (user ids), its fee, open or not.
@@ -246,7 +245,6 @@ public class ChallengeTests : IDisposable
         Assert.Equal(GameMode.FriendPlay, GameManager.Instance.gameMode);
         Assert.Equal(60, GameManager.Instance.GameTime);
         Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "ClassicGarage", 100));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -278,7 +276,6 @@ public class ChallengeTests : IDisposable
         EngineLoop.Run(5);
         Assert.Equal(0, server.Hits("matches/create"));
         Assert.Equal(cash, ScoreManager.Instance.userTotalClassicCash);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -304,7 +301,6 @@ public class ChallengeTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => ChallengeRecordsRecovery.Instance.IsEmpty(), 500));
         var record = Other("Reza", "matches/getMatchById", "matchId=" + match)["Participants"].Single(p => (long)p["user_id"] == UserManager.Instance.userProfile.UserID)["highestrecord"];
         Assert.Equal(1000, (int)record);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -335,6 +331,5 @@ public class ChallengeTests : IDisposable
         Assert.True(sent);
         Assert.True(ChallengeRecordsRecovery.Instance.IsEmpty());
         Assert.Equal(500, (int)Other("Reza", "matches/getMatchById", "matchId=" + match)["Participants"].Single(p => (long)p["user_id"] == UserManager.Instance.userProfile.UserID)["highestrecord"]);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

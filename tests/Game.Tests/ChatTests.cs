@@ -178,7 +178,6 @@ public class ChatTests
 
             menu.gameObject.SetActive(false);
             Assert.True(Frames(() => reza.left.Contains("1001")), "leaving the menu leaves the room");
-            Assert.Empty(EngineLoop.Errors);
         }
         finally { CleanUp(server, reza); }
     }
@@ -201,7 +200,6 @@ public class ChatTests
             menu.chatEditorInput.Submit();
             // A live message (room history from an earlier test carries a time stamp).
             Assert.False(Frames(() => reza.messages.Exists(m => m.User == "1001" && m.dateTime == null), 1));
-            Assert.Empty(EngineLoop.Errors);
         }
         finally { CleanUp(server, reza); }
     }

@@ -167,7 +167,6 @@ public class ClanTests : IDisposable
         Assert.Equal("Hawks Nest", (string)row["name"]);
         Assert.Equal(2, (int)row["flag"]);
         Assert.Equal(1000, (int)row["require_trophy"]);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -246,7 +245,6 @@ public class ClanTests : IDisposable
         Assert.False(UserManager.Instance.joinedClan);
         Assert.Null(GameManager.Instance.RealtimeNetworkState.myClan);
         Assert.Single(Members(wolves));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -266,7 +264,6 @@ public class ClanTests : IDisposable
         Assert.Equal(Localization.Get("FULL_MES"), MessageBox().messageLable.text);
         Assert.False(UserManager.Instance.joinedClan);
         Assert.Equal(50, Members(wolves).Count());
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -322,7 +319,6 @@ public class ClanTests : IDisposable
         EngineLoop.Run(5);
         Assert.Empty(Cards(blocked.grid));
         Assert.Equal("1", (string)Other("Reza", "Userclans/joinUserclan", "clanId=" + hawks)["ok"]);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -357,6 +353,5 @@ public class ClanTests : IDisposable
         s.NotJoined.Show(true);
         Until(() => s.Board.grid.GetComponentsInChildren<TeamCard>().Length == 2, 200);
         Assert.Equal(new[] { "Hawks", "Wolves" }, s.Board.grid.GetComponentsInChildren<TeamCard>().Select(t => t.teamLabel.text));
-        Assert.Empty(EngineLoop.Errors);
     }
 }

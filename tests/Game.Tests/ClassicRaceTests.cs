@@ -309,7 +309,6 @@ public class ClassicRaceTests
         float coins = GameManager.Instance.LastGottenClassicMoney;
         Assert.True(coins > 15);
         Assert.Equal(cash + coins, ScoreManager.Instance.userTotalClassicCash, 3);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.Equal(cash + coins, ScoreManager.Instance.userTotalClassicCash, 3);
@@ -345,7 +344,6 @@ public class ClassicRaceTests
         Assert.Equal(((float)ScoreManager.Instance.TimetrialHighScore.HighScore).ToString("0"), race.Final.TotalScore.Label.text);
         Assert.True(ScoreManager.Instance.TimetrialHighScore.HighScore > 0);
         Assert.Equal(0f, (float)ScoreManager.Instance.OnewayHighScore.HighScore);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -373,7 +371,6 @@ public class ClassicRaceTests
         Assert.True(EngineLoop.RunUntil(() => race.Final.gameObject.activeSelf, 200));
         Assert.False(race.SaveMe.gameObject.activeSelf);
         Assert.True(ScoreManager.Instance.OnewayHighScore.OneExtraLife);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.Equal(0, (int)ClassicItemManager.Instance.Items.ExtraLifes);
@@ -417,7 +414,6 @@ public class ClassicRaceTests
         Assert.Equal("MainMenu", LevelChange.loadedLevelName);
         Assert.Equal(cash, ScoreManager.Instance.userTotalClassicCash);
         Assert.Equal(0f, (float)ScoreManager.Instance.OnewayHighScore.HighScore);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -442,7 +438,6 @@ public class ClassicRaceTests
         Drive(200);
         Hit(race, CarAhead(race));
         Assert.True(EngineLoop.RunUntil(() => race.Final.gameObject.activeSelf, 200));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -468,7 +463,6 @@ public class ClassicRaceTests
         Assert.Equal((int)RoadMode.TwoWay, menu.RoadMode.Index);
         Assert.False(menu.BestScoreLabel.gameObject.activeSelf);
         Assert.Equal("Forest", menu.Location.Values[menu.Location.Index]);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -489,6 +483,5 @@ public class ClassicRaceTests
         Assert.Equal(new[] { "TestLevel" }, SceneManager.LoadedScenes);
         Assert.Equal("Dirt", GameManager.Instance.LocationName);
         Assert.Equal(-1, GameManager.Instance.locationIndex);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

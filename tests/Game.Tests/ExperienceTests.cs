@@ -56,6 +56,5 @@ public class ExperienceTests
         var menuBar = Bar(true);
         Assert.Equal("2", menuBar.LevelLabel.text);
         Assert.Equal("20/200", menuBar.progressLabel.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -95,7 +95,6 @@ public class FriendTests : IDisposable
         Assert.True(row.FriendStateRoot.activeSelf);
         Assert.False(row.PendingStateRoot.activeSelf);
         Assert.Equal("Reza", row.NickNameLabel.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -125,7 +124,6 @@ public class FriendTests : IDisposable
         Until(() => Rows(menu).Length == 1, 200);
         Assert.Equal("Ali", Rows(menu)[0].NickNameLabel.text);
         Assert.Empty(run.Other("Reza", "friends/getFriends", "x=1")["data"]);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -152,7 +150,6 @@ public class FriendTests : IDisposable
         Until(() => menu.informivePopup.gameObject.activeSelf, 200);
         Assert.Equal("Request already sent", menu.informivePopup.LocalizeProperty.GetComponent<UILabel>().text);
         Assert.True(menu.SearchStateRoot.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // A badge on a menu button: the count of friend and challenge requests, once both have arrived.
@@ -193,7 +190,6 @@ public class FriendTests : IDisposable
         Assert.Equal("2", both.PendingLabel.text);
         Assert.False(both.ObjToDeActive.activeSelf);
         Assert.Equal("1", friends.PendingLabel.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -224,6 +220,5 @@ public class FriendTests : IDisposable
         unit.OnAddButton();
         Until(() => menu.NormalStateRoot.activeSelf, 200);
         Assert.Equal("pending", (string)run.Other("Reza", "friends/getFriends", "x=1")["data"].Single()["status"]);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -18,6 +18,7 @@ public static class GameRun
     // the splash hold are empty, the preferences are read from disk, and every data singleton reads its data again.
     public static void NextRun()
     {
+        ScriptErrors.Check();
         EngineLoop.Reset();
         Resources.PrefabWiring = SceneHost.Wire;
         PlayerPrefs.Reload();

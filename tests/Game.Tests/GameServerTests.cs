@@ -68,7 +68,6 @@ public class GameServerTests : IDisposable
         Assert.Equal("Rider", me.nickname);
         Assert.Equal(3, me.avatar);
         Assert.Equal(GameManager.Instance.UserName, me.username);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]

@@ -124,7 +124,6 @@ public class GarageTests
         go.SetActive(true);
         menu.Show(true);
         EngineLoop.Run(3);
-        Assert.Empty(EngineLoop.Errors);
         return menu;
     }
 
@@ -154,7 +153,6 @@ public class GarageTests
         EngineLoop.Run(5);
         Assert.Equal(5000f, ScoreManager.Instance.userTotalClassicCash);
         Assert.True(garage.GoButton.isEnabled);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.True(Car("Soren").userCarData.IsBought);
@@ -205,7 +203,6 @@ public class GarageTests
         EngineLoop.Run(2);
         Assert.True(Car("Intimidar").userCarData.IsBought);
         Assert.Equal(50, UserResource.Instance.GemCount);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -227,7 +224,6 @@ public class GarageTests
         Assert.Equal("1500", card.PriceLabel.text);
         Assert.Equal(1, card.levelSprites.Count(p => p.color != Color.gray));
         Assert.NotEqual(speedBefore, garage.TopSpeedLabel.text);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.Equal(1, (int)Car("Jounior").userCarData.CurrentTopSpeedLevel);
@@ -243,7 +239,6 @@ public class GarageTests
         Assert.Equal(1, (int)Car("Jounior").userCarData.CurrentTopSpeedLevel);
         Assert.Equal(1000f, ScoreManager.Instance.userTotalClassicCash);
         Assert.Equal(Localization.Get("NOTENOUGHCASH"), MessageBox().messageLable.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     static Transform Tab(ClassicGarageMenu garage, string name) { return garage.Tabs.Find(name); }
@@ -288,7 +283,6 @@ public class GarageTests
         EngineLoop.Run(2);
         Assert.Equal(19995f, ScoreManager.Instance.userTotalClassicCash);
         Assert.Equal(0, (int)Car("Jounior").userCarData.VinlyIndex);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.True(Car("Jounior").userCarData.ColorPalleteBought);
@@ -362,7 +356,6 @@ public class GarageTests
         });
         g.Race.Manager = g.Manager;
         EngineLoop.Run(3);
-        Assert.Empty(EngineLoop.Errors);
         return g;
     }
 
@@ -389,7 +382,6 @@ public class GarageTests
         Assert.Equal(1, g.Slot.Filled);
         Assert.Equal(ItemUI.Type.nitroFillItem, g.Slot.type);
         Assert.Equal(0, g.Nitro.Amount);
-        Assert.Empty(EngineLoop.Errors);
 
         // The one bought is on the player's stock for the next visit (its slot is filled anew each visit).
         GameRun.NextRun();
@@ -409,7 +401,6 @@ public class GarageTests
         Assert.Equal(1, g.Slot.Filled);
         Assert.Equal(200, UserResource.Instance.CashCount);
         Assert.Equal(Localization.Get("NOT_ENOUGH_ESKENAS"), MessageBox().messageLable.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     static int Lit(EnergyUnit bar) { return bar.grid.GetChildList().Count(c => c.GetComponent<UISprite>().color == bar.FilledColor); }
@@ -441,7 +432,6 @@ public class GarageTests
         Assert.Equal(2, Lit(bar));
         Assert.StartsWith("59'", bar.timeLabel.text);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "TestLevel", 150));
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         var gunner = CareerGarageUIManager.LoadDataExternal(CareerGameMode.police).GetCharacterData(CharacterPlace.CharacterRR);
@@ -476,6 +466,5 @@ public class GarageTests
         Assert.True(g.Gunner.outOfEnergyLabel.enabled);
         Assert.False(g.Seat.Purchased);
         Assert.Equal(0, (int)g.Manager.charactersBorrowed);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -65,7 +65,6 @@ public class GasTests
         Assert.Equal(4, UserResource.Instance.GetGasCount());
         Assert.Equal(4, Filled(panel));
         Assert.Equal(panel.EmptyColor, panel.endChunk.color);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.Equal(4, UserResource.Instance.GetGasCount());
@@ -90,7 +89,6 @@ public class GasTests
         TimePasses(TimeSpan.FromHours(5));
         GameRun.NextRun();
         Assert.Equal(5, UserResource.Instance.GetGasCount());
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -107,7 +105,6 @@ public class GasTests
 
         UICamera.Click(panel.gameObject);
         Assert.True(UnityEngine.Object.FindObjectOfType<GasPopUp>().gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 }
 

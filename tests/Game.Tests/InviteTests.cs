@@ -90,7 +90,6 @@ public class InviteTests
         Assert.Equal("2", Check("Reza").Rank);
         Assert.Equal(0, Check("Ali").InviteCount);
         Assert.Equal("", Check("Ali").Rank);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -116,7 +115,6 @@ public class InviteTests
         Assert.Equal(Vas3gAPIServices.NOT_AUTHENTICATED, Wait(() => link).Code);
         Assert.Equal(Vas3gAPIServices.NOT_AUTHENTICATED, Wait(() => invitation).Code);
         Assert.Equal(1, Check("Sara").InviteCount);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     LeaderBoard Board(string device, Func<Vas3gApi.LeaderBoardCallback, Vas3gApi.LeaderBoardCallback, bool> call)
@@ -162,6 +160,5 @@ public class InviteTests
         Assert.Equal(0, before.MyRank);
         Assert.False(ByTime("Unknown", "10", Vas3gTimeType.Day).Success);
         Assert.False(ByTime("Sara", "none", Vas3gTimeType.Day).Success);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -87,7 +87,6 @@ public class KnockoutTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "KnockoutWaitForNextRun", 200));
         GameManager.Instance.OnGameEnded -= count;
         Assert.Equal(1, ended);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -117,7 +116,6 @@ public class KnockoutTests : IDisposable
         Assert.Equal("4,000", menu.CashLabel.text);
         Assert.Equal("1", menu.levelLabel.text);
         Assert.False(countdown.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -145,6 +143,5 @@ public class KnockoutTests : IDisposable
         EngineLoop.Run(100);
         Assert.Equal(1, server.Hits("friends/sendRequest"));
         Assert.False(card.LeftButton.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -44,7 +44,6 @@ public class LaunchTests : IDisposable
         Assert.Equal("Splash", LevelChange.loadingLevelName);
         Assert.Equal(new[] { "Splash" }, SceneManager.LoadedScenes);
         Assert.DoesNotContain(log, l => l.StartsWith("Permission"));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -77,7 +76,6 @@ public class LaunchTests : IDisposable
         scene.SendMessage("OnApplicationFocus", true);
         EngineLoop.Run(2);
         Assert.Equal(new[] { "Splash" }, SceneManager.LoadedScenes);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The Splash scene: its controller and the initializer on one object, run until the main menu is asked for.
@@ -103,7 +101,6 @@ public class LaunchTests : IDisposable
         Assert.Equal(Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(id))).ToLowerInvariant(), GameManager.Instance.UserName);
         Assert.Equal(Application.persistentDataPath, FileHelper.DataPath);
         Assert.True(System.IO.Directory.Exists(FileHelper.InternalDataPath));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The main menu scene's object with the panels its fields point at.
@@ -129,7 +126,6 @@ public class LaunchTests : IDisposable
         EngineLoop.Run(60);
         Assert.True(menu.EditProfile.gameObject.activeSelf);
         Assert.True(menu.EditProfile.IsFoucused);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -152,7 +148,6 @@ public class LaunchTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => answered.Contains("200 highwayracerusers/updatedatabase64") && menu.DailyAwardPanel.gameObject.activeSelf, 500));
         Assert.False(menu.EditProfile.gameObject.activeSelf);
         Assert.True(UserManager.Instance.IsSignedin);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -166,6 +161,5 @@ public class LaunchTests : IDisposable
         Assert.Equal("TestLevel", LevelChange.loadedLevelName);
         Assert.True(LoadingPanel.loadingPanelResumes);
         Assert.Equal("Catch the thief", LoadingPanel.TextToShow);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -43,6 +43,5 @@ public class LeaderboardTests : IDisposable
         var next = Board(2, 10).data;
         Assert.Equal(new[] { "Ali", "Mina" }, next.Select(d => d.Highwayraceruser.nickname));
         Assert.Empty(Board(4, 10).data);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -113,7 +113,6 @@ public class NewsTests : IDisposable
         s = OpenMainScene();
         EngineLoop.Run(10);
         Assert.False(s.NewsPanel.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -137,6 +136,5 @@ public class NewsTests : IDisposable
         EngineLoop.Run(10);
         Assert.False(s.NewsPanel.gameObject.activeSelf);
         Assert.Empty(GetNewsUpdate.LastNews.seenIds);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

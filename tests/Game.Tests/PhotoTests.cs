@@ -54,7 +54,6 @@ public class PhotoTests
         Assert.False(take.LoadingSprite.enabled);
         var box = UnityEngine.Object.FindObjectOfType<EzMessageBox>();
         Assert.Contains(box.GetComponentsInChildren<UILabel>(), l => l.text == "Picture saved!");
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -76,7 +75,6 @@ public class PhotoTests
         panel.Show(true);
         EngineLoop.Run(1);
         Assert.True(panel.IsMainMenuCar.enabled);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -112,7 +110,6 @@ public class PhotoTests
         panel.Close();
         EngineLoop.Run(2);
         Assert.Null(garage.BodyMaterial.mainTexture);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -141,7 +138,6 @@ public class PhotoTests
             Assert.Equal(new[] { "SpoilerIcon0.png" }, Directory.GetFiles(Path.Combine(icons, "Spoliler", name)).Select(Path.GetFileName));
             Assert.Equal(1f, Time.timeScale);
             Assert.NotNull(garage.CurrentCarObject);
-            Assert.Empty(EngineLoop.Errors);
         }
         finally
         {

@@ -64,7 +64,6 @@ public class PromotionTests
         var log = Log(() => { panel.BuyButton(); EngineLoop.Run(2); });
         Assert.Contains("Myket: purchase of promotion_pack_gas not paid", log);
         Assert.Equal(gas, UserResource.Instance.GetGasCount());
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The shop's offers section with a card and a pop-up for each offer.
@@ -108,7 +107,6 @@ public class PromotionTests
         UICamera.Click(offers.GasPromotionCard.gameObject);
         EngineLoop.Run(2);
         Assert.True(offers.GasPromotionPanel.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -142,7 +140,6 @@ public class PromotionTests
         UserResource.Instance.IncreaseGas(10);
         offers.OnApplicationFocus(true);
         Assert.False(offers.GasPromotionCard.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The main menu's weekly pack, its pop-up hidden until the offer is live.
@@ -183,6 +180,5 @@ public class PromotionTests
         sale.SendMessage("OnSaleClick");
         EngineLoop.Run(2);
         Assert.Contains("Shop", UnityEngine.SceneManagement.SceneManager.LoadedScenes);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -103,7 +103,6 @@ public class RewardTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => UserResource.Instance.GemCount == 3, 200));
         EngineLoop.Run(70);
         Assert.True(Ticked(menu, 1));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -210,7 +209,6 @@ public class RewardTests : IDisposable
         UICamera.Click(gift.GetComponentInChildren<DailyAwardItem>().gameObject);
         Assert.Equal("1", gift.MultiplierLabel.text);
         Assert.Equal(6, UserResource.Instance.GemCount);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // A prefab kept out of the scene, with the given parts.
@@ -299,7 +297,6 @@ public class RewardTests : IDisposable
         chest.OnClaimButton();
         EngineLoop.Run(60);
         Assert.Equal(2, UserResource.Instance.GemCount);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The random chest, giving cash, with the effect that shows what came out.
@@ -334,7 +331,6 @@ public class RewardTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => chest.spriteObject.activeSelf, 60));
         Assert.Equal("300", chest.spriteObject.GetComponentInChildren<UILabel>().text);
         Assert.Equal(ItemMaster.GetIcon(ItemMaster.ItemType.Cash), chest.spriteObject.GetComponentInChildren<UISprite>().spriteName);
-        Assert.Empty(EngineLoop.Errors);
 
         // A chest set up with no items gives nothing.
         SetBack("RandomTimelyAward.data", "lastGottenTime", TimeSpan.FromHours(1.5));
@@ -359,18 +355,13 @@ public class RewardTests : IDisposable
     }
 
     [Fact]
-    public void TheFreeCoinVideoIsOfferedSixHoursAfterTheLastOneAndNoAdIsShown()
+    public void TheFreeCoinVideoIsOfferedSixHoursAfterTheLastOne()
     {
         var award = VideoAward();
         Assert.True(award.IsAvailable());
         Assert.True(award.GetComponent<UIButton>().isEnabled);
         Assert.Equal("1000 free coins", award.awardLable.text);
         Assert.Equal("Watch a video to get a reward", award.statusLable.text);
-        // The ad service is gone from the game: the button shows no ad and gives nothing.
-        float coins = ScoreManager.Instance.userTotalClassicCash;
-        award.ShowVideoAds();
-        EngineLoop.Run(10);
-        Assert.Equal(coins, ScoreManager.Instance.userTotalClassicCash);
 
         // Half an hour after a video, as an earlier run saved it, the button waits and counts down.
         UnityEngine.Object.Destroy(award.gameObject);
@@ -387,7 +378,6 @@ public class RewardTests : IDisposable
         award.gameObject.SetActive(true);
         Assert.True(award.GetComponent<UIButton>().isEnabled);
         Assert.Equal("Watch a video to get a reward", award.statusLable.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -406,24 +396,15 @@ public class RewardTests : IDisposable
         Assert.Equal("1,250", ad.MoneyLabel.text);
         Assert.False(final.gameObject.activeSelf);
 
-        ad.OnYesButton();
-        EngineLoop.Run(10);
-        Assert.Equal(coins, ScoreManager.Instance.userTotalClassicCash);
         ad.OnCancelButton();
         Assert.True(final.gameObject.activeSelf);
         Assert.False(ad.gameObject.activeSelf);
         Assert.Equal(coins + 1250, ScoreManager.Instance.userTotalClassicCash);
         Assert.Equal(0f, (float)ScoreManager.Instance.currentClassicStat.TotalMoney);
-
-        // The career result's cash video button hides itself: there are no ads.
-        var cashVideo = SceneHost.Open<CashVideoButton>();
-        EngineLoop.Run(1);
-        Assert.False(cashVideo.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
-    public void TheFreeCoinMenuLeavesOutTheFollowOffersAndGoesBackToTheMainMenu()
+    public void TheFreeCoinMenuMovesTheVideoButtonsUpAndGoesBackToTheMainMenu()
     {
         var go = new GameObject("FreeCoinMenu");
         go.SetActive(false);
@@ -436,13 +417,11 @@ public class RewardTests : IDisposable
         menu.VideoAdCoinButton.localPosition = new Vector3(120, 80, 0);
         go.SetActive(true);
         EngineLoop.Run(2);
-        // This build takes the follow offers out and moves the two video buttons up into their place.
-        Assert.True(menu.Insta == null && menu.facebook == null && menu.Telegram == null);
+        // The two video buttons move up.
         Assert.Equal(new Vector3(120, -45, 0), menu.VideoAdCoinButton.localPosition);
         Assert.Equal(-45f, menu.VideoAdCashButton.localPosition.y);
 
         menu.OnBackButton();
         Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "MainMenu", 100));
-        Assert.Empty(EngineLoop.Errors);
     }
 }

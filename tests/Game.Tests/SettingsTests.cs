@@ -90,7 +90,6 @@ public class SettingsTests
         Assert.True(GameSettings.Instance.data.VibrationEnabled);
         menu.gameObject.SetActive(false);
         EngineLoop.Run(1);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         engine = Source("Engine", AudioSourceType.Sound, 0.8f);
@@ -154,7 +153,6 @@ public class SettingsTests
         RaceEnds();
         Assert.False(Suggested());
         Assert.False(QualitySuggest.ShouldShow);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -175,7 +173,6 @@ public class SettingsTests
             list.value = "English";
             Assert.Equal("Collect", title.GetComponent<UILabel>().text);
             Assert.Equal("English", PlayerPrefs.GetString("Language"));
-            Assert.Empty(EngineLoop.Errors);
         }
         finally
         {

@@ -67,7 +67,6 @@ public class ShopTests
         Assert.Equal("20,000", shop.CoinTotal.countLabel.text);
         EngineLoop.Run(60);
         Assert.Equal("25,000", shop.CoinTotal.countLabel.text);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.Equal(80, UserResource.Instance.GemCount);
@@ -96,7 +95,6 @@ public class ShopTests
         UICamera.Click(box.YesButton.gameObject);
         EngineLoop.Run(5);
         Assert.NotNull(shop.refrenceTr.Find("Gem").GetComponent<CenterOnScrollView>());
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -131,7 +129,6 @@ public class ShopTests
         Assert.Contains("Myket: purchase of " + PaymentItems.GEM_PACK_165_ID + " not paid", log);
         Assert.Equal(0, UserResource.Instance.GemCount);
         Assert.Equal("0", shop.GemTotal.countLabel.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The classic shop with its extra-life card and the one buy pop-up of the scene.
@@ -168,7 +165,6 @@ public class ShopTests
         Assert.Equal(5000, UserResource.Instance.CashCount);
         Assert.Equal("5000", shop.CashLabel.text);
         Assert.Equal("1", shop.ExtraLife.RemainingCountLabel.text);
-        Assert.Empty(EngineLoop.Errors);
 
         GameRun.NextRun();
         Assert.Equal(1, (int)ClassicItemManager.Instance.Items.ExtraLifes);
@@ -192,6 +188,5 @@ public class ShopTests
         Assert.Equal(0, (int)ClassicItemManager.Instance.Items.ExtraLifes);
         Assert.False(shop.SuccessfulBuyPopup.gameObject.activeSelf);
         Assert.Equal(Localization.Get("NOT_ENOUGH_ESKENAS"), MessageBox().messageLable.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -35,7 +35,6 @@ public class SignInTests
         Assert.False(answer.Success);
         Assert.Equal(Vas3gAPIServices.NOT_SUBSCRIBED, answer.Code);
         Assert.Null(answer.Error);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The login object of the first scene with its hidden panels, enabled once its fields are set, as the scene loads it.
@@ -44,6 +43,7 @@ public class SignInTests
         var pageObject = new GameObject("VASLoginPage");
         pageObject.SetActive(false);
         page = pageObject.AddComponent<VASLoginPage>();
+        pageObject.AddComponent<UIPanel>();
         page.PhoneNumber = new GameObject("PhoneNumber").AddComponent<UIInput>();
         page.CodeInput = new GameObject("CodeInput").AddComponent<UIInput>();
         page.PopUpText = new GameObject("PopUpText").AddComponent<UILabel>();
@@ -57,6 +57,7 @@ public class SignInTests
         var mainObject = new GameObject("MainMenu");
         mainObject.SetActive(false);
         mainPanel = mainObject.AddComponent<MenuControlBase>();
+        mainObject.AddComponent<UIPanel>();
 
         var loginObject = new GameObject("Login");
         loginObject.SetActive(false);
@@ -135,7 +136,6 @@ public class SignInTests
         Assert.True(EngineLoop.RunUntil(() => unsubscribed != null, 10));
         Assert.True(unsubscribed.Success);
         Assert.Equal(Vas3gAPIServices.OK, unsubscribed.Code);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -198,7 +198,6 @@ public class SignInTests
             JToken found = null;
             ServerRun.Until(() => (string)(found = run.Other("friend", "Highwayracerusers/searchUsers", "searchData=" + me)["data"]?.First)?["nickname"] == "Ali", 200);
             Assert.Equal("2", (string)found["avatar"]);
-            Assert.Empty(EngineLoop.Errors);
         }
     }
 }

@@ -216,7 +216,6 @@ public class TournamentTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => menu.RewardTournamentPanel.gameObject.activeSelf, 300));
         Assert.Equal("1", menu.RewardTournamentPanel.RankLabel.text);
         Assert.Equal("35", menu.RewardTournamentPanel.ScoreLabel.text);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     static TournamentCardItems Items(Transform card) { return card.GetComponent<TournamentCardItems>(); }
@@ -259,7 +258,6 @@ public class TournamentTests : IDisposable
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<EzMessageBox>());
         Assert.Null(menu.tournamentLogic.GetTournamentDataId());
         Assert.False(LevelChange.isLoadingLevel);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -292,7 +290,6 @@ public class TournamentTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "ClassicGarage", 100));
         Assert.True(GameManager.Instance.IsFreeTournamentMode);
         Assert.Equal(CarData.Class.B, GameManager.Instance.tournamentClass);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -325,7 +322,6 @@ public class TournamentTests : IDisposable
         Assert.Equal(cash + 150, ScoreManager.Instance.userTotalClassicCash);
         Assert.True(race.tournamentLogic.GetIsFirstEnterance());
         Assert.Empty(EzSaverExtension.ReadFromFile<ReawardTournamentHistory>(null, "ReawardTournamentHistory").history);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -348,7 +344,6 @@ public class TournamentTests : IDisposable
         Assert.Equal(30, ItemMaster.GetCount(ItemMaster.ItemType.RealRewardScore));
         Assert.Null(menu.tournamentLogic.GetTournamentDataId());
         Assert.False(panel.rewardHeader.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     static ReawardTournamentHistory History() { return EzSaverExtension.ReadFromFile<ReawardTournamentHistory>(null, "ReawardTournamentHistory"); }
@@ -383,6 +378,5 @@ public class TournamentTests : IDisposable
         HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/getTournamnetInfo", "userId=0", r => rank = Newtonsoft.Json.JsonConvert.DeserializeObject<RealRewardTournamentRankingData>(r.Response));
         Assert.True(EngineLoop.RunUntil(() => rank != null, 300));
         Assert.Equal(57, rank.score);
-        Assert.Empty(EngineLoop.Errors);
     }
 }

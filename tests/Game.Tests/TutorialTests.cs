@@ -42,7 +42,6 @@ public class TutorialTests
 
         Assert.True(tutorial == null);
         Assert.True(UserManager.Instance.userProfile.ClassicTrained);
-        Assert.Empty(EngineLoop.Errors);
         GameRun.NextRun();
         Assert.True(UserManager.Instance.userProfile.ClassicTrained);
     }
@@ -63,7 +62,6 @@ public class TutorialTests
         Assert.True(tutorial == null);
         Assert.True(race.Hud.PauseObject.activeSelf);
         Assert.False(UserManager.Instance.userProfile.ClassicTrained);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -94,7 +92,6 @@ public class TutorialTests
         new GameObject("TutorialAgent").AddComponent<CareerTutorial>();
         Assert.True(DriveUntil(() => popUp.gameObject.activeSelf, 300));
         Assert.True(Shows(popUp, "DUTYTUT"));
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -119,7 +116,6 @@ public class TutorialTests
         tutorial = Place<ChallengeTutorial>("ChallengeTutorial", t => t.ToggleObjects = hints);
         EngineLoop.Run(1);
         Assert.False(tutorial.gameObject.activeSelf);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     // The garage menu holding the focus, as the garage scene opens it: message boxes open over it.
@@ -163,7 +159,6 @@ public class TutorialTests
         Assert.True(tutorial == null);
         Assert.Equal(2, destroyed);
         Assert.Empty(Object.FindObjectsOfType<EzMessageBox>());
-        Assert.Empty(EngineLoop.Errors);
     }
 
     static EzMessageBox Box(string key)
@@ -209,7 +204,6 @@ public class TutorialTests
             tutorial = Place<MultiplayerTutorial>("MultiplayerTutorial", t => t.tutorialPanel = panel);
             EngineLoop.Run(2);
             Assert.True(tutorial == null && panel == null);
-            Assert.Empty(EngineLoop.Errors);
         }
         finally
         {
