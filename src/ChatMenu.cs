@@ -150,8 +150,9 @@ public partial class ChatMenu : MonoBehaviour
 					TeamInfoPanel.Data[] data2 = playerResponse.data;
 					foreach (TeamInfoPanel.Data data3 in data2)
 					{
-						// The first entry for a username wins, and later ones are only logged.
-						if (uniqueIdToPlayerData.ContainsKey(data3.Highwayraceruser.username))
+						// Keyed by the user id, the sender's nickname in the room. The first entry
+						// for an id wins, and later ones are only logged.
+						if (uniqueIdToPlayerData.ContainsKey(data3.Userclan.user_id.ToString()))
 						{
 							Debug.LogError("Repeated username : " + data3.Highwayraceruser.username);
 							Debug.LogError("Repeated name : " + data3.Highwayraceruser.nickname);
@@ -159,7 +160,7 @@ public partial class ChatMenu : MonoBehaviour
 						}
 						else
 						{
-							uniqueIdToPlayerData.Add(data3.Highwayraceruser.username, new PlayerData(data3.Highwayraceruser.nickname, data3.Userclan.role));
+							uniqueIdToPlayerData.Add(data3.Userclan.user_id.ToString(), new PlayerData(data3.Highwayraceruser.nickname, data3.Userclan.role));
 						}
 					}
 					SetUpXmppClient();
@@ -220,10 +221,11 @@ public partial class ChatMenu : MonoBehaviour
 						{
 							Debug.unityLogger.Log("Bind success");
 							// The nickname in the room is the bare UserID. OnGotMessage and
-							// OnUserLeft compare against it.
-							client.Muc.JoinRoom(UserManager.Instance.userProfile.UserID.ToString(), prefix + UserManager.Instance.userProfile.clanId + "@conference." + serverData.host);
+							// OnUserLeft compare against it. The handlers are set first, so the
+							// room's presences that answer the join are counted.
 							client.Muc.OnUserLeftRoom = OnUserLeft;
 							client.Muc.OnUserJoinedRoom = OnUserJoined;
+							client.Muc.JoinRoom(UserManager.Instance.userProfile.UserID.ToString(), prefix + UserManager.Instance.userProfile.clanId + "@conference." + serverData.host);
 							OnReady();
 						}
 					});

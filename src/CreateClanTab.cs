@@ -5,8 +5,8 @@ using UnityEngine;
 public class CreateClanTab : MonoBehaviour
 {
     /// <summary>
-    /// Checked against the local gem count before sending, and taken off only after the server
-    /// answers OK.
+    /// Checked against the local gem count before sending, and taken off only when the server's
+    /// answer holds the new clan.
     /// </summary>
     const int REQUIRED_GEM = 20;
     public MenuControlBase JoinedAClanMenu;
@@ -126,15 +126,15 @@ public class CreateClanTab : MonoBehaviour
 
         if (response.StatusCode == System.Net.HttpStatusCode.OK)
         {
-            // Subtracts REQUIRED_GEM (20) locally, while the analytics call logs a cost of 10.
-            UserResource.Instance.GemCount -= REQUIRED_GEM;
-            AnalyticsIntegration.Instance.LogInGameBuy("CreateClan", "CreateClan", 10, "Gem", UserManager.Instance.userProfile.UserID.ToString());
-
             RandomOrManualMenu.Response r = Newtonsoft.Json.JsonConvert.DeserializeObject<RandomOrManualMenu.Response>(response.Response, JsonGlobalSetting.DefaultSetting);
-            // With OK status but no data, the profile stays as it was and only an error is shown
-            // and logged.
+            // With OK status but no data, the profile and gems stay as they were and only an error
+            // is shown and logged.
             if (r.data != null)
             {
+                // Subtracts REQUIRED_GEM (20) locally, while the analytics call logs a cost of 10.
+                UserResource.Instance.GemCount -= REQUIRED_GEM;
+                AnalyticsIntegration.Instance.LogInGameBuy("CreateClan", "CreateClan", 10, "Gem", UserManager.Instance.userProfile.UserID.ToString());
+
                 UserManager.Instance.userProfile.clanName = r.data.name;
                 UserManager.Instance.userProfile.clanId = r.data.clan_id;
                 UserManager.Instance.userProfile.clanFlag = r.data.flag;

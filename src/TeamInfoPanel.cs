@@ -251,6 +251,7 @@ public class TeamInfoPanel : MenuControlBase
                         UserManager.Instance.userProfile.clanId = respJson.data.clan_id;
                         UserManager.Instance.userProfile.clanFlag = respJson.data.flag;
                         UserManager.Instance.userProfile.clanUserId = respJson.data.userclan_id;
+                        UserManager.Instance.userProfile.clanRole = respJson.data.role;
                         UserManager.Instance.userProfile.clanPassword = respJson.data.password;
                         UserManager.Instance.userProfile.UserID = respJson.data.user_id;
 

@@ -6,8 +6,9 @@ here="$(cd "$(dirname "$0")" && pwd)"
 cfg="$here/prosody.cfg.lua"
 export PROSODY_PLUGINS="$here"
 export PROSODY_DATA="${PROSODY_DATA:-${TMPDIR:-/tmp}/game-chat-prosody}"
-# user:password, one pair a word: the chat tests log in as these (n + user id, the clan's password, as the game server gives them).
-users="n1001:clan77 n1002:clan77"
+# user:password, one pair a word: a chat test logs in as these (n + user id, the clan's password); the game server stand-in
+# makes its clans' members' accounts itself.
+users="n1001:clan77"
 
 if ! command -v prosody >/dev/null; then
 	apt-get update -q

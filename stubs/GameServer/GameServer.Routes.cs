@@ -441,6 +441,7 @@ public partial class GameServer
         var clan = new Clan { Id = nextId++, Name = name, Description = c.Get("description") ?? "", Flag = c.Int("flag"), RequireTrophy = c.Int("requireTrophy"), Password = NewSecret(8) };
         clan.Members.Add(new Member { Id = nextId++, UserId = c.Me.Id, Role = "superadmin" });
         clans.Add(clan);
+        ChatAccount(c.Me, clan);
         return new { ok = "1", data = ClanReply(c.Me) };
     }
 
@@ -485,6 +486,7 @@ public partial class GameServer
             Leave(c.Me);
             clan.Members.Add(new Member { Id = nextId++, UserId = c.Me.Id, Role = "user" });
         }
+        ChatAccount(c.Me, clan);
         return new { ok = "1", data = ClanReply(c.Me) };
     }
 

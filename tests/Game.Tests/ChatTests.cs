@@ -9,8 +9,8 @@ using Xmpp;
 using Xmpp.Unity;
 using Xunit;
 
-// The chat job against the chat server that stubs/Chat/start.sh starts (prosody on 127.0.0.1:5222; users n1001 and n1002,
-// members of one clan, log in with the clan's password).
+// The chat job against the chat server that stubs/Chat/start.sh starts (prosody on 127.0.0.1:5222): a clan's members log in
+// as n + their user id with the clan's password, accounts the game server stand-in makes (CHAT_SERVER_CONFIG set).
 public class ChatTests
 {
     const string Domain = "localhost";
@@ -18,7 +18,7 @@ public class ChatTests
     const string Address = "127.0.0.1";
 
     // Runs frames while the chat server answers in real time, until done or the time is up.
-    static bool Frames(Func<bool> done, double seconds = 15)
+    internal static bool Frames(Func<bool> done, double seconds = 15)
     {
         var sw = Stopwatch.StartNew();
         while (!done())
@@ -30,7 +30,7 @@ public class ChatTests
         return true;
     }
 
-    class Player
+    internal class Player
     {
         public UnityXmppClient client;
         public ErrorCodes? login;
@@ -40,7 +40,7 @@ public class ChatTests
     }
 
     // Another player's device: connect, log in, bind and join the room, as the chat menu chains them.
-    static Player Join(string user, string password, string nick, string room)
+    internal static Player Join(string user, string password, string nick, string room)
     {
         var p = new Player { client = new UnityXmppClient(Domain, Address, 5222) };
         p.client.Connect((code, extra) =>
@@ -75,7 +75,7 @@ public class ChatTests
     }
 
     // The clan's chat panel as the scene holds it: message table, row prefab, chat button, editor, online label.
-    static ChatMenu NewChatMenu()
+    internal static ChatMenu NewChatMenu()
     {
         var row = new GameObject("MessageUI");
         var body = new GameObject("Body");
@@ -114,28 +114,25 @@ public class ChatTests
         return label;
     }
 
-    static MessageUI[] Rows(ChatMenu menu) { return menu.table.GetComponentsInChildren<MessageUI>(); }
+    internal static MessageUI[] Rows(ChatMenu menu) { return menu.table.GetComponentsInChildren<MessageUI>(); }
 
-    // The game server stand-in (in-process) holds the clan: 1001 (this device) and 1002, with the clan's chat password; the
-    // device has signed in to it, as at launch.
-    static GameServer StartGameServer(string password)
+    // The game server stand-in (in-process) holds the clan: Sara (this device, signed in as at launch) and Reza (another
+    // device), with the clan's chat password; the device holds the clan as a join's reply gives it.
+    static ServerRun StartGameServer(string password, out long reza)
     {
-        GameRun.NewPlayer();
-        var server = new GameServer();
-        server.Start();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        long clanId = server.AddClan("Night riders", ClanPassword, ("1001", "Sara", "superadmin"), ("1002", "Reza", "member"));
-        ServerRun.SignIn();
+        var run = new ServerRun("Sara");
+        long clanId = run.Server.AddClan("Night riders", ClanPassword, (GameManager.Instance.UserName, "Sara", "superadmin"), ("reza-phone", "Reza", "member"));
+        reza = run.IdOf("reza-phone");
         CarsDataCollection.Region = ZenvoTor.Region.Iran;
         UserProfile profile = UserManager.Instance.userProfile;
-        profile.UserID = 1001;
+        profile.UserID = run.MyId;
         profile.clanId = clanId;
         profile.clanPassword = password;
-        return server;
+        return run;
     }
 
-    // Leaves the room (so the next test finds it empty) and stops the game server.
-    static void CleanUp(GameServer server, Player other)
+    // Leaves the room (so the next test finds it empty).
+    internal static void Leave(Player other)
     {
         if (other != null)
         {
@@ -143,30 +140,31 @@ public class ChatTests
             Frames(() => !other.client.Connected, 5);
         }
         EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-        server.Stop();
     }
 
     [Fact]
     public void ChatMenuJoinsTheClanRoomSendsAndShowsMessages()
     {
-        GameServer server = StartGameServer(ClanPassword);
+        ServerRun run = StartGameServer(ClanPassword, out long rezaId);
         Player reza = null;
+        string me = UserManager.Instance.userProfile.UserID.ToString();
         try
         {
             string room = "n" + UserManager.Instance.userProfile.clanId + "@conference." + Domain;
-            reza = Join("n1002", ClanPassword, "1002", room);
-            Assert.True(Frames(() => reza.joined.Contains("1002")));
+            reza = Join("n" + rezaId, ClanPassword, rezaId.ToString(), room);
+            Assert.True(Frames(() => reza.joined.Contains(rezaId.ToString())));
             ChatMenu menu = NewChatMenu();
             Assert.False(menu.chatButton.isEnabled);
-            Assert.True(Frames(() => menu.chatButton.isEnabled && reza.joined.Contains("1001")), "the menu joined the clan's room");
+            Assert.True(Frames(() => menu.chatButton.isEnabled && reza.joined.Contains(me)), "the menu joined the clan's room");
+            // Reza and Sara: the presences that answer the join are counted.
+            Assert.True(Frames(() => menu.OnlineCountLabel.text == string.Format(Localization.Get("PLAYERS_ONLINE"), 2), 2));
 
             menu.chatButton.SendMessage("OnClick");
             Assert.True(menu.TextEditorRoot.activeSelf);
             menu.chatEditorInput.value = "  salam <Reza> & co  ";
             menu.chatEditorInput.Submit();
-            Assert.True(Frames(() => reza.messages.Exists(m => m.User == "1001")), "the other player got the message");
-            Assert.Equal("salam <Reza> & co", reza.messages.Find(m => m.User == "1001").message);
+            Assert.True(Frames(() => reza.messages.Exists(m => m.User == me)), "the other player got the message");
+            Assert.Equal("salam <Reza> & co", reza.messages.Find(m => m.User == me).message);
             Assert.False(menu.TextEditorRoot.activeSelf);
 
             reza.client.Muc.SendMessage("salam Sara");
@@ -177,30 +175,31 @@ public class ChatTests
             Assert.Contains(Rows(menu), r => r.messageText.text == "salam <Reza> & co" && r.senderLabel.text == "Sara");
 
             menu.gameObject.SetActive(false);
-            Assert.True(Frames(() => reza.left.Contains("1001")), "leaving the menu leaves the room");
+            Assert.True(Frames(() => reza.left.Contains(me)), "leaving the menu leaves the room");
         }
-        finally { CleanUp(server, reza); }
+        finally { Leave(reza); run.Dispose(); }
     }
 
     [Fact]
     public void ChatMenuWithAWrongPasswordStaysClosed()
     {
-        GameServer server = StartGameServer("not-the-clan-password");
+        ServerRun run = StartGameServer("not-the-clan-password", out long rezaId);
         Player reza = null;
+        string me = UserManager.Instance.userProfile.UserID.ToString();
         try
         {
             string room = "n" + UserManager.Instance.userProfile.clanId + "@conference." + Domain;
-            reza = Join("n1002", ClanPassword, "1002", room);
-            Assert.True(Frames(() => reza.joined.Contains("1002")));
+            reza = Join("n" + rezaId, ClanPassword, rezaId.ToString(), room);
+            Assert.True(Frames(() => reza.joined.Contains(rezaId.ToString())));
             ChatMenu menu = NewChatMenu();
-            Assert.True(Frames(() => server.Hits("Highwayracerusers/getXmppServer") == 1), "the menu asked for the chat server");
-            Assert.False(Frames(() => menu.chatButton.isEnabled || reza.joined.Contains("1001"), 3), "refused login: no room, no chat");
+            Assert.True(Frames(() => run.Server.Hits("Highwayracerusers/getXmppServer") == 1), "the menu asked for the chat server");
+            Assert.False(Frames(() => menu.chatButton.isEnabled || reza.joined.Contains(me), 3), "refused login: no room, no chat");
             menu.TextEditorRoot.SetActive(true);
             menu.chatEditorInput.value = "salam";
             menu.chatEditorInput.Submit();
             // A live message (room history from an earlier test carries a time stamp).
-            Assert.False(Frames(() => reza.messages.Exists(m => m.User == "1001" && m.dateTime == null), 1));
+            Assert.False(Frames(() => reza.messages.Exists(m => m.User == me && m.dateTime == null), 1));
         }
-        finally { CleanUp(server, reza); }
+        finally { Leave(reza); run.Dispose(); }
     }
 }

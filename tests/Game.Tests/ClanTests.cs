@@ -170,7 +170,7 @@ public class ClanTests : IDisposable
     }
 
     [Fact]
-    public void AClanNeedsANameOfThreeLettersAndTwentyGems()
+    public void AClanNeedsAFreeNameOfThreeLettersAndTwentyGems()
     {
         var s = OpenScene();
         UserResource.Instance.GemCount = 19;
@@ -187,7 +187,44 @@ public class ClanTests : IDisposable
         }
         Assert.Equal(0, server.Hits("Clans/createClan"));
         Assert.Equal(19, UserResource.Instance.GemCount);
+
+        // A name another clan holds: the server refuses it, and the gems stay.
+        Leader("Reza", 0, "Hawks");
+        UserResource.Instance.GemCount = 20;
+        s.Create.EditName.value = "hawks";
+        s.Create.OnCreateButton();
+        Until(() => UnityEngine.Object.FindObjectOfType<EzMessageBox>() != null, 500);
+        Assert.Equal(string.Format(Localization.Get("INTERNAL_ERROR"), "duplicate name"), MessageBox().messageLable.text);
+        Assert.Equal(20, UserResource.Instance.GemCount);
         Assert.Equal(-1, UserManager.Instance.userProfile.clanId);
+    }
+
+    [Fact]
+    public void AClanMadeInTheGameChats()
+    {
+        var s = OpenScene();
+        UserResource.Instance.GemCount = 20;
+        CreateClan(s, "Hawks");
+        long hawks = UserManager.Instance.userProfile.clanId;
+        string me = UserManager.Instance.userProfile.UserID.ToString();
+        long reza = run.Player("Reza", 1500);
+        string password = (string)Other("Reza", "Userclans/joinUserclan", "clanId=" + hawks)["data"]["password"];
+        CarsDataCollection.Region = ZenvoTor.Region.Iran;
+        ChatTests.Player other = null;
+        try
+        {
+            other = ChatTests.Join("n" + reza, password, reza.ToString(), "n" + hawks + "@conference." + server.XmppDomain);
+            Assert.True(ChatTests.Frames(() => other.joined.Contains(reza.ToString())), "Reza's chat login joined the room");
+            ChatMenu menu = ChatTests.NewChatMenu();
+            Assert.True(ChatTests.Frames(() => menu.chatButton.isEnabled && other.joined.Contains(me)), "Sara's chat login joined the room");
+            menu.chatButton.SendMessage("OnClick");
+            menu.chatEditorInput.value = "salam";
+            menu.chatEditorInput.Submit();
+            Assert.True(ChatTests.Frames(() => other.messages.Exists(m => m.User == me && m.message == "salam")));
+            other.client.Muc.SendMessage("salam Sara");
+            Assert.True(ChatTests.Frames(() => ChatTests.Rows(menu).Any(r => r.messageText.text == "salam Sara" && r.senderLabel.text == "Reza" && r.roleLabel.text == "user")));
+        }
+        finally { ChatTests.Leave(other); }
     }
 
     [Fact]
@@ -197,6 +234,7 @@ public class ClanTests : IDisposable
         Leader("Ali", 400, "Eagles", 500);
         var s = OpenScene();
         UserResource.Instance.Trophy = 300;
+        UserManager.Instance.userProfile.clanRole = "superadmin"; // she led a clan before, and left it
 
         s.NotJoined.Show(true);
         Until(() => s.Board.grid.GetComponentsInChildren<TeamCard>().Length == 2, 200);
@@ -235,7 +273,8 @@ public class ClanTests : IDisposable
         s.Info.Show(GameManager.Instance.RealtimeNetworkState.myClan);
         Until(() => Cards(s.Info.grid).Length == 2, 100);
         Assert.Equal(Localization.Get("LEAVE_TEAM"), Label(s.Info.JoinOrLeaveButton));
-        Assert.False(s.Info.EditButton.activeSelf); // role of a member who joined: none of the leader's buttons
+        // The role of a member who joined: none of the leader's buttons.
+        Assert.False(s.Info.EditButton.activeSelf || s.Info.PromoteButton.activeSelf || s.Info.blockedButton.activeSelf);
         s.Info.OnButton();
         EngineLoop.Step();
         box = MessageBox();
