@@ -109,7 +109,11 @@ public class ClassicShopMenu: MonoBehaviour , IPaymentListener {
 
     }
     public void BuyExtraLife(ClassicShopBuyPopupMenu.PayTypeEnam payType) {
-        ClassicShopBuyPopupMenu.Instance.Show(payType, 20000f, ExtraLife.PackCountUnitLabel.text, string.Empty, PaymentItems.CLASSIC_ITEM_EXTRALIFE_ID);
+        // Real money shows the store's price; game money the card's 20,000.
+        if (payType == ClassicShopBuyPopupMenu.PayTypeEnam.RealMoney)
+            ClassicShopBuyPopupMenu.Instance.Show(payType, ShopPrices.PriceList["Classic"]["Item"]["ExtraLife"].PriceAfterDiscount, ExtraLife.PackCountUnitLabel.text, string.Empty, PaymentItems.CLASSIC_ITEM_EXTRALIFE_ID);
+        else
+            ClassicShopBuyPopupMenu.Instance.Show(payType, 20000f, ExtraLife.PackCountUnitLabel.text, string.Empty, PaymentItems.CLASSIC_ITEM_EXTRALIFE_ID);
 
         ClassicShopBuyPopupMenu.Instance.OnSuccessBuy += (() => {
             ClassicItemManager.BuyItemById("classic_item_extralife");

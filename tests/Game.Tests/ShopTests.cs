@@ -116,19 +116,26 @@ public class ShopTests
         Assert.False(restoreRow.activeSelf); // hidden on this platform
         Assert.Equal("$0.99", card.PriceLabel.text);
 
-        var log = new List<string>();
-        Application.LogCallback listen = (text, stack, type) => log.Add(text);
-        Application.logMessageReceived += listen;
-        try
+        var log = Logged(() =>
         {
             UICamera.Click(card.gameObject);
             EngineLoop.Run(3);
-        }
-        finally { Application.logMessageReceived -= listen; }
+        });
         UICamera.Click(restore);
         Assert.Contains("Myket: purchase of " + PaymentItems.GEM_PACK_165_ID + " not paid", log);
         Assert.Equal(0, UserResource.Instance.GemCount);
         Assert.Equal("0", shop.GemTotal.countLabel.text);
+    }
+
+    // What the game logs while it does that.
+    static List<string> Logged(Action action)
+    {
+        var log = new List<string>();
+        Application.LogCallback listen = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += listen;
+        try { action(); }
+        finally { Application.logMessageReceived -= listen; }
+        return log;
     }
 
     // The classic shop with its extra-life card and the one buy pop-up of the scene.
@@ -146,7 +153,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void AnExtraLifeIsBoughtForCashAndKeptAfterARestart()
+    public void AnExtraLifeIsOfferedAtTheStorePriceAndBoughtForCashAndKeptAfterARestart()
     {
         SignedInPlayer.Start();
         UserResource.Instance.CashCount = 25000;
@@ -154,6 +161,14 @@ public class ShopTests
         EngineLoop.Run(2);
         Assert.Equal("20,000", shop.ExtraLife.GameMoneyLabel.text);
         Assert.Equal("0", shop.ExtraLife.RemainingCountLabel.text);
+
+        // For real money: the store's price, and the store answers unpaid.
+        shop.ExtraLife.BuyWithRealMoneyClick();
+        Assert.Equal("$0.99", popUp.priceLabel.text);
+        Assert.True(popUp.TomanSign.activeSelf);
+        Assert.Contains("Myket: purchase of " + PaymentItems.CLASSIC_ITEM_EXTRALIFE_ID + " not paid", Logged(popUp.YesButton));
+        Assert.Equal("0", shop.ExtraLife.RemainingCountLabel.text);
+        popUp.Close();
 
         shop.ExtraLife.BuyWithGameMoneyClick();
         Assert.True(popUp.gameObject.activeSelf);
