@@ -131,7 +131,7 @@ public class ChatTests
         return run;
     }
 
-    // Leaves the room (so the next test finds it empty).
+    // Leaves the room (so the next test finds it empty), once the test's frames are checked for what the scripts threw.
     internal static void Leave(Player other)
     {
         if (other != null)
@@ -139,6 +139,7 @@ public class ChatTests
             other.client.Disconnect();
             Frames(() => !other.client.Connected, 5);
         }
+        ScriptErrors.Check();
         EngineLoop.Reset();
     }
 
