@@ -27,7 +27,8 @@ public class PromotionTests
         FileHelper.WriteToMasterFile(saved, file);
     }
 
-    static List<string> Log(Action act)
+    // What the game logs while it does that.
+    internal static List<string> Log(Action act)
     {
         var log = new List<string>();
         Application.LogCallback listen = (text, stack, type) => log.Add(text);

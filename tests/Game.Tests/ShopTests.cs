@@ -116,7 +116,7 @@ public class ShopTests
         Assert.False(restoreRow.activeSelf); // hidden on this platform
         Assert.Equal("$0.99", card.PriceLabel.text);
 
-        var log = Logged(() =>
+        var log = PromotionTests.Log(() =>
         {
             UICamera.Click(card.gameObject);
             EngineLoop.Run(3);
@@ -125,17 +125,6 @@ public class ShopTests
         Assert.Contains("Myket: purchase of " + PaymentItems.GEM_PACK_165_ID + " not paid", log);
         Assert.Equal(0, UserResource.Instance.GemCount);
         Assert.Equal("0", shop.GemTotal.countLabel.text);
-    }
-
-    // What the game logs while it does that.
-    static List<string> Logged(Action action)
-    {
-        var log = new List<string>();
-        Application.LogCallback listen = (text, stack, type) => log.Add(text);
-        Application.logMessageReceived += listen;
-        try { action(); }
-        finally { Application.logMessageReceived -= listen; }
-        return log;
     }
 
     // The classic shop with its extra-life card and the one buy pop-up of the scene.
@@ -166,7 +155,7 @@ public class ShopTests
         shop.ExtraLife.BuyWithRealMoneyClick();
         Assert.Equal("$0.99", popUp.priceLabel.text);
         Assert.True(popUp.TomanSign.activeSelf);
-        Assert.Contains("Myket: purchase of " + PaymentItems.CLASSIC_ITEM_EXTRALIFE_ID + " not paid", Logged(popUp.YesButton));
+        Assert.Contains("Myket: purchase of " + PaymentItems.CLASSIC_ITEM_EXTRALIFE_ID + " not paid", PromotionTests.Log(popUp.YesButton));
         Assert.Equal("0", shop.ExtraLife.RemainingCountLabel.text);
         popUp.Close();
 
