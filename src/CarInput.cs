@@ -248,6 +248,8 @@ public class CarInput : MonoBehaviour
 		// Steering is cleared only when no side button is still held.
 		if (pressesCount <= 0)
 			TouchSteerValue = 0;
+		else if (GameSettings.Instance.data.steeringType == SteeringType.SideButton)
+			TouchSteerValue = -1f * touchSpeed * Epsilon;
 	}
 
 	public void LeftSteerButtonReleased()
@@ -255,6 +257,8 @@ public class CarInput : MonoBehaviour
 		pressesCount--;
 		if (pressesCount <= 0)
 			TouchSteerValue = 0;
+		else if (GameSettings.Instance.data.steeringType == SteeringType.SideButton)
+			TouchSteerValue = touchSpeed * Epsilon;
 	}
 
 	/// <summary>
