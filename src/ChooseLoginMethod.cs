@@ -33,7 +33,7 @@ public class ChooseLoginMethod : MonoBehaviour
     int CurrentVersion;
     /// <summary>
     /// Raises the splash lock here; it is lowered only in Relase, which runs after authentication
-    /// answers, so an error callback or a forced update leaves the splash locked.
+    /// answers or fails, so a forced update leaves the splash locked.
     /// </summary>
     void OnEnable()
     {
@@ -104,7 +104,7 @@ public class ChooseLoginMethod : MonoBehaviour
         Debug.Log("VASLOGIN " + "IsForceUpdateAsync " + IMEI + "  " + pq);
         // The force-update check and the message request are sent together; authentication starts
         // only from the force-update callback.
-        Vas3gApi.NeedsForceUpdate(this, IMEI, pq, CallForceUpdateAction, ErrorCallback);
+        Vas3gApi.NeedsForceUpdate(this, IMEI, pq, CallForceUpdateAction, ForceUpdateErrorCallback);
 
         Vas3gApi.GetMessage(this, IMEI, "fullapk", pq, ResultCallBack, ErrorCallback);
     }
@@ -170,7 +170,7 @@ public class ChooseLoginMethod : MonoBehaviour
 
         // Sends the Pushe id saved in PlayerPrefs; it is empty if Pushe has never finished
         // initialising.
-        Vas3gApi.Authenticate(this, IMEI, PlayerPrefs.GetString("PusheId"), pq, CallAuthenticateAction, ErrorCallback);
+        Vas3gApi.Authenticate(this, IMEI, PlayerPrefs.GetString("PusheId"), pq, CallAuthenticateAction, AuthenticateErrorCallback);
 
     }
     private void CallAuthenticateAction(bool isAuthenticated, Scripts.Vas3G.Entity.Vas3gService vas3gService)
@@ -230,6 +230,19 @@ public class ChooseLoginMethod : MonoBehaviour
 
         var result = res as Result;
        
+    }
+
+    private void ForceUpdateErrorCallback<T>(T res)
+    {
+        ErrorCallback(res);
+        callForAuthuntication();
+    }
+
+    private void AuthenticateErrorCallback<T>(T res)
+    {
+        ErrorCallback(res);
+        vASLoginPage.Show();
+        StartCoroutine(Relase());
     }
 
      /// <summary>
