@@ -92,9 +92,9 @@ public static class ClassicCarFactory
 
         // Children are handled before their parent, so a marked parent is removed together with
         // everything under it.
-        foreach (Transform child in parent)
+        for (int i = parent.childCount - 1; i >= 0; i--)
         {
-            DestroyInternationalObjects(child);
+            DestroyInternationalObjects(parent.GetChild(i));
         }
 
         if (parent.name.ToLower().Contains("hideinternational"))
