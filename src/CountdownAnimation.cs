@@ -95,6 +95,7 @@ public class CountdownAnimation : MonoBehaviour, ILocalizeKeys
     public void Stop()
     {
         currentNumber = 0;
+        Remaining = 0;
         // Backdating by two seconds makes the next Update step immediately, and with currentNumber
         // 0 the countdown ends on that frame.
         lastTime = Time.unscaledTime - 2;
