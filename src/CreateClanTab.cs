@@ -75,14 +75,14 @@ public class CreateClanTab : MonoBehaviour
         if (string.IsNullOrEmpty(EditDesc.value))
         {
             HttpWebRequestSender.Instance.SendPostRequest("Clans/createClan",
-                   "name=" + EditName.value.Trim() + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
+                   "name=" + Uri.EscapeDataString(EditName.value.Trim()) + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
                    OnCreateResp,
                    false, true, timeOut: 7000);
         }
         else
         {
             HttpWebRequestSender.Instance.SendPostRequest("Clans/createClan",
-                    "name=" + EditName.value.Trim() + "&description=" + EditDesc.value.Trim() + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
+                    "name=" + Uri.EscapeDataString(EditName.value.Trim()) + "&description=" + Uri.EscapeDataString(EditDesc.value.Trim()) + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
                     OnCreateResp,
                     false, true, timeOut: 7000);
         }
