@@ -84,6 +84,7 @@ public class DozdMoveMentAI : MonoBehaviour
                 break;
             if (BestNext >= LinesX.Length)
                 break;
+            if (BestNext == TargetLine) break;
 
             if (MinDistLines[BestNext] < MinimumDistForChangeLine)
                 return;
