@@ -84,7 +84,8 @@ public class EnemyHealth : MonoBehaviour, IHealth
         }
         else if(finalJob == FinalJob.Destroy)
         {
-            // Returns early because the object is gone; IsDead is not set.
+            // Returns early because the object is gone; IsDead is set first.
+            IsDead = true;
             Destroy(gameObject);
             return;
         }else
@@ -125,7 +126,7 @@ public class EnemyHealth : MonoBehaviour, IHealth
         {
             // Damage share is the other body's speed over both speeds, e.g. 20 against 10 gives
             // 0.667; traffic multiplies by 3.4.
-            Percentage = col.GetComponent<Rigidbody>().velocity.magnitude / (col.GetComponent<Rigidbody>().velocity.magnitude + CurVel);
+            Percentage = col.GetComponent<Rigidbody>().velocity.magnitude / Mathf.Max(col.GetComponent<Rigidbody>().velocity.magnitude + CurVel, Mathf.Epsilon);
             if (col.CompareTag("Traffic"))
             {
                 Percentage *= 3.4f;
