@@ -32,7 +32,7 @@ public class EnergyUnit : MonoBehaviour {
     bool shouldUpdate = false;
     CareerGarageUIManager manager;
 
-    int _lastUnitCount;
+    int _lastUnitCount = -1;
 
 	// Use this for initialization
 	void Start () {
@@ -104,6 +104,7 @@ public class EnergyUnit : MonoBehaviour {
     void CreateSeeds ()
     {
          TransformHelper.ClearChildren(grid.transform);
+        _lastUnitCount = -1;
         // Example: a 200 wide container with MaxEnergy 5 gives cells 40 wide, drawn 38 wide with
         // spacing 2. MaxEnergy must not be zero.
         int FinalSeedWidth = container.width / data.MaxEnergy;
@@ -184,6 +185,7 @@ public class EnergyUnit : MonoBehaviour {
         overloadedWidget.enabled = true;
         overLoadedCountLabel.enabled = true;
         overLoadedCountLabel.text = data.Energy.ToString();
+        _lastUnitCount = -1;
     }
 
     IEnumerator UpdatingEnergyRootUI (List<Transform> childs , bool init)
