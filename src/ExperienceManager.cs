@@ -97,9 +97,10 @@ public class ExperienceManager : DataBasedSingleton , IEzSaver
 
         // Compared before data.Level is written, so listeners see the change only when the level
         // really moved.
-        if ((int)data.Level != level)
-            OnLevelUpdated();
+        bool levelChanged = (int)data.Level != level;
         data.Level = (safeInt)level;
+        if (levelChanged)
+            OnLevelUpdated();
 
         SaveData();
 
