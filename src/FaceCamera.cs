@@ -8,7 +8,9 @@ public class FaceCamera : MonoBehaviour
     /// </summary>
     void FindCamera()
     {
-        Target = Camera.main.transform;
+        Camera cam = Camera.main;
+        if (cam != null)
+            Target = cam.transform;
     }
 
     void Update()
