@@ -148,7 +148,11 @@ public class FriendMenu : MonoBehaviour
                 SearchStateRoot.SetActive(true);
                 SearchManager.UpdateData(ResponseObject);
             }
-            else if (ResponseObject.status == "notFound")
+            else if (ResponseObject.status != "notFound")
+            {
+                NormalStateRoot.SetActive(true);
+            }
+            else
             {
                 informivePopup.Show("NO_FRIEND_FOUND");
                 // Here neither view is shown until the player closes the popup and goes back.
