@@ -62,6 +62,7 @@ public class GameCenterWrapper
             Debug.LogFormat("Current Active Social Platform: {0}", Social.Active.ToString());
            
             Debug.Log("Logging into GameCenter");
+            Social.localUser.Authenticate(OnLogin);
         }
     }
 
