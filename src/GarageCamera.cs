@@ -143,7 +143,13 @@ public class GarageCamera : MonoBehaviour
 	{
 		while (true)
 		{
-			targetTeta = (targetTeta + speed * Time.deltaTime) % 360f;
+			float unwrapped = targetTeta + speed * Time.deltaTime;
+			targetTeta = unwrapped % 360f;
+			// Shifts the smoothed copies by the same whole turns so the blend keeps its direction.
+			float wrapShift = targetTeta - unwrapped;
+			newTeta += wrapShift;
+			previousTeta += wrapShift;
+			teta += wrapShift;
 			yield return null;
 		}
 	}
