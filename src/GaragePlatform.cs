@@ -45,7 +45,7 @@ public class GaragePlatform : MonoBehaviour
         {
             // Setting targetTeta too stops Update from pulling the platform back toward the old
             // target.
-            targetTeta = teta = Mathf.Lerp(teta, 0, cnt);
+            targetTeta = teta = Mathf.LerpAngle(teta, 0, cnt) % 360;
             // time is a rate: cnt reaches 1 after 1/time seconds, e.g. time 2 takes 0.5 s.
             cnt += Time.deltaTime * time;
             yield return null;
