@@ -84,7 +84,7 @@ public class GasPanel : MonoBehaviour
     IEnumerator UpdatingGasPanelUI(Transform grid, bool init)
     {
         // Unchanged counts skip redrawing and the flash animation.
-        if ( UserResource.Instance.GetGasCount() == _lastUnitCount)
+        if ( UserResource.Instance.GetGasCount() == _lastUnitCount && grid.gameObject.activeSelf)
         {
             yield break;
         }
