@@ -16,12 +16,22 @@ public class GlobalBuyCard : MonoBehaviour
     public safeInt count = 10;
 
     protected bool deactive;
+    private bool started;
 
 	void Start ()
 	{
         UpdateUI();
         UserResource.Instance.OnGemUpdated += UpdateUI;
+        started = true;
 	}
+
+    void OnEnable()
+    {
+        if (!started)
+            return;
+        UpdateUI();
+        UserResource.Instance.OnGemUpdated += UpdateUI;
+    }
 
     /// <summary>
     /// Removed in both OnDisable and OnDestroy; removing twice is harmless for C# events.
