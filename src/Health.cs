@@ -143,7 +143,7 @@ public class Health : MonoBehaviour, IHealth
             if (other.collider.GetComponent<Rigidbody>() != null)
             {
                 // The other car's share of the combined speed: other 15, ours 5 gives 0.75.
-                decreaseIntWeight = other.collider.GetComponent<Rigidbody>().velocity.magnitude / (other.collider.GetComponent<Rigidbody>().velocity.magnitude + ourVelocity);
+                decreaseIntWeight = other.collider.GetComponent<Rigidbody>().velocity.magnitude / Mathf.Max(other.collider.GetComponent<Rigidbody>().velocity.magnitude + ourVelocity, Mathf.Epsilon);
             }
 
             // Every hit does at least 20% of the intensity, so 1.2 when intensity is 6.
