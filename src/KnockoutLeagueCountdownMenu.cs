@@ -10,10 +10,15 @@ public class KnockoutLeagueCountdownMenu : MonoBehaviour
 	{
 		// Signs the player up for the chosen tier as soon as the screen loads; ShowTimer runs when
 		// the server answers.
-		HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/makereadyuserknockout", "username=" + GameManager.Instance.UserName +
-																								 "&leaguetype=" + GameManager.Instance.KnockoutLeagueType + "&carmodel=" + GameManager.Instance.UserFullCarName +
-																								 "&nickname=" + UserManager.Instance.userProfile.NickName + "&avatar=" + UserManager.Instance.userProfile.Avatar,
+		HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/makereadyuserknockout", "username=" + EncodeField(GameManager.Instance.UserName) +
+																								 "&leaguetype=" + EncodeField(GameManager.Instance.KnockoutLeagueType) + "&carmodel=" + EncodeField(GameManager.Instance.UserFullCarName) +
+																								 "&nickname=" + EncodeField(UserManager.Instance.userProfile.NickName) + "&avatar=" + EncodeField(UserManager.Instance.userProfile.Avatar),
 			ShowTimer);
+	}
+
+	private static string EncodeField(string value)
+	{
+		return Uri.EscapeDataString(value ?? "");
 	}
 	
 	private void ShowTimer(HttpPostResponseData Data)
