@@ -87,7 +87,7 @@ public static class MathHelper
             b += colors[i].b;
 		}while(i > 0);
         i = colors.Length;
-        return (Color)new Color32((byte)(r / (float)i), (byte)(g / (float)i), (byte)(b / (float)i), 0);
+        return new Color(r / (float)i, g / (float)i, b / (float)i, 0);
     }
 
     /// <summary>
