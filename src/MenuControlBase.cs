@@ -181,6 +181,7 @@ public class MenuControlBase : MonoBehaviour
     private void GetFoucus(bool ignoreAnimation)
     {
         StopCurrentCoroutines();
+        CancelInvoke(ReflectionHelper.GetFunctionName((Action) OnLostFoucusAnimationEnd));
 
         if (!ignoreAnimation)
         {
