@@ -47,7 +47,7 @@ public class MoveState : MonoBehaviour {
 		if(deltaPos.sqrMagnitude>0.0005f){
 			// Motion with a positive component along Root's left axis counts as left; anything
 			// else, including purely forward motion, counts as right.
-			if(Vector3.Dot(-Root.right , deltaPos)>0){
+			if(Vector3.Dot(-Vector3.right , deltaPos)>0){
 				LeftTime=0.2f;
 				RightTime=0f;
 			}else{
