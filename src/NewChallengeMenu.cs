@@ -84,7 +84,7 @@ public class NewChallengeMenu : MonoBehaviour
             // The fetched id is saved before joining the list, so later screens skip the lookup.
             UserManager.Instance.userProfile.UserID = clan.userId;
             UserManager.Instance.SaveToFile(false);
-            challengeState.UserIds.Add(UserManager.Instance.userProfile.UserID);
+            challengeState.UserIds.Insert(0, UserManager.Instance.userProfile.UserID);
             UpdateUI();
             UpdateStartButtonState();
         }
@@ -225,7 +225,7 @@ public class NewChallengeMenu : MonoBehaviour
     public bool CanChooseAnotherFriend()
     {
         // Four participants at most, the local user included, matching the "/4" label.
-        bool result = challengeState.UserIds.Count < 4;
+        bool result = challengeState.UserIds.Count < (UserManager.Instance.userProfile.UserID != -1 ? 4 : 3);
         if (!result)
         {
            informivePopUp.Show("FRIENDS_ERROR");
