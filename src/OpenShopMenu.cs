@@ -33,9 +33,21 @@ public class OpenShopMenu : MonoBehaviour
 
     private bool FirstStart= true;
 
+    void Awake()
+    {
+        if (initTime == InitTime.OnAwake)
+            Init();
+    }
+
     void Start()
     {
         if (initTime == InitTime.OnStart)
+            Init();
+    }
+
+    void OnEnable()
+    {
+        if (initTime == InitTime.OnEnable)
             Init();
     }
 
@@ -49,8 +61,13 @@ public class OpenShopMenu : MonoBehaviour
     {
         if (SyncWithUserResource)
         {
-            // Init may run more than once with OnDisable timing, so each run adds these handlers
-            // again.
+            // Init may run more than once with OnDisable timing, so each run removes these handlers
+            // before adding them again.
+            UserResource.Instance.OnCashUpdated -= UpdateText;
+            UserResource.Instance.OnGemUpdated -= UpdateText;
+            UserResource.Instance.OnTrophyUpdated -= UpdateText;
+            ScoreManager.Instance.OnClassicCashChange -= UpdateText;
+
             UserResource.Instance.OnCashUpdated += UpdateText;
             UserResource.Instance.OnGemUpdated += UpdateText;
             UserResource.Instance.OnTrophyUpdated += UpdateText;
@@ -114,7 +131,7 @@ public class OpenShopMenu : MonoBehaviour
                         ShowVisual(UserResource.Instance.CashCount - lastValue);
                     else
                     {
-                        if (countToNewValue)
+                        if (countToNewValue && isActiveAndEnabled)
                         {
                             // lastValue is updated straight away so a second change during
                             // counting starts from the new target.
@@ -137,7 +154,7 @@ public class OpenShopMenu : MonoBehaviour
                         ShowVisual((int)ScoreManager.Instance.userTotalClassicCash - lastValue);
                     else
                     {
-                        if (countToNewValue)
+                        if (countToNewValue && isActiveAndEnabled)
                         {
                             StartCoroutine(CountingUp(lastValue, (int)ScoreManager.Instance.userTotalClassicCash, CountingSpeed));
                             lastValue = (int)ScoreManager.Instance.userTotalClassicCash;
@@ -156,7 +173,7 @@ public class OpenShopMenu : MonoBehaviour
                         ShowVisual(UserResource.Instance.GemCount - lastValue);
                     else
                     {
-                        if (countToNewValue)
+                        if (countToNewValue && isActiveAndEnabled)
                         {
                             StartCoroutine(CountingUp(lastValue, UserResource.Instance.GemCount, CountingSpeed));
                             lastValue = UserResource.Instance.GemCount;
@@ -175,7 +192,7 @@ public class OpenShopMenu : MonoBehaviour
                         ShowVisual(UserResource.Instance.Trophy - lastValue);
                     else
                     {
-                        if (countToNewValue)
+                        if (countToNewValue && isActiveAndEnabled)
                         {
                             StartCoroutine(CountingUp(lastValue, UserResource.Instance.Trophy, CountingSpeed));
                             lastValue = UserResource.Instance.Trophy;
