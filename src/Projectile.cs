@@ -98,6 +98,7 @@ public class Projectile : MonoBehaviour, IPool
             particleSystem.Clear(true);
 
         // Lifetime cap; the projectile is retired after MaxTime seconds even with no hit.
+        CancelInvoke("Destroy");
         Invoke("Destroy", MaxTime);
     }
 }
