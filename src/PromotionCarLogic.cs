@@ -44,8 +44,8 @@ public class PromotionCarLogic : PromotionBase, IEzSaver {
         soomlaId = potentialSoomlaIds[index];
         var assets = Resources.Load<CarsExtendedDataCollection>("CarsExtendedData");
         ScheduleNextCarNotif(index);
-        alive = false;
-        return false;
+        alive = true;
+        return true;
     }
 
     public override TimeSpan GetRemainingTime() {
@@ -106,9 +106,9 @@ public class PromotionCarLogic : PromotionBase, IEzSaver {
             return;
         }
         var timeToNextDay = TimeSpan.FromDays(x - diff.TotalDays);
-        // Moves soomlaId on to the pack for the next day.
+        // Looks up the pack for the next day.
         var nextIndex = (currentIndex + 1) % potentialSoomlaIds.Length;
-        soomlaId = potentialSoomlaIds[nextIndex];
+        var nextSoomlaId = potentialSoomlaIds[nextIndex];
         var assets = Resources.Load<CarsExtendedDataCollection>("CarsExtendedData");
     }
 
