@@ -118,15 +118,15 @@ public class PromotionPack : MonoBehaviour, IEzSaver
     }
 
     /// <summary>
-    /// remaining is measured from LastShownTime with no modulo, unlike DoJob, so the countdown ends
-    /// once 7 days have passed since that time.
+    /// remaining is measured within the current 7-day cycle, like DoJob, so the countdown ends
+    /// when the current cycle ends.
     /// </summary>
     void UpdatingTime()
     {
-        TimeSpan diff = DateTime.Now - data.LastShownTime;
+        TimeSpan diff = TimeSpan.FromTicks((DateTime.Now - data.LastShownTime).Ticks % Span7Days.Ticks);
         TimeSpan remaining = Span7Days - diff;
 
-        if (remaining.TotalMilliseconds > 0)
+        if (remaining.TotalMilliseconds > 0 && diff > Span6Days)
         {
             // Only hours and minutes are shown; the refresh every 60 s matches that resolution.
             CounterLabel.text = string.Format("{0}:{1}'", (remaining.Hours.ToString("00")), (remaining.Minutes.ToString("00")));
