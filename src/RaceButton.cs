@@ -21,13 +21,13 @@ public class RaceButton : MonoBehaviour, ILocalizeKeys
 
     /// <summary>
     /// Warnings are skipped only when forced, as the recommend panel's ignore button does. Manager
-    /// is dereferenced by CheckWarnings before the null check below.
+    /// is checked for null before CheckWarnings is called.
     /// </summary>
     public void LoadLevel(bool ForceLoad = false)
     {
         if (!ForceLoad)
         {
-            if (!Manager.CheckWarnings())
+            if (Manager != null && !Manager.CheckWarnings())
                 return ;
         }
 
