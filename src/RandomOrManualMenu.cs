@@ -127,8 +127,8 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
         GameManager.Instance.RealtimeNetworkState.mode = GameManager.RealTimeNetworkingInfo.Mode.Random;
 
         // Server time is fetched first so match history is compared against the server clock
-        // rather than the device clock. A non-OK status ends silently, and the loading indicator
-        // stays visible.
+        // rather than the device clock. A non-OK status hides the loading indicator and shows an
+        // error.
         TimeRequest timeRequest = new TimeRequest((statusCode, p_serverTime) =>
         {
             // The callback can run after this menu's object is destroyed. Unity's overloaded ==
@@ -199,6 +199,11 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
                         MatchmakingMenuManager.Instance.ShowError(Localization.Get("ERROR_SERVER"));
                     }
                 }, false);
+            }
+            else
+            {
+                MatchmakingMenuManager.Instance.HideLoading();
+                MatchmakingMenuManager.Instance.ShowError(Localization.Get("ERROR_SERVER"));
             }
         });
 
