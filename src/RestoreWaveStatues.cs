@@ -71,11 +71,11 @@ public class RestoreWaveStatues : MonoBehaviour, IEzSaver
         bool Findamark = false;
         // Centers on the last completed wave that comes before the first unfinished one. For
         // example, with waves 0 and 1 done, the wave 1 card is centered.
-        for (int i = 0; i < data.Elements.Length; i++)
+        for (int i = 0; i <= data.Elements.Length; i++)
         {
             CopLevelCard card = Array.Find<CopLevelCard>(cards, x => x.WaveIndex == i);
             {
-                if (card == null)
+                if (card == null && i < data.Elements.Length)
                     continue;
 
                 bool previousCondition = (i - 1 >= 0) ? PreviousLevelAvailability[i - 1] : true;
