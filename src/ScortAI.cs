@@ -377,7 +377,7 @@ public class ScortAI : DozdMoveMentAI
         // Every lane stepped across, starting with the one next to LineIndex, must be free of near
         // obstacles other than the protected car; the bounds check ends the walk at the road edge.
         int X = LineIndex + (int)Mathf.Sign(LineToChange - LineIndex);
-        do
+        while (X != LineToChange)
         {
             if (X < 0 || X >= LinesX.Length)
                 break;
@@ -385,7 +385,7 @@ public class ScortAI : DozdMoveMentAI
             if (MinDistLines[X] < MinimumDistForChangeLine && collidersInLines[X] != ProtectedCar.GetComponent<Collider>())
                 return;
             X += (int)Mathf.Sign(LineToChange - LineIndex);
-        } while (X != LineToChange);
+        }
 
         if (!CanAbsChangeLine(LinesX[LineToChange] - transform.position.x))
         {
