@@ -160,6 +160,7 @@ public class ScreenShotAgent : MonoBehaviour {
         data.userCarData.BodyKitIndex = 0;
         data.userCarData.VinlyIndex = -1;
         data.userCarData.SpoilerIndex = -1;
+        Destroy(CameraObj);
         // Restores the time scale saved at the start before signalling completion.
         Time.timeScale = originalTime;
         OnComplete();
