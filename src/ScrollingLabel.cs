@@ -46,9 +46,20 @@ public class ScrollingLabel : MonoBehaviour
         GameObject newGameObj = new GameObject("Croutine");
         CoroutineAgent agent = newGameObj.AddComponent<CoroutineAgent>();
         agent.StartCoroutine(Scrolling());
+        agentObject = newGameObj;
     }
 
     bool goingForward = true;
+
+    GameObject agentObject;
+
+    void OnDestroy()
+    {
+        if (agentObject != null)
+        {
+            Destroy(agentObject);
+        }
+    }
 
     float deltaTime
     {
