@@ -359,6 +359,7 @@ public class ShadowRacerMatchMaker
             hops.Add("TournamentMode", true);
             LevelChange.LoadLevelAsync(LevelChange.LevelNames.ClassicGarage, hops, true);
         };
+        finishGame.Invoke();
     }
 
     void StoreOpponentInfo()
