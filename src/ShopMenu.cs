@@ -107,13 +107,13 @@ public class ShopMenu : MenuControlBase, IPaymentListener
     {
         OnClose = onClose;
         _centerName = centerName;
-        // When a level is already loading and the instance is null, the else branch dereferences a
-        // null instance.
+        // When a level is already loading and the instance is null, only the name is stored for a
+        // later Start.
         if (instance == null && !LevelChange.isLoadingLevel)
         {
             LevelChange.LoadLevelAdditive("Shop", false, false);
         }
-        else
+        else if (instance != null)
         {
             instance.CenterChild();
         }
