@@ -346,10 +346,14 @@ public class TournamentLogic : MonoBehaviour, IEzSaver
             nextprize.Set(new TournamentPrizes{coinCountPrize = 0,gemCountPrize = 0,rewardScore = 0});
         if (GetIsRewardIncreased())
         {
-            // Index winsCount - 2 is the last step before the most recent win; e.g. 3 wins make
-            // prizes[1] the step won by the second win.
+            // The total before the most recent win covers steps 0 through winsCount - 2; e.g. 3
+            // wins give the scaled sum of prizes[0] and prizes[1].
             if (winsCount > 1)
-                previousPrize.Set(data.prizes[winsCount - 2]);
+            {
+                int prevCoin, prevGem, prevScore;
+                CalculatePrizes(data, winsCount - 1, out prevCoin, out prevGem, out prevScore);
+                previousPrize.Set(new TournamentPrizes { coinCountPrize = prevCoin, gemCountPrize = prevGem, rewardScore = prevScore });
+            }
             else
                 previousPrize.Set(new TournamentPrizes{coinCountPrize = 0,gemCountPrize = 0,rewardScore = 0});
         }
