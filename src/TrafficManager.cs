@@ -358,9 +358,9 @@ public class TrafficManager : MonoBehaviour {
 			//choose a random valid extent
 			int SelectedExtent = -1;
 			try{
-			// Integer Random.Range excludes its max, so the last valid gap is picked only when it
-			// is the sole one (Range(0,0) gives 0).
-			SelectedExtent = EmptyExtents.ElementAt(UnityEngine.Random.Range(0,ValidExtnetsCount-1));
+			// Integer Random.Range excludes its max, so passing the count lets any valid gap be
+			// picked.
+			SelectedExtent = EmptyExtents.ElementAt(UnityEngine.Random.Range(0,ValidExtnetsCount));
 			}catch(ArgumentOutOfRangeException){
 				Debug.LogError("Choosed out of RangeFor Traffic Positioning, Choosed:"+SelectedExtent+"  Count:"+ValidExtnetsCount);
 			}
