@@ -201,11 +201,11 @@ namespace UIExtensions
             {
                 case AnchorType.Bottom:
                     // target the bottom of panel
-                    panelTargetPos = (corners[2] + corners[3]) * 0.5f;
+                    panelTargetPos = (corners[0] + corners[3]) * 0.5f;
                     break;
                 case AnchorType.Top:
                     // target the top of panel
-                    panelTargetPos = (corners[0] + corners[1]) * 0.5f;
+                    panelTargetPos = (corners[1] + corners[2]) * 0.5f;
                     break;
             }
             return panelTargetPos;
