@@ -124,12 +124,30 @@ namespace UIExtensions
         /// </summary>
         static AudioSource UISource = null;
 
+        /// <summary>
+        /// Active object kept across scene loads that runs delayed sounds for inactive instances.
+        /// </summary>
+        static UIPlaySoundWithVolume delayHost = null;
+
         public void Play()
         {
             if (audioClip != null)
             {
                 if (delay > 0)
-                    StartCoroutine(PlayWithDelay());
+                {
+                    if (isActiveAndEnabled)
+                        StartCoroutine(PlayWithDelay());
+                    else
+                    {
+                        if (delayHost == null)
+                        {
+                            GameObject hostGo = new GameObject("UISoundDelayHost");
+                            DontDestroyOnLoad(hostGo);
+                            delayHost = hostGo.AddComponent<UIPlaySoundWithVolume>();
+                        }
+                        delayHost.StartCoroutine(PlayWithDelay());
+                    }
+                }
                 else
                 {
                     if (UISource == null)
@@ -143,6 +161,7 @@ namespace UIExtensions
                         // Destroying it after the clip length plus 0.1s leaves UISource null, so
                         // the next Play builds a new source.
                         Destroy(UISource.gameObject, audioClip.length + .1f);
+                        UISource = null;
                     }
                     else
                         UISource.PlayOneShot(audioClip, volume * GameSettings.Instance.data.SoundLevel);
@@ -182,6 +201,7 @@ namespace UIExtensions
                 UISource.volume = volume * GameSettings.Instance.data.SoundLevel;
                 UISource.Play();
                 Destroy(UISource.gameObject, audioClip.length + .1f);
+                UISource = null;
             }
             else
                 UISource.PlayOneShot(audioClip, volume * GameSettings.Instance.data.SoundLevel);
