@@ -94,14 +94,13 @@ public class VersionCheck : MonoBehaviour, IEzSaver
             if (tmp == null)
             {
                 EzMessageBox mb = EzMessageBox.Show(Localization.Get("NOINTERNETACCESS"));
-                mb.OnResult = (r) => Start();
+                mb.OnResult = (r) => { SplashController.LockLevel--; Start(); };
                 mb.GetComponentInChildren<UILabel>().text = Localization.Get("RETRY");
             }
             else
             {
                 ServerData = tmp;
                 Process(tmp);
-                SplashController.LockLevel--;
             }
         }
     }
