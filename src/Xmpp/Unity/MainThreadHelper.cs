@@ -69,7 +69,14 @@ namespace Xmpp.Unity
                         var comp = queue.Dequeue();
                         // Callback runs inside the lock, so it must not wait on another thread
                         // that calls Enque.
-                        comp.callback(comp.code, comp.extra);
+                        try
+                        {
+                            comp.callback(comp.code, comp.extra);
+                        }
+                        catch (System.Exception e)
+                        {
+                            Debug.LogException(e);
+                        }
                     }
                 }
                 yield return null;
