@@ -303,9 +303,9 @@ public class SeamlessTrackCreator : MonoBehaviour {
         }
         else
         {
-            foreach (Transform t in tr)
+            for (int i = tr.childCount - 1; i >= 0; i--)
             {
-                ExcludeAnimatedParts(t);
+                ExcludeAnimatedParts(tr.GetChild(i));
             }
         }
     }
