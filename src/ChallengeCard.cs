@@ -42,7 +42,7 @@ public class ChallengeCard : MonoBehaviour
         // A record the end screen could not send (kept by ChallengeRecordsRecovery, -1 when none) is sent again.
         float unsent = ChallengeRecordsRecovery.Instance.GetUnsubmittedRecord(data.id);
         if (unsent >= 0)
-            HttpWebRequestSender.Instance.SendPostRequest("Matchrecords/submitrecord", "match_id=" + data.id + "&record=" + unsent + "&nickName=" + UserManager.Instance.userProfile.NickName,
+            HttpWebRequestSender.Instance.SendPostRequest("Matchrecords/submitrecord", "match_id=" + data.id + "&record=" + unsent + "&nickName=" + Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? ""),
                 OnUnsubmittedRecordSent, true, true);
     }
 

@@ -212,7 +212,7 @@ public class ChallengeEndUI : MonoBehaviour
         }
         if (needToSubmit)
         {
-            HttpWebRequestSender.Instance.SendPostRequest("Matchrecords/submitrecord", "match_id=" + GameManager.Instance.ChallengeId + "&record=" + Score + "&nickName=" + UserManager.Instance.userProfile.NickName,
+            HttpWebRequestSender.Instance.SendPostRequest("Matchrecords/submitrecord", "match_id=" + GameManager.Instance.ChallengeId + "&record=" + Score + "&nickName=" + Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? ""),
             OnSubmitRecord, true, true);
         }
         else

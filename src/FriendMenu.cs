@@ -92,7 +92,7 @@ public class FriendMenu : MonoBehaviour
     public void SearchFriends()
     {
         var StringFormat = UserIdInput.value.ToString();
-        HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/searchUsers", "searchData=" + StringFormat,
+        HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/searchUsers", "searchData=" + Uri.EscapeDataString(StringFormat),
             OnSearchFriendResponse, silent: false,timeOut: 7000);
         // The normal view stays hidden until the search reply opens the search view or the back
         // button restores it.
@@ -115,7 +115,7 @@ public class FriendMenu : MonoBehaviour
 
     public void AddFriend(long OtherUserID)
     {
-        HttpWebRequestSender.Instance.SendPostRequest(BaseURL + "sendRequest", $"friendUserId={OtherUserID}&nickname={UserManager.Instance.userProfile.NickName}" , OnAddFriendResponse, false, true, 7000);
+        HttpWebRequestSender.Instance.SendPostRequest(BaseURL + "sendRequest", $"friendUserId={OtherUserID}&nickname={Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? "")}" , OnAddFriendResponse, false, true, 7000);
     }
 
     public void RefreshList()
@@ -125,7 +125,7 @@ public class FriendMenu : MonoBehaviour
 
     public void AcceptRequest(long requestId)
     {
-        HttpWebRequestSender.Instance.SendPostRequest(BaseURL + "acceptRequest", $"requestId={requestId}&nickname={UserManager.Instance.userProfile.NickName}",
+        HttpWebRequestSender.Instance.SendPostRequest(BaseURL + "acceptRequest", $"requestId={requestId}&nickname={Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? "")}",
             OnAcceptResult, false, true, 7000);
     }
 

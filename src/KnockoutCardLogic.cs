@@ -197,7 +197,7 @@ public class KnockoutCardLogic : MonoBehaviour
         // destroyed before the reply.
         HttpWebRequestSender.Instance.SendPostRequest(
             "friends/sendRequest",
-            "friendUserId=" + friendID + "&nickname=" + UserManager.Instance.userProfile.NickName,
+            "friendUserId=" + friendID + "&nickname=" + Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? ""),
             delegate (HttpPostResponseData response)
             {
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)

@@ -118,7 +118,7 @@ public class NewChallengeMenu : MonoBehaviour
             challengeState.nickname = UserManager.Instance.userProfile.NickName;
             // Nickname is set just before serializing so the latest profile name is sent.
             var jsonString = JsonConvert.SerializeObject(challengeState, Formatting.None, JsonGlobalSetting.DefaultSetting);
-            HttpWebRequestSender.Instance.SendPostRequest("matches/create", "matchData=" + jsonString, OnMatchCreate, false, true);
+            HttpWebRequestSender.Instance.SendPostRequest("matches/create", "matchData=" + Uri.EscapeDataString(jsonString), OnMatchCreate, false, true);
         }
         else
         {
