@@ -117,6 +117,20 @@ public class ArenaTests : IDisposable
     }
 
     [Fact]
+    public void WithoutTheServersTimeTheSearchEndsInAnError()
+    {
+        var menu = OpenArena();
+        menu.Show(true);
+        Assert.True(EngineLoop.RunUntil(() => RandomOrManualMenu.gotClanResponse && UnityEngine.Networking.WebRequests.Busy == 0, 2000));
+        server.Stop();
+
+        menu.OnRandomButton();
+        Assert.True(EngineLoop.RunUntil(() => ErrorShown() != null, 3000));
+        Assert.Equal(Localization.Get("ERROR_SERVER"), ErrorShown().MessageLabel.text);
+        Assert.Null(GameObject.Find("ConnectingUI(Clone)"));
+    }
+
+    [Fact]
     public void WithoutGasNoMatchIsLookedFor()
     {
         var menu = OpenArena();

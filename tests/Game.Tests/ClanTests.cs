@@ -170,6 +170,16 @@ public class ClanTests : IDisposable
     }
 
     [Fact]
+    public void AClanNameWithAnAmpersandIsKeptWhole()
+    {
+        var s = OpenScene();
+        UserResource.Instance.GemCount = 30;
+        CreateClan(s, "Rock & Roll");
+
+        Assert.Equal("Rock & Roll", UserManager.Instance.userProfile.clanName);
+    }
+
+    [Fact]
     public void AClanNeedsAFreeNameOfThreeLettersAndTwentyGems()
     {
         var s = OpenScene();

@@ -14,8 +14,9 @@ public static class GameRun
         NextRun();
     }
 
-    // What a new start of the game does: the engine scene, the save file's memory, the data paths, the sign-in and
-    // the splash hold are empty, the preferences are read from disk, and every data singleton reads its data again.
+    // What a new start of the game does: the engine scene, the save file's memory, the data paths, the sign-in, the key
+    // request and the splash hold are empty, the preferences are read from disk, and every data singleton reads its data
+    // again.
     public static void NextRun()
     {
         ScriptErrors.Check();
@@ -32,6 +33,7 @@ public static class GameRun
         typeof(FileHelper).GetField("m_DataPathInternal", Static).SetValue(null, null);
         typeof(FileHelper).GetField("isSynking", Static).SetValue(null, false);
         typeof(DormevoLogin).GetProperty("IsLogined").SetValue(null, false);
+        typeof(UserRegister).GetProperty("IsGettingKey").SetValue(null, false);
         SplashController.LockLevel = 0;
         DataBasedSingleton.UpdateSingletons();
     }

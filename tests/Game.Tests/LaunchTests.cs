@@ -47,6 +47,33 @@ public class LaunchTests : IDisposable
     }
 
     [Fact]
+    public void OfflineTheVersionCheckHoldsTheSplashOnceAndTheStoredVersionReleasesOnlyItsOwnHold()
+    {
+        // Offline with no stored version: each retry the player asks for holds the splash in place of the last one.
+        server.Stop();
+        ((MenuControlBase)SceneHost.Open("Splash", typeof(MenuControlBase), typeof(UIPanel))[0]).Show(true);
+        SceneHost.Open<VersionCheck>();
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<EzMessageBox>() != null, 1000));
+        UICamera.Click(UnityEngine.Object.FindObjectOfType<EzMessageBox>().OkButton.gameObject);
+        EngineLoop.Run(2);
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<EzMessageBox>() != null, 1000));
+        Assert.Equal(1, SplashController.LockLevel);
+
+        // Online once, the version is stored; offline again, it is used and only the check's own hold goes.
+        GameRun.NewPlayer();
+        server.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        SceneHost.Open<VersionCheck>();
+        Assert.True(EngineLoop.RunUntil(() => VersionCheck.versionDetail != null, 1000));
+        server.Stop();
+        SplashController.LockLevel++;   // another part of the launch holds the splash
+        SceneHost.Open<VersionCheck>();
+        EngineLoop.Step();
+        Assert.True(EngineLoop.RunUntil(() => VersionCheck.versionDetail != null, 1000));
+        Assert.Equal(1, SplashController.LockLevel);
+    }
+
+    [Fact]
     public void ARefusedPermissionIsAskedForAgainAtEachReturnAndHoldsTheSplash()
     {
         CarsDataCollection.Region = ZenvoTor.Region.International;

@@ -138,6 +138,9 @@ public class PhotoTests
             Assert.Equal(new[] { "SpoilerIcon0.png" }, Directory.GetFiles(Path.Combine(icons, "Spoliler", name)).Select(Path.GetFileName));
             Assert.Equal(1f, Time.timeScale);
             Assert.NotNull(garage.CurrentCarObject);
+            EngineLoop.Step();
+            Assert.Null(GameObject.Find("ShotCamera"));   // the shot camera does not stay over the game view
+            Assert.True(garage.CurrentCarObject != null);
         }
         finally
         {

@@ -143,6 +143,25 @@ public class PromotionTests
         Assert.False(offers.GasPromotionCard.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void FromItsThirdDayTheCarOfferIsLiveAndSellsThatDaysCar()
+    {
+        SignedInPlayer.Start();
+        var offers = OpenOffers();
+        EngineLoop.Run(2);
+        Assert.False(offers.RootOfferObject.activeSelf);
+
+        // 2.5 days after the first check the third pack of the five is the day's.
+        TimePasses("promotion_car_data", "firstTime", TimeSpan.FromDays(2.5));
+        offers.OnApplicationFocus(true);
+        EngineLoop.Run(2);
+        Assert.True(offers.RootOfferObject.activeSelf);
+        Assert.True(offers.carPromotionCard.gameObject.activeSelf);
+        UICamera.Click(offers.carPromotionCard.gameObject);
+        var log = Log(() => { offers.carPromotionPanel.BuyButton(); EngineLoop.Run(2); });
+        Assert.Contains("Myket: purchase of promotion_pack_bmw2002 not paid", log);
+    }
+
     // The main menu's weekly pack, its pop-up hidden until the offer is live.
     static PromotionPack OpenPack()
     {

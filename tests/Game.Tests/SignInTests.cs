@@ -88,6 +88,27 @@ public class SignInTests
     }
 
     [Fact]
+    public void ErrorAnswersOfTheServiceStillLeadToThePhonePage()
+    {
+        Start();
+        var login = Scene(out var page, out _);
+        Assert.True(EngineLoop.RunUntil(() => page.gameObject.activeSelf, 600));
+        page.Close();
+        Assert.True(EngineLoop.RunUntil(() => !page.gameObject.activeSelf, 100));
+        int held = SplashController.LockLevel;
+
+        // The service answers each request with an error in place of the stand-in's answer.
+        login.VasAuthenticate();
+        NeedsForceUpdate.Response(false, false, null);
+        EngineLoop.Step();
+        Authenticate.Response(false, false, null);
+
+        Assert.True(EngineLoop.RunUntil(() => page.gameObject.activeSelf, 10));
+        EngineLoop.Run(2);
+        Assert.Equal(held, SplashController.LockLevel);
+    }
+
+    [Fact]
     public void ASubscriberSignsInWithTheCodeGetsTheMainMenuSetsHisNameSignsOutAndUnsubscribes()
     {
         Start();

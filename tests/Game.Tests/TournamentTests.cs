@@ -325,6 +325,26 @@ public class TournamentTests : IDisposable
     }
 
     [Fact]
+    public void AfterAWinTheAwardCountsUpFromTheTotalOfTheWinsBefore()
+    {
+        var logic = Logic();
+        logic.SetTournamentData(new TournamentData { tournamentId = "CLASS_C", mode = TournamentMode.Free, isFirstEntrance = false, prizeMultiplier = 1.5f, winsCount = 3, lastWinsCount = 2, isRewardIncreased = true });
+        logic.SetPrizes();
+        Assert.Equal(450, (int)logic.previousPrize.coinCountPrize);   // (100 + 200) x 1.5
+        Assert.Equal(1050, (int)logic.currPrize.coinCountPrize);
+    }
+
+    [Fact]
+    public void ALostTournamentRaceGoesBackToTheTournamentInTheGarage()
+    {
+        GameManager.Instance.gameMode = GameMode.RealtimeNetwork;
+        GameManager.Instance.realTimeMode = RealTimeMode.Tournament;
+        typeof(ShadowRacerMatchMaker).GetMethod("OnlostTournament", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(ShadowRacerMatchMaker.Instance, null);
+        Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "ClassicGarage", 100));
+        Assert.True(LevelChange.Bag.ContainsKey("TournamentMode"));
+    }
+
+    [Fact]
     public void AHeldRewardTournamentThatHasEndedIsPaidAndItsScoreRecordedWhenTheTournamentsOpen()
     {
         ServerOn(DayOfWeek.Friday);
