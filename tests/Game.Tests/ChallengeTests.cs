@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Challenge a friend (JOBS row 5) against the game server stand-in, started here on a free port; Sara plays on this device.
+// Challenge a friend against the game server stand-in, started here on a free port; Sara plays on this device.
 public class ChallengeTests : IDisposable
 {
     readonly GameServer server = new GameServer();

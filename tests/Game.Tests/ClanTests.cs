@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Clans (JOBS row 16) against the game server stand-in, started here on a free port; Sara plays on this device.
+// Clans against the game server stand-in, started here on a free port; Sara plays on this device.
 public class ClanTests : IDisposable
 {
     readonly ServerRun run = new ServerRun("Sara");

@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
-// Friends (JOBS row 17) against the game server stand-in; Sara plays on this device.
+// Friends against the game server stand-in; Sara plays on this device.
 public class FriendTests : IDisposable
 {
     readonly ServerRun run = new ServerRun("Sara");

@@ -7,7 +7,7 @@ using Scripts.Vas3G.Entity;
 using UnityEngine;
 using Xunit;
 
-// Invitations and their leaderboard (JOBS rows 21 and 18) through the operator service's calls (Vas3gApi), answered
+// Invitations and their leaderboard through the operator service's calls (Vas3gApi), answered
 // by its stand-in: Sara, Reza, Ali and Mina are subscribers, each on a device of their own.
 public class InviteTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The players' leaderboard (JOBS row 18) against the game server stand-in; Sara plays on this device.
+// The players' leaderboard against the game server stand-in; Sara plays on this device.
 public class LeaderboardTests : IDisposable
 {
     readonly ServerRun run = new ServerRun("Sara");

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// News (JOBS row 19) from the game server stand-in: fetched and kept on the device, opened by themselves in the main
+// News from the game server stand-in: fetched and kept on the device, opened by themselves in the main
 // menu at the next launch, newest unseen first; Sara plays on this device.
 public class NewsTests : IDisposable
 {

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Tournaments (JOBS row 6): special, free and reward tournaments from the main menu, their race panel, prizes, the
+// Tournaments: special, free and reward tournaments from the main menu, their race panel, prizes, the
 // reward score sent to the game server stand-in (started here on a free port) and the player's rank.
 public class TournamentTests : IDisposable
 {
