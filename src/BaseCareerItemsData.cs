@@ -20,7 +20,7 @@ public abstract class BaseCareerItemsData
 	[JsonIgnore]
 	public int Money
 	{
-		get { return (int)UserResource.Instance.CashCount; }
+		get { return UserResource.Instance.CashCount; }
 		set { UserResource.Instance.CashCount = value; }
 	}
 

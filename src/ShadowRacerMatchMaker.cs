@@ -389,7 +389,7 @@ public class ShadowRacerMatchMaker
                         if (statusCode == HttpStatusCode.OK) {
                             // Read, append and rewrite the whole history file on each recorded
                             // match.
-                            List<MatchHistory> hist = (List<MatchHistory>)EzSaverExtension.ReadFromFile<List<MatchHistory>> (null, "OnlineMatchHistory");
+                            List<MatchHistory> hist = EzSaverExtension.ReadFromFile<List<MatchHistory>> (null, "OnlineMatchHistory");
                             hist.Add (new MatchHistory{time = p_serverTime.time, userId = creatorId});
                             EzSaverExtension.WriteToFile<List<MatchHistory>> (null, hist, "OnlineMatchHistory", false);
                             Debug.unityLogger.Log ("OnlineMatchHistory","time = " + p_serverTime.time + " userId = " + creatorId);

@@ -220,13 +220,13 @@ public class GarageTests
         garage.CarUpgradePanel.YesButton();
         EngineLoop.Run(2);
         Assert.Equal(19000f, ScoreManager.Instance.userTotalClassicCash);
-        Assert.Equal(1, (int)Car("Jounior").userCarData.CurrentTopSpeedLevel);
+        Assert.Equal(1, Car("Jounior").userCarData.CurrentTopSpeedLevel);
         Assert.Equal("1500", card.PriceLabel.text);
         Assert.Equal(1, card.levelSprites.Count(p => p.color != Color.gray));
         Assert.NotEqual(speedBefore, garage.TopSpeedLabel.text);
 
         GameRun.NextRun();
-        Assert.Equal(1, (int)Car("Jounior").userCarData.CurrentTopSpeedLevel);
+        Assert.Equal(1, Car("Jounior").userCarData.CurrentTopSpeedLevel);
 
         // With too few coins the upgrade is refused and the coin shop offered.
         garage = OpenGarage();
@@ -236,7 +236,7 @@ public class GarageTests
         EngineLoop.Run(2);
         garage.CarUpgradePanel.YesButton();
         EngineLoop.Run(2);
-        Assert.Equal(1, (int)Car("Jounior").userCarData.CurrentTopSpeedLevel);
+        Assert.Equal(1, Car("Jounior").userCarData.CurrentTopSpeedLevel);
         Assert.Equal(1000f, ScoreManager.Instance.userTotalClassicCash);
         Assert.Equal(Localization.Get("NOTENOUGHCASH"), MessageBox().messageLable.text);
     }
@@ -282,12 +282,12 @@ public class GarageTests
         garage.BuyCarPartsPanel.YesButton();
         EngineLoop.Run(2);
         Assert.Equal(19995f, ScoreManager.Instance.userTotalClassicCash);
-        Assert.Equal(0, (int)Car("Jounior").userCarData.VinlyIndex);
+        Assert.Equal(0, Car("Jounior").userCarData.VinlyIndex);
 
         GameRun.NextRun();
         Assert.True(Car("Jounior").userCarData.ColorPalleteBought);
         Assert.Contains("0", Car("Jounior").userCarData.BoughtVinlys.Split(','));
-        Assert.Equal(0, (int)Car("Jounior").userCarData.VinlyIndex);
+        Assert.Equal(0, Car("Jounior").userCarData.VinlyIndex);
     }
 
     // A cell of an energy bar, with its shine.
