@@ -14,7 +14,7 @@ public class BillboardAds : MonoBehaviour
     {
         mat = GetComponent<Renderer>().material;
         string data = "storename=" + VersionCheck.marketName;
-        HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/billboardAds", data, OnResponse, true, false, 7000);
+        HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/billboardAds", data, OnResponse, true, false, HttpWebRequestSender.DefaultTimeOut);
     }
 
     void OnDestroy()

@@ -34,7 +34,7 @@ public class ChallengeDataSender : MonoBehaviour
 	private void SendRequest()
     {
 		HttpWebRequestSender.Instance.SendPostRequest("Matchrecords/submitrecord", string.Format("match_id={0}&record={1}&nickName={2}", GameManager.Instance.ChallengeId, Score, Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? "")),
-			OnRequestResponse, true, true, 7000);
+			OnRequestResponse, true, true, HttpWebRequestSender.DefaultTimeOut);
 	}
 	private void OnRequestResponse(HttpPostResponseData response)
 	{

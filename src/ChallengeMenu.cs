@@ -72,10 +72,10 @@ public class ChallengeMenu : MonoBehaviour
         // answer is what the grid shows.
         if (FromOpens)
             HttpWebRequestSender.Instance.SendPostRequest("participants/openmatch", "salamsdasasdasfqwegfb",
-                OnGotChallenges, false, true, 7000);
+                OnGotChallenges, false, true, HttpWebRequestSender.DefaultTimeOut);
         else
             HttpWebRequestSender.Instance.SendPostRequest("participants/usermatch", "salamsdasasdasfqwegfb",
-                OnGotChallenges, false, true, 7000);
+                OnGotChallenges, false, true, HttpWebRequestSender.DefaultTimeOut);
     }
 
     public void SetOpenState()
@@ -122,7 +122,7 @@ public class ChallengeMenu : MonoBehaviour
                     RefreshChallenges();
                 }
             }
-        }, false, true, 7000);
+        }, false, true, HttpWebRequestSender.DefaultTimeOut);
     }
 
     public void AddFriend(long friendUserId, string friendNickName)

@@ -131,7 +131,7 @@ public partial class ChatMenu : MonoBehaviour
 
 	private void GetUsers()
 	{
-		HttpWebRequestSender.Instance.SendPostRequest("Userclans/getUserclans", "clanId=" + UserManager.Instance.userProfile.clanId, OnPlayersResponse, silent: true, shallEncrypt: false, 7000);
+		HttpWebRequestSender.Instance.SendPostRequest("Userclans/getUserclans", "clanId=" + UserManager.Instance.userProfile.clanId, OnPlayersResponse, silent: true, shallEncrypt: false, HttpWebRequestSender.DefaultTimeOut);
 	}
 
 	private void OnPlayersResponse(HttpPostResponseData data)
@@ -195,7 +195,7 @@ public partial class ChatMenu : MonoBehaviour
 				client.OnDisconnected -= OnDisconnected;
 				client.OnDisconnected += OnDisconnected;
 			}
-		}).Fire(false, false, 7000);
+		}).Fire(false, false, HttpWebRequestSender.DefaultTimeOut);
 	}
 
 	private void OnConnectResult(ErrorCodes code, object extra)

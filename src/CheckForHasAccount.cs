@@ -11,7 +11,7 @@ public class CheckForHasAccount : MonoBehaviour
 		// The splash screen stays locked until the reply arrives; it is unlocked on every path,
 		// including errors.
 		SplashController.LockLevel++;
-		HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/hasAccount", "hasData=1", ParsHasAccount, true, true, 7000);
+		HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/hasAccount", "hasData=1", ParsHasAccount, true, true, HttpWebRequestSender.DefaultTimeOut);
 	}
 
 	private void ParsHasAccount(HttpPostResponseData data)

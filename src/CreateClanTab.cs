@@ -77,14 +77,14 @@ public class CreateClanTab : MonoBehaviour
             HttpWebRequestSender.Instance.SendPostRequest("Clans/createClan",
                    "name=" + Uri.EscapeDataString(EditName.value.Trim()) + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
                    OnCreateResp,
-                   false, true, timeOut: 7000);
+                   false, true, timeOut: HttpWebRequestSender.DefaultTimeOut);
         }
         else
         {
             HttpWebRequestSender.Instance.SendPostRequest("Clans/createClan",
                     "name=" + Uri.EscapeDataString(EditName.value.Trim()) + "&description=" + Uri.EscapeDataString(EditDesc.value.Trim()) + "&flag=" + flag + "&requireTrophy=" + requiredTrophy,
                     OnCreateResp,
-                    false, true, timeOut: 7000);
+                    false, true, timeOut: HttpWebRequestSender.DefaultTimeOut);
         }
     }
 

@@ -55,7 +55,7 @@ public class CustomAddData : MonoBehaviour {
         UseCustomAdd = false;
         Available = false;
         AdTexture = null;
-        HttpWebRequestSender.Instance.SendPostRequest(URL, " ", OnGotData, true, false,7000);
+        HttpWebRequestSender.Instance.SendPostRequest(URL, " ", OnGotData, true, false,HttpWebRequestSender.DefaultTimeOut);
     }
 
     /// <summary>

@@ -82,7 +82,7 @@ public class RewardTime : MonoBehaviour, IEzSaver
                 if (AfterSyncTime != null)
                     AfterSyncTime(IsRewardReady());
             }
-        }).Fire(false, silent, 7000);
+        }).Fire(false, silent, HttpWebRequestSender.DefaultTimeOut);
     }
     void NoInternetUI()
     {

@@ -78,6 +78,6 @@ public class EditClanTab : CreateClanTab
             }
         })
             .SetData(UserManager.Instance.userProfile.UserID , clanData.clanId , EditName.value.Trim() , EditDesc.value.Trim() , (int)flag , (int)requiredTrophy)
-            .Fire(true, false , 7000);
+            .Fire(true, false , HttpWebRequestSender.DefaultTimeOut);
     }
 }

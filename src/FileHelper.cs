@@ -97,7 +97,7 @@ public class FileHelper
             string result64 = System.Convert.ToBase64String(plainTextBytes);
             // The payload is JSON, UTF-8 encoded, then Base64. The reply comes back in afterSync,
             // which clears isSynking.
-            HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/updateDataBase64", "file=" + result64, afterSync, silent : true, shallEncrypt : true, timeOut : 7000);
+            HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/updateDataBase64", "file=" + result64, afterSync, silent : true, shallEncrypt : true, timeOut : HttpWebRequestSender.DefaultTimeOut);
             dataToServer = String.Empty;
         }
     }

@@ -93,7 +93,7 @@ public class FriendMenu : MonoBehaviour
     {
         var StringFormat = UserIdInput.value.ToString();
         HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/searchUsers", "searchData=" + Uri.EscapeDataString(StringFormat),
-            OnSearchFriendResponse, silent: false,timeOut: 7000);
+            OnSearchFriendResponse, silent: false,timeOut: HttpWebRequestSender.DefaultTimeOut);
         // The normal view stays hidden until the search reply opens the search view or the back
         // button restores it.
         NormalStateRoot.SetActive(false);
@@ -101,7 +101,7 @@ public class FriendMenu : MonoBehaviour
     public void SearchFriendsInitially(long userID)
     {
         HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/searchUsers", "searchData=" + userID,
-            OnSearchFriendResponse, silent: false, timeOut: 7000);
+            OnSearchFriendResponse, silent: false, timeOut: HttpWebRequestSender.DefaultTimeOut);
         NormalStateRoot.SetActive(false);
     }
 
@@ -115,7 +115,7 @@ public class FriendMenu : MonoBehaviour
 
     public void AddFriend(long OtherUserID)
     {
-        HttpWebRequestSender.Instance.SendPostRequest(BaseURL + "sendRequest", $"friendUserId={OtherUserID}&nickname={Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? "")}" , OnAddFriendResponse, false, true, 7000);
+        HttpWebRequestSender.Instance.SendPostRequest(BaseURL + "sendRequest", $"friendUserId={OtherUserID}&nickname={Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? "")}" , OnAddFriendResponse, false, true, HttpWebRequestSender.DefaultTimeOut);
     }
 
     public void RefreshList()
@@ -126,12 +126,12 @@ public class FriendMenu : MonoBehaviour
     public void AcceptRequest(long requestId)
     {
         HttpWebRequestSender.Instance.SendPostRequest(BaseURL + "acceptRequest", $"requestId={requestId}&nickname={Uri.EscapeDataString(UserManager.Instance.userProfile.NickName ?? "")}",
-            OnAcceptResult, false, true, 7000);
+            OnAcceptResult, false, true, HttpWebRequestSender.DefaultTimeOut);
     }
 
     public void DeleteFriend(long friendUserId)
     {
-        HttpWebRequestSender.Instance.SendPostRequest(BaseURL+"delete","friendUserId="+friendUserId,OnDeleteFriend, false, true, 7000);
+        HttpWebRequestSender.Instance.SendPostRequest(BaseURL+"delete","friendUserId="+friendUserId,OnDeleteFriend, false, true, HttpWebRequestSender.DefaultTimeOut);
     }
 
     public void BackLevelButton()

@@ -34,7 +34,7 @@ public class GetLoginMetod : MonoBehaviour
                 // Retries at once, with no delay between attempts.
                 SendReq();
             }
-        }, true, false, 7000);
+        }, true, false, HttpWebRequestSender.DefaultTimeOut);
     }
     [Serializable]
     public class ResponseClass

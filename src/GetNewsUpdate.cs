@@ -28,7 +28,7 @@ public class GetNewsUpdate : MonoBehaviour, IEzSaver
         // seen ids can be deserialized.
         AotHelper.EnsureList<long>();
         HttpWebRequestSender.Instance.SendPostRequest("News/getnews",
-        "storename=" + VersionCheck.marketName + "&version=" + VersionCheck.Version + "&version=" + VersionCheck.Version.ToString(), GetNews, true, false, 7000);
+        "storename=" + VersionCheck.marketName + "&version=" + VersionCheck.Version + "&version=" + VersionCheck.Version.ToString(), GetNews, true, false, HttpWebRequestSender.DefaultTimeOut);
     }
     public static void Save()
     {

@@ -18,6 +18,6 @@ public class HolidayEnabler : MonoBehaviour
             {
                 TargetObject.SetActive(true);
             }
-        }).SetData(VersionCheck.marketName).Fire(false, true, 7000);
+        }).SetData(VersionCheck.marketName).Fire(false, true, HttpWebRequestSender.DefaultTimeOut);
     }
 }

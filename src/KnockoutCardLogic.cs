@@ -214,7 +214,7 @@ public class KnockoutCardLogic : MonoBehaviour
             },
             true,
             true,
-            7000
+            HttpWebRequestSender.DefaultTimeOut
         );
     }
 }

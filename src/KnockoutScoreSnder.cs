@@ -11,6 +11,6 @@ public class KnockoutScoreSnder : MonoBehaviour
         HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/submitknockoutscore",
             "username=" + GameManager.Instance.UserName + "&leaguetype=" + GameManager.Instance.KnockoutLeagueType +
             "&score=" + (int)(float)ScoreManager.Instance.currentClassicStat.TotalScore,
-            delegate { }, true, true, 7000);
+            delegate { }, true, true, HttpWebRequestSender.DefaultTimeOut);
     }
 }

@@ -16,7 +16,7 @@ public class MainMenuAdd : MonoBehaviour {
 		if (!UserManager.Instance.userProfile.NoAds) {
 			new MainMenuSelfAdRequest (OnResp)
 				.SetData (VersionCheck.marketName, "shadowracer")
-				.Fire (false, true, 7000);
+				.Fire (false, true, HttpWebRequestSender.DefaultTimeOut);
 		}
 	}
 

@@ -10,7 +10,7 @@ public class PostRequestSender : MonoBehaviour {
 	void Start () {
         // Sends one post request on start with a 7000 timeout, logging the body only on status
         // 200.
-        HttpWebRequestSender.Instance.SendPostRequest(URL, PostData, OnResponse, false, Encrypted, 7000);
+        HttpWebRequestSender.Instance.SendPostRequest(URL, PostData, OnResponse, false, Encrypted, HttpWebRequestSender.DefaultTimeOut);
 	}
 
     void OnResponse(HttpPostResponseData response) {

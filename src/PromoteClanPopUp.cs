@@ -33,7 +33,7 @@ public class PromoteClanPopUp : MonoBehaviour
         if (UserResource.Instance.GemCount >= 100)
         {
             current = 100.0f;
-            new PromoteClanRequest(OnResp).SetData(UserManager.Instance.userProfile.UserID, clanId, 4).Fire(true, false, 7000);
+            new PromoteClanRequest(OnResp).SetData(UserManager.Instance.userProfile.UserID, clanId, 4).Fire(true, false, HttpWebRequestSender.DefaultTimeOut);
         }
         else
         {
@@ -61,7 +61,7 @@ public class PromoteClanPopUp : MonoBehaviour
         if (UserResource.Instance.GemCount >= 180)
         {
             current = 180.0f;
-            new PromoteClanRequest(OnResp).SetData(UserManager.Instance.userProfile.UserID, clanId, 8).Fire(true, false, 7000);
+            new PromoteClanRequest(OnResp).SetData(UserManager.Instance.userProfile.UserID, clanId, 8).Fire(true, false, HttpWebRequestSender.DefaultTimeOut);
         }
         else
         {
@@ -87,7 +87,7 @@ public class PromoteClanPopUp : MonoBehaviour
         if (UserResource.Instance.GemCount >= 250)
         {
             current = 250.0f;
-            new PromoteClanRequest(OnResp).SetData(UserManager.Instance.userProfile.UserID, clanId, 24).Fire(true, false, 7000);
+            new PromoteClanRequest(OnResp).SetData(UserManager.Instance.userProfile.UserID, clanId, 24).Fire(true, false, HttpWebRequestSender.DefaultTimeOut);
         }
         else
         {

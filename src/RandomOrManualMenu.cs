@@ -99,11 +99,11 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
         // unencrypted endpoint is sent the non-positive ID as it is.
         if (UserManager.Instance.userProfile.UserID > 0)
         {
-            HttpWebRequestSender.Instance.SendPostRequest("Userclans/myClan", "authkey=AUTH_TOKEN_PLACEHOLDER", this.OnClanResponse, true, true, 7000);
+            HttpWebRequestSender.Instance.SendPostRequest("Userclans/myClan", "authkey=AUTH_TOKEN_PLACEHOLDER", this.OnClanResponse, true, true, HttpWebRequestSender.DefaultTimeOut);
         }
         else
         {
-            HttpWebRequestSender.Instance.SendPostRequest("Userclans/myClanunencrypted", "userId=" + UserManager.Instance.userProfile.UserID, this.OnClanResponse, true, false, 7000);
+            HttpWebRequestSender.Instance.SendPostRequest("Userclans/myClanunencrypted", "userId=" + UserManager.Instance.userProfile.UserID, this.OnClanResponse, true, false, HttpWebRequestSender.DefaultTimeOut);
         }
 
         // Every time the panel gains focus, the game mode is forced to realtime network play.
@@ -207,7 +207,7 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
             }
         });
 
-        timeRequest.Fire(false, false, 7000);
+        timeRequest.Fire(false, false, HttpWebRequestSender.DefaultTimeOut);
     }
 
     public void OnMnaualButton()
@@ -281,7 +281,7 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
         }
         else
         {
-            HttpWebRequestSender.Instance.SendPostRequest("Userclans/myClan", "authkey=AUTH_TOKEN_PLACEHOLDER", this.OnClanExplicitResponse, false, true, 7000);
+            HttpWebRequestSender.Instance.SendPostRequest("Userclans/myClan", "authkey=AUTH_TOKEN_PLACEHOLDER", this.OnClanExplicitResponse, false, true, HttpWebRequestSender.DefaultTimeOut);
         }
     }
 
@@ -460,7 +460,7 @@ public class RandomOrManualMenu : MenuControlBase, IEzSaver
         // Fired from Awake with no callback, so the result of the trophy submission is ignored.
         SubmitTrophyLevelRequest request = new SubmitTrophyLevelRequest(null);
         request.SetDefaultData();
-        request.Fire(true, true, 7000);
+        request.Fire(true, true, HttpWebRequestSender.DefaultTimeOut);
     }
 
     #endregion

@@ -128,6 +128,6 @@ public class RealRewardScoreSender : MonoBehaviour, IEzSaver
 			}
 			// Decremented whatever the result, so a failed send does not block later runs.
 			reqInProgress--;
-		}, true, true, 7000);
+		}, true, true, HttpWebRequestSender.DefaultTimeOut);
 	}
 }

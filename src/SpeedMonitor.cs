@@ -45,7 +45,7 @@ public class SpeedMonitor : MonoBehaviour {
             }
 
             HttpWebRequestSender.Instance.SendPostRequest("Speedfrauds/submit",
-                string.Format("car={0}&maxspeed={1}&gamemode={2}", carname, maxspeed, gameMode), (res) => {}, true, true, 7000);
+                string.Format("car={0}&maxspeed={1}&gamemode={2}", carname, maxspeed, gameMode), (res) => {}, true, true, HttpWebRequestSender.DefaultTimeOut);
         }
             
     }

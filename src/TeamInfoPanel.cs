@@ -112,7 +112,7 @@ public class TeamInfoPanel : MenuControlBase
     {
         // Old cards are removed before the request, so the list stays empty if the request fails.
         grid.transform.ClearChildren();
-        HttpWebRequestSender.Instance.SendPostRequest("Userclans/getUserclans", "clanId=" + clanData.clanId, OnPlayersResponse, true, false, 7000);
+        HttpWebRequestSender.Instance.SendPostRequest("Userclans/getUserclans", "clanId=" + clanData.clanId, OnPlayersResponse, true, false, HttpWebRequestSender.DefaultTimeOut);
     }
 
     void OnPlayersResponse(HttpPostResponseData data)
@@ -210,7 +210,7 @@ public class TeamInfoPanel : MenuControlBase
             case ButtonState.Join:
                 // The trophy requirement is checked on the client before the join request is sent.
                 if(UserResource.Instance.Trophy >= (int)clanData.requiredThrophies)
-                    HttpWebRequestSender.Instance.SendPostRequest("Userclans/joinUserclan", "clanId=" + clanData.clanId, OnJoin, false, true, 7000);
+                    HttpWebRequestSender.Instance.SendPostRequest("Userclans/joinUserclan", "clanId=" + clanData.clanId, OnJoin, false, true, HttpWebRequestSender.DefaultTimeOut);
                 else
 					EzMessageBox.Show(Localization.Get("LACK_TROPHY"), string.Empty  , EzMessageBox.ButtonsModes.OkOnly, string.Empty ,null, null, string.Empty);
                 break;
@@ -219,7 +219,7 @@ public class TeamInfoPanel : MenuControlBase
                 box.OnResult = x =>
                 {
                     if (x == EzMessageBox.buttons.yesButton)
-                        HttpWebRequestSender.Instance.SendPostRequest("Userclans/leaveUserclan", "clanId=" + clanData.clanId, OnLeave, false, true, 7000);
+                        HttpWebRequestSender.Instance.SendPostRequest("Userclans/leaveUserclan", "clanId=" + clanData.clanId, OnLeave, false, true, HttpWebRequestSender.DefaultTimeOut);
                 };
                 break;
         }

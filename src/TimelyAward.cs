@@ -85,7 +85,7 @@ public class TimelyAward : MonoBehaviour, IEzSaver
                     }
                 }
             }
-        }).Fire(false, true, 7000) as TimeRequest;
+        }).Fire(false, true, HttpWebRequestSender.DefaultTimeOut) as TimeRequest;
     }
     void Disable()
     {
@@ -267,7 +267,7 @@ public class TimelyAward : MonoBehaviour, IEzSaver
                         StartCounting(TimeSpan.FromHours(GetDelayInHour()) - elapsedTime);
                     }
                 }
-            }).Fire(false, true, 7000);
+            }).Fire(false, true, HttpWebRequestSender.DefaultTimeOut);
         }
     }
 

@@ -55,7 +55,7 @@ public class VersionCheck : MonoBehaviour, IEzSaver
 
         SplashController.LockLevel++;
         versionDetail = null;
-        HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/version", " ", validate, true, false, 7000);
+        HttpWebRequestSender.Instance.SendPostRequest("Highwayracerusers/version", " ", validate, true, false, HttpWebRequestSender.DefaultTimeOut);
 
         if (!Application.genuine)
         {

@@ -15,7 +15,7 @@ public class clanLeaderBoardTab : MonoBehaviour
         // Asks for leaderboard entries from offset 0 with count 100, showing the reconnect box
         // after a 7000 ms timeout.
         new ClanLeaderBoardRequest(OnResponse).SetData(0, 100).Fire(encrypt: false,
-            silent: false, timeOut: 7000);
+            silent: false, timeOut: HttpWebRequestSender.DefaultTimeOut);
     }
 
     void OnResponse(System.Net.HttpStatusCode code, ClanLeaderBoardRequest.ServerResponse resp)
