@@ -107,7 +107,7 @@ public class CareerGarageUIManager : MonoBehaviour, IEzSaver, ILocalizeKeys
 	public float SelectScale = 1.1f;
 
 	/// <summary>
-	/// Per-slot cap. AddItem compares against the literal 5 instead, so change both together.
+	/// Per-slot cap.
 	/// </summary>
 	private const int MaxPerSlot = 5;
 
@@ -218,7 +218,7 @@ public class CareerGarageUIManager : MonoBehaviour, IEzSaver, ILocalizeKeys
 		}
 		// With nothing in stock (Amount 0) the item is offered for purchase; otherwise one unit
 		// moves from stock into the selected slot.
-		if (SelectedItem.Filled < 5)
+		if (SelectedItem.Filled < MaxPerSlot)
 		{
 			if (item.Amount <= 0)
 			{

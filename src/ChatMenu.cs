@@ -85,9 +85,9 @@ public partial class ChatMenu : MonoBehaviour
 		{
 			// Limits input to maxCharacterLimit, which is 200, because the touch keyboard has no
 			// limit of its own.
-			if (keyboard.text.Length > 200)
+			if (keyboard.text.Length > maxCharacterLimit)
 			{
-				keyboard.text = keyboard.text.Substring(0, 200);
+				keyboard.text = keyboard.text.Substring(0, maxCharacterLimit);
 			}
 			if (keyboard.done)
 			{
@@ -176,7 +176,7 @@ public partial class ChatMenu : MonoBehaviour
 		}
 		// Non-200 replies retry straight away, with at most 5 tries shared with reconnects.
 		tries++;
-		if (tries < 5)
+		if (tries < TRY_COUNT)
 		{
 			GetUsers();
 		}
@@ -261,7 +261,7 @@ public partial class ChatMenu : MonoBehaviour
 		if (this != null && base.isActiveAndEnabled)
 		{
 			tries++;
-			if (tries < 5)
+			if (tries < TRY_COUNT)
 			{
 				Debug.Log("Restarting Xmpp");
 				client.Dispose();

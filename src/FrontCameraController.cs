@@ -37,9 +37,9 @@ public class FrontCameraController : ThirdCameraController
 		this.LastX = Target.position.x;
 		Vector3 eulerAngles = cameraTransform.eulerAngles;
 		// Rolls by 0.2 degrees per unit of sideways speed; 10 units per second gives -2 degrees.
-		eulerAngles.z = Mathf.LerpAngle(eulerAngles.z, -num * 0.2f, 10f * Time.deltaTime);
-		eulerAngles.y = Mathf.LerpAngle(eulerAngles.y, 0f, 10f * Time.deltaTime);
-		eulerAngles.x = Mathf.LerpAngle(eulerAngles.x, this.DefaultRot.x, 10f * Time.deltaTime);
+		eulerAngles.z = Mathf.LerpAngle(eulerAngles.z, -num * ZRotRange, LerpIntensity * Time.deltaTime);
+		eulerAngles.y = Mathf.LerpAngle(eulerAngles.y, 0f, LerpIntensity * Time.deltaTime);
+		eulerAngles.x = Mathf.LerpAngle(eulerAngles.x, this.DefaultRot.x, LerpIntensity * Time.deltaTime);
 		cameraTransform.rotation = Quaternion.Euler(eulerAngles);
 	}
 

@@ -118,9 +118,9 @@ public class MultiplayerEndEffect : MonoBehaviour
 		while (t > 0f)
 		{
 			t -= Time.unscaledDeltaTime;
-			if (t < 0.5f)
+			if (t < FADE_OUT_DURATION)
 			{
-				c.a = 1f - t / 0.5f;
+				c.a = 1f - t / FADE_OUT_DURATION;
 				fadeMat.color = c;
 			}
 			yield return null;

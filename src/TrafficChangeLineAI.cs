@@ -139,7 +139,7 @@ public class TrafficChangeLineAI : MonoBehaviour
 
 			// Needs the car still, at least 10 seconds since the last decision, and then a 0.5%
 			// chance.
-			if (state == State.Still && Time.time > DecisionTime + 10 && RandomHelper.Probability(0.005f)) {
+			if (state == State.Still && Time.time > DecisionTime + MinTimeBetweenChanges && RandomHelper.Probability(0.005f)) {
 				ChangeLineIfPossible ();
 			}
 
@@ -249,7 +249,7 @@ public class TrafficChangeLineAI : MonoBehaviour
 			
 			// Sideways movement waits 0.5 s after the decision, giving the indicator time to flash
 			// first.
-			if (Time.time > DecisionTime + 0.5f) 
+			if (Time.time > DecisionTime + LineChangeDelay) 
 			{
 				bool TargetEmpty = (RightLine.Empty && state == State.GoingRight) || (LeftLine.Empty && state == State.GoingLeft);
 				if (TargetEmpty)

@@ -95,7 +95,7 @@ public class TrafficFlasherLight : MonoBehaviour
 		{
 			// Random start offset spreads updates of many cars across frames; the 0.2 interval
 			// matches UPDATE_RATE.
-			InvokeRepeating("UpdateState", Random.Range(0f, 0.15f), 0.2f);
+			InvokeRepeating("UpdateState", Random.Range(0f, 0.15f), UPDATE_RATE);
 			return;
 		}
 		CancelInvoke("UpdateState");
@@ -136,7 +136,7 @@ public class TrafficFlasherLight : MonoBehaviour
 				Color color = BrakeLightLeft.material.GetColor("_TintColor");
 				// Each 0.2 s tick moves alpha part way to full; with FadeInTime 0.3 the factor is
 				// about 0.67.
-				color.a = Mathf.Lerp(color.a, 1f, 0.2f * (1f / FadeInTime));
+				color.a = Mathf.Lerp(color.a, 1f, UPDATE_RATE * (1f / FadeInTime));
 				BrakeLightLeft.material.SetColor("_TintColor", color);
 				BrakeLightRight.material.SetColor("_TintColor", color);
 			}
@@ -144,7 +144,7 @@ public class TrafficFlasherLight : MonoBehaviour
 			{
 				Color color2 = BrakeLightLeft.material.GetColor("_TintColor");
 				// Falls back toward MinAlpha, so brake lights stay faintly lit at night.
-				color2.a = Mathf.Lerp(color2.a, MinAlpha, 0.2f * (1f / FadeOutTime));
+				color2.a = Mathf.Lerp(color2.a, MinAlpha, UPDATE_RATE * (1f / FadeOutTime));
 				BrakeLightLeft.material.SetColor("_TintColor", color2);
 				BrakeLightRight.material.SetColor("_TintColor", color2);
 			}
