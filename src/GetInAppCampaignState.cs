@@ -62,7 +62,7 @@ public class GetInAppCampaignState
     /// <summary>
     /// Starts at b_error (3), so a result read before any reply goes to the error callback.
     /// </summary>
-    static int onSuccess = 3;
+    static int stateCode = b_error;
 
 
     public void Call(MonoBehaviour context, ResultCallback _campaignOpenCallback, ResultCallback _invitationFinishedCallback, ResultCallback _campaignFinishedCallback, ResultCallback _errorCallback)
@@ -87,11 +87,11 @@ public class GetInAppCampaignState
             yield return null;
         }
 
-        if(onSuccess == b_campaignOpen){
+        if(stateCode == b_campaignOpen){
             campaignOpenCallback.Invoke(ResponseAdapter.ConvertResult(response));
-        }else if(onSuccess == b_invitationFinished){
+        }else if(stateCode == b_invitationFinished){
             invitationFinishedCallback.Invoke(ResponseAdapter.ConvertResult(response));
-        }else if(onSuccess == b_campaignFinished){
+        }else if(stateCode == b_campaignFinished){
             campaignFinishedCallback.Invoke(ResponseAdapter.ConvertResult(response));
         }else{
             errorCallback.Invoke(ResponseAdapter.ConvertResult(response));
@@ -103,9 +103,9 @@ public class GetInAppCampaignState
     /// The state code is stored before the wait flag is cleared, so the branch reads the current
     /// reply.
     /// </summary>
-    public static void Response(int _success, AndroidJavaObject _response)
+    public static void Response(int _stateCode, AndroidJavaObject _response)
     {
-        onSuccess = _success;
+        stateCode = _stateCode;
         response = _response;
         waitForResponse = false;
     }
