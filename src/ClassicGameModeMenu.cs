@@ -53,7 +53,7 @@ public class ClassicGameModeMenu : MenuControlBase, IEzSaver, ILocalizeKeys
         DaylightMode.Index = (int)UIState.DaylightMode;
 
         // A saved name not in the list yields -1 from FindIndex.
-        Location.Index = Array.FindIndex(Location.Values, sss => sss == UIState.Location);
+        Location.Index = Array.FindIndex(Location.Values, location => location == UIState.Location);
 
         Location.onChange.Add(new EventDelegate(OnLocationChanged));
 

@@ -133,8 +133,8 @@ public class EnemyHealth : MonoBehaviour, IHealth
             }
         }
         // Clamped to 0.1..1, so with DecreaseRate 8 a hit costs 0.8 to 8 health.
-        float eres = Mathf.Clamp(Percentage, 0.1f, 1f);
-        ModifyHealth(eres * DecreaseRate);
+        float damageShare = Mathf.Clamp(Percentage, 0.1f, 1f);
+        ModifyHealth(damageShare * DecreaseRate);
 
         // Cooldown starts only when a hit actually counts.
         LastHitTime = Time.time;
