@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using ZenvoTor;
@@ -52,12 +51,7 @@ public class CarPromotionPanel : PromotionPanel {
             decimal additivePercent = 80.0M;
             if (ShopPrices.ExtractPriceInformation(price, out amount, out currency) && amount != null && currency != null) {
                 try {
-                    var normalized = amount;
-                    int comma = amount.LastIndexOf(',');
-                    if (comma > amount.LastIndexOf('.') && amount.Length - comma - 1 != 3) {
-                        normalized = amount.Replace(".", "").Replace(',', '.');
-                    }
-                    var real = Decimal.Parse(normalized, CultureInfo.InvariantCulture);
+                    var real = ShopPrices.ParseAmount(amount);
                     // Example: 9.99 gives 100 * 9.99 / 20 = 49.95, and the ceiling makes it 50.
                     decimal fake = 100M * real / (100M - additivePercent);
                     fake = Decimal.Ceiling(fake);

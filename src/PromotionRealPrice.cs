@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -23,12 +22,7 @@ public class PromotionRealPrice : MonoBehaviour {
             var price = gemPack.PriceAfterDiscount;
             if (ShopPrices.ExtractPriceInformation(price, out amount, out currency) && amount != null && currency != null) {
                 try {
-                    var normalized = amount;
-                    int comma = amount.LastIndexOf(',');
-                    if (comma > amount.LastIndexOf('.') && amount.Length - comma - 1 != 3) {
-                        normalized = amount.Replace(".", "").Replace(',', '.');
-                    }
-                    var real = Decimal.Parse(normalized, CultureInfo.InvariantCulture);
+                    var real = ShopPrices.ParseAmount(amount);
                     decimal fake = 100M * real / (100M - additivePercent);
                     fake = Decimal.Ceiling(fake);
                     // Only the number inside the store string is replaced, so the currency sign

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 /// <summary>
@@ -155,5 +157,19 @@ public static class ShopPrices
         if (currency.Length == 0)
             currency = null;
         return currency != null;
+    }
+
+    /// <summary>
+    /// The number of such an amount, whatever the device's culture: a comma is the decimal sign
+    /// ("9,99", "1.234,56") unless three digits follow it ("1,299"). Throws FormatException on
+    /// anything else.
+    /// </summary>
+    public static decimal ParseAmount(string amount)
+    {
+        var normalized = amount;
+        int comma = amount.LastIndexOf(',');
+        if (comma > amount.LastIndexOf('.') && amount.Length - comma - 1 != 3)
+            normalized = amount.Replace(".", "").Replace(',', '.');
+        return Decimal.Parse(normalized, CultureInfo.InvariantCulture);
     }
 }
