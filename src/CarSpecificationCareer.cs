@@ -59,8 +59,7 @@ public class CarSpecificationCareer : MonoBehaviour {
 		HandlingCurrent.value=CarSpecifications.GetHandleNormalized(carMove.steerSpeed,carData);
 		HandlingCurrent.value=Mathf.Min(HandlingMax.value-0.05f,HandlingCurrent.value) ;
 
-		// The brake maximum uses the handling normalizer.
-		BrakeMax.value=CarSpecifications.GetMaxHandlingNormalized(carData);
+		BrakeMax.value=CarSpecifications.GetMaxBrakeNormalized(carData);
 		BrakeCurrent.value=CarSpecifications.GetBrakeNormalized(carMove.BrakeReduceSpeed,carData);
 		BrakeCurrent.value=Mathf.Min(BrakeMax.value-0.05f,BrakeCurrent.value) ;
 

@@ -298,12 +298,11 @@ public class ChallengeEndUI : MonoBehaviour
         if (response.StatusCode == System.Net.HttpStatusCode.OK)
         {
             var data = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Response);
-            HasSubmittedRecord = true;
             // "timepass" means the server took the record after time ran out; Score is replaced
             // with the stored best before the effects play.
             if (data.ContainsKey("ok") && data["ok"].ToLower() == "1")
             {
-
+                HasSubmittedRecord = true;
                 ChallengeRecordsRecovery.Instance.DeleteRecord(GameManager.Instance.ChallengeId);
                 if (data.ContainsKey("timepass") && data["timepass"] == "1")
                 {

@@ -24,14 +24,14 @@ public static class MathHelper
 	}
 	
 	/// <summary>
-	/// Reads alpha from the top byte: 0xAARRGGBB.
+	/// Reads alpha from the lowest byte, as ColorToInt32 packs it: 0xRRGGBBAA.
 	/// </summary>
 	public static Color IntToColor32(uint value)
 	{
-		uint a = (value >> 24) & 0xff;
-		uint r = (value >> 16) & 0xff;
-		uint g = (value >> 8) & 0xff;
-		uint b = (value) & 0xff;
+		uint r = (value >> 24) & 0xff;
+		uint g = (value >> 16) & 0xff;
+		uint b = (value >> 8) & 0xff;
+		uint a = (value) & 0xff;
 		return new Color((float)r / 255, (float)g / 255, (float)b / 255, (float)a / 255);
 	}
 	

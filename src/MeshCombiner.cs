@@ -64,8 +64,8 @@ public class MeshCombiner : MonoBehaviour
 
     public static void ResolveGameObject(GameObject obj)
     {
-        // One holder per material; the first renderer met with that material becomes the head that
-        // receives the merged mesh.
+        // One holder per material; the first renderer met with that material and a mesh becomes the
+        // head that receives the merged mesh.
         var HeadToFClist = new Dictionary<Material, MeshDataHolder>();
         Stopwatch myTimer = new Stopwatch();
         myTimer.Start();
@@ -82,14 +82,14 @@ public class MeshCombiner : MonoBehaviour
             }
             if (renderer.sharedMaterial == null)
                 continue;
-            if (!HeadToFClist.ContainsKey(renderer.sharedMaterial))
-                HeadToFClist.Add(renderer.sharedMaterial, new MeshDataHolder() {head = renderer.transform});
             var filter = renderer.GetComponent<MeshFilter>();
             if (filter == null || filter.mesh==null)
             {
                 UnityEngine.Debug.LogWarning(renderer.name + " has no meshfilter or mesh is null");
                 continue;
             }
+            if (!HeadToFClist.ContainsKey(renderer.sharedMaterial))
+                HeadToFClist.Add(renderer.sharedMaterial, new MeshDataHolder() {head = renderer.transform});
             HeadToFClist[renderer.sharedMaterial].meshdataList.Add(filter);
             // Offsets are expressed in the head's local space, because the merged mesh is placed
             // on the head transform. The head itself keeps the identity matrix.

@@ -692,7 +692,12 @@ sealed class TinyCarDataBinder : SerializationBinder
     }
 
     /// <summary>
-    /// Allows primitives, enums, strings, decimal, DateTime, this assembly's types and core generic
+    /// The game's own types that car data carries; no other type of the game is made from the bytes.
+    /// </summary>
+    static readonly Type[] CarDataTypes = { typeof(TinyCarData), typeof(UserCarData), typeof(CarClassicItems) };
+
+    /// <summary>
+    /// Allows primitives, enums, strings, decimal, DateTime, the car data's own types and core generic
     /// collections; array elements and generic arguments are checked recursively, and delegates are
     /// always refused.
     /// </summary>
@@ -716,7 +721,7 @@ sealed class TinyCarDataBinder : SerializationBinder
         if (typeof(Delegate).IsAssignableFrom(type))
             return false;
 
-        if (type.Assembly == typeof(TinyCarData).Assembly)
+        if (Array.IndexOf(CarDataTypes, type) >= 0)
             return true;
 
         return type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic";

@@ -215,13 +215,8 @@ public class TournamentRacePanel : MenuControlBase, IEzSaver
         // finished.
         bool isTournamentFinished = tournamentLogic.IsTournamentFinished();
 
-        if (tournamentLogic.GetMode()==TournamentMode.RewardTournament)
-            StartCoroutine(PlayAnimations(lastWinsCount, winsCount, maxWins, tournamentLogic.previousPrize.rewardScore, tournamentLogic.currPrize.rewardScore, isTournamentFinished));
-        else
-            StartCoroutine(PlayAnimations(lastWinsCount, winsCount, maxWins, tournamentLogic.previousPrize.gemCountPrize, tournamentLogic.previousPrize.coinCountPrize, tournamentLogic.currPrize.gemCountPrize, tournamentLogic.currPrize.coinCountPrize, isTournamentFinished));
-
-        // Coins and gems are granted here immediately. The coroutine only animates the totals
-        // toward these values.
+        // Coins and gems are granted here, before the coroutine below starts. It only animates the
+        // totals up to these values.
         if (isTournamentFinished)
         {
             ItemMaster.GiveCoin(tournamentLogic.currPrize.coinCountPrize);
@@ -244,9 +239,6 @@ public class TournamentRacePanel : MenuControlBase, IEzSaver
             nextPrizeGameObject.SetActive(false);
             RaceButton.SetActive(false);
             ContinueButton.SetActive(true);
-            // The analytics event below is logged after this reset, so its name and counts are
-            // read from the reset data.
-            tournamentLogic.ResetTournamentData();
 
             AnalyticsIntegration.Instance.LogCustomEvent("TournamentEnd",
                 new System.Collections.Generic.Dictionary<string, object>()
@@ -266,6 +258,16 @@ public class TournamentRacePanel : MenuControlBase, IEzSaver
                 GemParticle.SetActive(false);
             }
         }
+
+        if (tournamentLogic.GetMode()==TournamentMode.RewardTournament)
+            StartCoroutine(PlayAnimations(lastWinsCount, winsCount, maxWins, tournamentLogic.previousPrize.rewardScore, tournamentLogic.currPrize.rewardScore, isTournamentFinished));
+        else
+            StartCoroutine(PlayAnimations(lastWinsCount, winsCount, maxWins, tournamentLogic.previousPrize.gemCountPrize, tournamentLogic.previousPrize.coinCountPrize, tournamentLogic.currPrize.gemCountPrize, tournamentLogic.currPrize.coinCountPrize, isTournamentFinished));
+
+        // The finished tournament's data is cleared only after the coroutine has taken its mode and
+        // prizes.
+        if (isTournamentFinished)
+            tournamentLogic.ResetTournamentData();
     }
 
     /// <summary>
@@ -286,13 +288,13 @@ public class TournamentRacePanel : MenuControlBase, IEzSaver
     {
         currentAwardLabel.UpdateUI(previousGem, previousCoin);
         yield return StartCoroutine(ShowNewAwardEffect(previousCoin, coin, currentAwardLabel.CoinAwardItem));
-        // The coin total animation starts from the cash value read when this step begins. It only
-        // runs when rewards are given.
-        yield return StartCoroutine(ShowGiveAwardEffect((int)ScoreManager.Instance.userTotalClassicCash, giveRewards ? coin : 0, 
+        // The prizes are already in the totals, so the count runs from the totals before them. It
+        // only runs when rewards are given.
+        yield return StartCoroutine(ShowGiveAwardEffect((int)ScoreManager.Instance.userTotalClassicCash - coin, giveRewards ? coin : 0, 
             CoinTotal, CoinParticlePrefab, CoinParticleSource.position, CoinParticleTarget));
 
         yield return StartCoroutine(ShowNewAwardEffect(previousGem, gem, currentAwardLabel.GemAwardItem));
-        yield return StartCoroutine(ShowGiveAwardEffect(UserResource.Instance.GemCount, giveRewards ? gem : 0,
+        yield return StartCoroutine(ShowGiveAwardEffect(UserResource.Instance.GemCount - gem, giveRewards ? gem : 0,
             GemTotal, GemParticlePrefab, GemParticleSource.position, GemParticleTarget));
 
         // Clearing the flag here lets the panel close again once both payout effects are done.
@@ -308,14 +310,14 @@ public class TournamentRacePanel : MenuControlBase, IEzSaver
 
         if(giveRewards)
         {
-            // Counts up from the stored reward score to that score plus this prize.
-            RealAwardScoreLabel.Init(ItemMaster.GetCount(ItemMaster.ItemType.RealRewardScore));
+            // The prize is already in the stored reward score: counts up to it from the score before.
+            RealAwardScoreLabel.Init(ItemMaster.GetCount(ItemMaster.ItemType.RealRewardScore) - realRewardScore);
             RealAwardScoreLabel.SetShow(true);
 
             // Waits for the label's show tween to finish before counting starts.
             yield return new WaitForSeconds(RealAwardScoreLabel.ShowTweener.delay + RealAwardScoreLabel.ShowTweener.duration);
 
-            yield return StartCoroutine(RealAwardScoreLabel.UpdateWithAnimation(ItemMaster.GetCount(ItemMaster.ItemType.RealRewardScore) + realRewardScore, CoinParticleSource.position));
+            yield return StartCoroutine(RealAwardScoreLabel.UpdateWithAnimation(ItemMaster.GetCount(ItemMaster.ItemType.RealRewardScore), CoinParticleSource.position));
 
             RealAwardScoreLabel.SetShow(false);
             yield return new WaitForSeconds(RealAwardScoreLabel.ShowTweener.delay + RealAwardScoreLabel.ShowTweener.duration);

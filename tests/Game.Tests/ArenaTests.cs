@@ -256,4 +256,18 @@ public class ArenaTests : IDisposable
         Assert.False(result.isWatingForOpponentResponce);
         Assert.False(result.SettingUpGameObj.activeSelf);
     }
+
+    // A peer's car data comes in as bytes: the car and its upgrades are read back, and bytes that hold another of the
+    // game's types are refused.
+    [Fact]
+    public void APeersCarDataIsReadAndBytesOfAnotherOfTheGamesTypesAreRefused()
+    {
+        var sent = new TinyCarData { CarPrefabName = "Soren", userData = new UserCarData { CarID = "Soren", CurrentTopSpeedLevel = 3 } };
+        var read = (TinyCarData)TinyCarData.DeserializePhoton(TinyCarData.PhotonSerialize(sent));
+        Assert.Equal(3, read.userData.CurrentTopSpeedLevel);
+
+        var stream = new System.IO.MemoryStream();
+        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new CareerSaveDataElement { TaskDone = true });
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => TinyCarData.DeserializePhoton(stream.ToArray()));
+    }
 }

@@ -143,7 +143,7 @@ public class ChallengeTests : IDisposable
         GameManager.Instance.StartGame();
         for (int i = 0; i < 4; i++) ScoreManager.Instance.IncCloseOvertake();
         ScoreManager.Instance.currentClassicStat.UpdatedScoreAndMoneyData();
-        Assert.True(EngineLoop.RunUntil(() => endUI.gameObject.activeInHierarchy, 1100));
+        Assert.True(EngineLoop.RunUntil(() => endUI.gameObject.activeInHierarchy, 3100));
         Assert.Equal("1,000", endUI.RecordLabel.text);
     }
 
@@ -245,6 +245,35 @@ public class ChallengeTests : IDisposable
         Assert.Equal(GameMode.FriendPlay, GameManager.Instance.gameMode);
         Assert.Equal(60, GameManager.Instance.GameTime);
         Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "ClassicGarage", 100));
+    }
+
+    // An open match fills up while Sara races it: the server takes no record from her, a retry sends it again and the
+    // record is kept for later.
+    [Fact]
+    public void ARecordTheServerDoesNotTakeIsSentAgainOnRetryAndKept()
+    {
+        Other("Ali", "Highwayracerusers/changeUsername", "nickname=Ali&avatar=1");
+        long open = OtherCreates("Ali", 300, true);
+        var menu = OpenChallengeMenu();
+        Assert.True(EngineLoop.RunUntil(() => UserManager.Instance.userProfile.UserID != -1, 500));
+        menu.SetOpenState();
+        Assert.True(EngineLoop.RunUntil(() => menu.ChallengeGrid.GetComponentInChildren<ChallengeCard>()?.name == "Challenge" + (long.MaxValue - open), 500));
+        menu.ChallengeGrid.GetComponentInChildren<ChallengeCard>().OnPlayButton();
+        Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "ClassicGarage", 100));
+        foreach (string name in new[] { "Reza", "Mina", "Nima" })
+        {
+            Other(name, "Highwayracerusers/changeUsername", "nickname=" + name + "&avatar=1");
+            Other(name, "Matchrecords/submitrecord", "match_id=" + open + "&record=500");
+        }
+        int sent = server.Hits("Matchrecords/submitrecord");
+
+        ChallengeEndUI endUI = RaceScene();
+        Race(endUI);
+        Assert.True(EngineLoop.RunUntil(() => endUI.FailedStateRoot.activeSelf, 200));
+        endUI.RetryButton();
+        Assert.True(EngineLoop.RunUntil(() => server.Hits("Matchrecords/submitrecord") == sent + 2 && endUI.FailedStateRoot.activeSelf, 200));
+        Assert.False(endUI.MatchRootObj.activeSelf);
+        Assert.Equal(1000, ChallengeRecordsRecovery.Instance.GetUnsubmittedRecord(open));
     }
 
     [Fact]

@@ -223,6 +223,7 @@ public class GarageTests
         Assert.Equal(1, Car("Jounior").userCarData.CurrentTopSpeedLevel);
         Assert.Equal("1500", card.PriceLabel.text);
         Assert.Equal(1, card.levelSprites.Count(p => p.color != Color.gray));
+        Assert.Equal(new Color(0xf3 / 255f, 0x81 / 255f, 0, 1), card.levelSprites[0].color);
         Assert.NotEqual(speedBefore, garage.TopSpeedLabel.text);
 
         GameRun.NextRun();
@@ -239,6 +240,27 @@ public class GarageTests
         Assert.Equal(1, Car("Jounior").userCarData.CurrentTopSpeedLevel);
         Assert.Equal(1000f, ScoreManager.Instance.userTotalClassicCash);
         Assert.Equal(Localization.Get("NOTENOUGHCASH"), MessageBox().messageLable.text);
+    }
+
+    // Before the race the car's parts of one paint become one mesh, on a part that has a mesh: the number plate's text
+    // (a renderer without a mesh filter) keeps its own renderer.
+    [Fact]
+    public void TheRaceButtonMergesTheCarsPartsOfOnePaintOntoAPartWithAMesh()
+    {
+        SignedInPlayer.Start();
+        var garage = OpenGarage();
+        garage.GameModeMenu = ClassicRaceTests.ModeMenu();
+        var paint = new Material((Shader)null);
+        var plate = Child(garage.CurrentCarObject, "PlateText").AddComponent<MeshRenderer>();
+        plate.sharedMaterial = paint;
+        var hood = Child(garage.CurrentCarObject, "Hood");
+        hood.AddComponent<MeshFilter>().mesh.vertices = new[] { Vector3.zero, Vector3.up };
+        hood.AddComponent<MeshRenderer>().sharedMaterial = paint;
+
+        garage.RaceButton();
+        Assert.Single(plate.GetComponents<MeshRenderer>());
+        Assert.Equal(paint, hood.GetComponent<MeshRenderer>().sharedMaterial);
+        Assert.Equal(2, hood.GetComponent<MeshFilter>().mesh.vertexCount);
     }
 
     static Transform Tab(ClassicGarageMenu garage, string name) { return garage.Tabs.Find(name); }
@@ -320,7 +342,7 @@ public class GarageTests
         var car = Prefab("CareerCar", typeof(Rigidbody), typeof(BoxCollider), typeof(CarMove));
         car.GetComponent<CarMove>().speedCurve = AnimationCurve.Linear(0, 0, 1, 1);
         Add<CareerJobs>(null, j => j.datas = new[] { new CareerData { Enemies = new EnemyVehichleData[0] } }, typeof(CarFactory));
-        UnityEngine.Object.FindObjectOfType<CarFactory>().CarDatas = new[] { new CareerCarData { Prefab = car } };
+        UnityEngine.Object.FindObjectOfType<CarFactory>().CarDatas = new[] { new CareerCarData { Prefab = car, CarDataPrefabName = "Jounior" } };
         var energy = Prefab("EnergyUnit", typeof(EnergyUnit));
         var bar = energy.GetComponent<EnergyUnit>();
         bar.container.width = 200;
@@ -360,6 +382,18 @@ public class GarageTests
     }
 
     static CareerGarageUIManager.State State(CareerGarage g) { return g.Manager.GetState(); }
+
+    // The career car's specs: each stat's maximum on that stat's own scale.
+    [Fact]
+    public void TheCareerCarsSpecsShowEachMaximumOnItsOwnScale()
+    {
+        SignedInPlayer.Start();
+        OpenCareerGarage();
+        var specs = Add<CarSpecificationCareer>(null);
+        EngineLoop.Run(3);
+        Assert.Equal(CarSpecifications.GetMaxBrakeNormalized(Car("Jounior")), specs.BrakeMax.value);
+        Assert.Equal(CarSpecifications.GetMaxHandlingNormalized(Car("Jounior")), specs.HandlingMax.value);
+    }
 
     [Fact]
     public void TheCareerGarageSellsAnItemForCashIntoTheChosenSlot()

@@ -204,6 +204,7 @@ public class TournamentTests : IDisposable
         EngineLoop.Step();
         Assert.False(LevelChange.isLoadingLevel);
         Assert.True(EngineLoop.RunUntil(() => { race.CloseButton(); return LevelChange.isLoadingLevel; }, 600));
+        Assert.Equal("35", race.RealAwardScoreLabel.CountLabel.text);
         Assert.True(EngineLoop.RunUntil(() => LevelChange.loadedLevelName == "MainMenu", 100));
 
         // The main menu's reward score sender sends the new record; the rank button shows the player's place.
@@ -322,6 +323,37 @@ public class TournamentTests : IDisposable
         Assert.Equal(cash + 150, ScoreManager.Instance.userTotalClassicCash);
         Assert.True(race.tournamentLogic.GetIsFirstEnterance());
         Assert.Empty(EzSaverExtension.ReadFromFile<ReawardTournamentHistory>(null, "ReawardTournamentHistory").history);
+    }
+
+    // The analytics services as the game's analytics hands them its events: here one that keeps them.
+    sealed class KeptEvents : IAnalytic
+    {
+        public readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>> Events = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>>();
+        public void LogCustomEvent(string EventName, System.Collections.Generic.Dictionary<string, object> customFields) { Events[EventName] = customFields; }
+        public void LogPurchase(string itemId, decimal price, string currency, string username) { }
+        public void LogPurchase(string itemId, decimal price, string currency, string username, string recieptData, string signature) { }
+        public void LogScreenStart(string screenName) { }
+        public void LogScreenEnd(string screenName) { }
+        public void LogInGameBuy(string ItemName, string ItemType, float price, string currency, string username) { }
+        public void LogUsername(string username) { }
+    }
+
+    [Fact]
+    public void AWonTournamentCountsItsPrizeOntoTheTotalsOnceAndReportsItsResult()
+    {
+        var kept = new KeptEvents();
+        typeof(AnalyticsIntegration).GetField("analytics", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(SceneHost.Open<AnalyticsIntegration>(), new IAnalytic[] { kept });
+        var logic = Logic();
+        logic.SetTournamentData(new TournamentData { tournamentId = "CLASS_B", mode = TournamentMode.Free, isFirstEntrance = false, prizeMultiplier = 1, winsCount = 2, lastWinsCount = 1, losesCount = 1, lastLosesCount = 1 });
+        int cash = (int)ScoreManager.Instance.userTotalClassicCash, gems = UserResource.Instance.GemCount;
+        var race = RacePanel(logic);
+        race.Show(false);
+        EngineLoop.Run(600);
+        Assert.Equal((cash + 900).ToString("#,0"), race.CoinTotal.countLabel.text);
+        Assert.Equal((gems + 3).ToString("#,0"), race.GemTotal.countLabel.text);
+        Assert.Equal(cash + 900, (int)ScoreManager.Instance.userTotalClassicCash);
+        var end = kept.Events["TournamentEnd"];
+        Assert.Equal(new object[] { "CLASS_B", 1, 2 }, new[] { end["Name"], end["Lose"], end["Win"] });
     }
 
     [Fact]
