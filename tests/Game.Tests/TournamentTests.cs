@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -328,8 +329,8 @@ public class TournamentTests : IDisposable
     // The analytics services as the game's analytics hands them its events: here one that keeps them.
     sealed class KeptEvents : IAnalytic
     {
-        public readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>> Events = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>>();
-        public void LogCustomEvent(string EventName, System.Collections.Generic.Dictionary<string, object> customFields) { Events[EventName] = customFields; }
+        public readonly Dictionary<string, Dictionary<string, object>> Events = new Dictionary<string, Dictionary<string, object>>();
+        public void LogCustomEvent(string EventName, Dictionary<string, object> customFields) { Events[EventName] = customFields; }
         public void LogPurchase(string itemId, decimal price, string currency, string username) { }
         public void LogPurchase(string itemId, decimal price, string currency, string username, string recieptData, string signature) { }
         public void LogScreenStart(string screenName) { }
